@@ -1,0 +1,9 @@
+namespace Quadanix.Library.ViewModels.Client
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    public class ClientAvailabilityViewModel
+    {
+    }
+}

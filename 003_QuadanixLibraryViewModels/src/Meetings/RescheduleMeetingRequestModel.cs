@@ -1,0 +1,22 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace Quadanix.Library.ViewModels.Meetings
+{
+    /// <summary>
+    /// New time window for an existing meeting.
+    /// </summary>
+    public class RescheduleMeetingRequestModel
+    {
+        [Required]
+        public Guid MeetingId { get; set; }
+        /// <summary>
+        /// The times are nullable, so [Required] does reject a missing time. The order of start and
+        /// end is not checked here.
+        /// </summary>
+        [Required]
+        public DateTime? StartTime { get; set; }
+        [Required]
+        public DateTime? EndTime { get; set; }
+    }
+}

@@ -1,0 +1,490 @@
+using Quadanix.DataLayer.QuadanixContext;
+using Quadanix.Interface.Repository.ClientRepository;
+using Quadanix.Library.ViewModels.Caregiver;
+using Quadanix.Library.Helpers;
+using Quadanix.Library.Resources;
+using Quadanix.Library.ViewModels.Client;
+using Quadanix.Library.ViewModels.Common;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Logging;
+using System;
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
+using SqlClient = Microsoft.Data.SqlClient;
+using static Quadanix.Library.ViewModels.Common.MasterStatusModel;
+using static Quadanix.Library.Resources.CommonEnum;
+namespace Quadanix.Repository.ClientRepository
+{
+    public partial class ClientRepository : IClientRepository
+    {
+        public async Task<ResponseViewModel> ResetPassword(ClientResetPasswordModel resetPasswordModel)
+        {
+            var response = new ResponseViewModel();
+            try
+            {
+                var parameters = new[]
+                {
+                    new SqlClient.SqlParameter("@Email", resetPasswordModel.Email),
+                    new SqlClient.SqlParameter("@EncryptedPassword", AesEncryption.Encrypt(resetPasswordModel.Password)),
+                    new SqlClient.SqlParameter("@VerificationCode", (object?)resetPasswordModel.VerificationCode ?? DBNull.Value)
+                };
+
+                var ds = await DbHelper.GetDataSet("sp_ResetClientPassword", CommandType.StoredProcedure, parameters, ConnectionString);
+                if (ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
+                {
+                    response.Status = false;
+                    response.Code = 500;
+                    response.Message = CommonResources.CommonException;
+                    return response;
+                }
+                int resultCode = Convert.ToInt32(ds.Tables[0].Rows[0]["ResultCode"]);
+                if (resultCode == 0)
+                {
+                    response.Status = false;
+                    response.Code = 404;
+                    response.Message = string.Format(CommonResources.NotFound, CommonResources.UserText);
+                    return response;
+                }
+                else if (resultCode == 1)
+                {
+                    response.Status = false;
+                    response.Code = 400;
+                    response.Message = CommonResources.InvalidOTP;
+                    return response;
+                }
+                else if (resultCode == 2)
+                {
+                    response.Status = true;
+                    response.Code = 200;
+                    response.Message = CommonResources.PasswordChangedSuccessfully;
+                    return response;
+                }
+                else if (resultCode == -2)
+                {
+                    response.Status = false;
+                    response.Code = 404;
+                    response.Message = CommonResources.incorrectverificationcode;
+                    return response;
+                }
+                else
+                {
+                    response.Status = false;
+                    response.Code = 500;
+                    response.Message = CommonResources.CommonException;
+                    return response;
+                }
+            }
+            catch (Exception)
+            {
+                response.Status = false;
+                response.Code = 500;
+                response.Message = CommonResources.CommonException;
+                return response;
+            }
+        }
+
+        public async Task<ResponseViewModel> UserProfileById(Guid userId)
+        {
+            var response = new ResponseViewModel();
+            try
+            {
+                var parameters = new[]
+                {
+            new SqlClient.SqlParameter("@ClientId", userId),
+            new SqlClient.SqlParameter("@USCountryId", _configuration.GetValue<int>("USCountryId"))
+        };
+
+                var ds = await DbHelper.GetDataSet("sp_GetClientProfileById", CommandType.StoredProcedure, parameters, ConnectionString);
+
+                if (ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
+                {
+                    var userData = GlobalCode.ConvertToList<ClientProfileViewModel>(ds.Tables[0]).FirstOrDefault();
+
+                    if (userData == null)
+                    {
+                        response.Status = false;
+                        response.Code = 404;
+                        response.Message = string.Format(CommonResources.NotFound, CommonResources.ClientText);
+                        return response;
+                    }
+
+                    // Agency Names
+                    if (ds.Tables.Count > 1 && ds.Tables[1].Rows.Count > 0)
+                    {
+                        userData.AssociatedAgencyNames = ds.Tables[1].Rows[0]["AgencyName"]?.ToString();
+                    }
+
+                    // Independent Availability
+                    if (ds.Tables.Count > 2)
+                    {
+                        userData.IndependentAvailabilityList = GlobalCode.ConvertToList<ClientAvailabilityListModel>(ds.Tables[2]);
+                    }
+
+                    // Agency Availability
+                    if (ds.Tables.Count > 3)
+                    {
+                        userData.AssociatedAvailabilityList = GlobalCode.ConvertToList<ClientAvailabilityListModel>(ds.Tables[3]);
+                    }
+
+                    // Equipment IDs + Notes
+                    if (ds.Tables.Count > 4)
+                    {
+                        var equipmentTable = ds.Tables[4];
+
+                        userData.EquipmentId = equipmentTable.AsEnumerable()
+                            .Where(r => r["EquipmentId"] != DBNull.Value)
+                            .Select(r => Convert.ToByte(r["EquipmentId"]))
+                            .ToList();
+
+                        userData.OtherEquipmentNote = equipmentTable.AsEnumerable()
+                            .Where(r => r["OtherEquipmentNote"] != DBNull.Value)
+                            .Select(r => r["OtherEquipmentNote"].ToString())
+                            .FirstOrDefault(note => !string.IsNullOrWhiteSpace(note));
+                    }
+
+                    // Goals
+                    if (ds.Tables.Count > 5)
+                    {
+                        userData.DefineGoals = ds.Tables[5].AsEnumerable()
+                            .Select(r => r["DefineGoals"].ToString())
+                            .ToList();
+                    }
+
+                    // States
+                    if (ds.Tables.Count > 6)
+                    {
+                        userData.StateList = GlobalCode.ConvertToList<NameIdModel>(ds.Tables[6]);
+                    }
+                    response.Status = true;
+                    response.Code = 200;
+                    response.Message = string.Format(CommonResources.retrievedsuccessfully, CommonResources.ClientText);
+                    response.Data = userData;
+                    return response;
+                }
+
+                response.Status = false;
+                response.Code = 404;
+                response.Message = string.Format(CommonResources.NotFound, CommonResources.ClientText);
+                return response;
+            }
+            catch (Exception)
+            {
+                response.Status = false;
+                response.Code = 500;
+                response.Message = CommonResources.CommonException;
+                return response;
+            }
+        }
+
+        public async Task<ResponseViewModel> UpdateUserProfile(ClientProfileUpdateViewModel model, Guid userId)
+        {
+            var response = new ResponseViewModel();
+            try
+            {
+                var retParam = new SqlClient.SqlParameter
+                {
+                    SqlDbType = System.Data.SqlDbType.Int,
+                    Direction = System.Data.ParameterDirection.ReturnValue
+                };
+
+                if (model.CommunicationStyle == (byte)CommonEnum.CommunicationPreference.Other &&
+                    string.IsNullOrEmpty(model.OtherCommunicationNote))
+                {
+                    response.Status = false;
+                    response.Code = 400;
+                    response.Message = CommonResources.Noteisrequiredcommunication;
+                    return response;
+                }
+
+                var equipmentIds = model.EquipmentId != null
+                    ? string.Join(",", model.EquipmentId)
+                    : null;
+
+                var goalsString = model.DefineGoals != null && model.DefineGoals.Any()
+                     ? string.Join(",", model.DefineGoals)
+                     : null;
+                var defaultUsCountryId = _configuration.GetValue<int>("USCountryId");
+
+                if (model.CountryId == null || model.CountryId == 0)
+                {
+                    model.CountryId = defaultUsCountryId;
+                }
+
+                var parameters = new[]
+                {
+                        new SqlClient.SqlParameter("@Id", model.Id),
+                        new SqlClient.SqlParameter("@FirstName", model.FirstName.Trim()),
+                        new SqlClient.SqlParameter("@MiddleName", model.MiddleName.Trim()),
+                        new SqlClient.SqlParameter("@LastName", model.LastName.Trim()),
+                        new SqlClient.SqlParameter("@Age", model.Age ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@Gender", model.Gender),
+                        new SqlClient.SqlParameter("@Phone", model.Phone.Trim()),
+                        new SqlClient.SqlParameter("@AlternatePhone", model.AlternatePhone.Trim()),
+                        new SqlClient.SqlParameter("@Address", model.Address?.Trim()),
+                        new SqlClient.SqlParameter("@Latitude", model.latitude! ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@Longitude", model.longitude! ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@PostalCode", model.PostalCode?.Trim()),
+                        new SqlClient.SqlParameter("@City", model.City?.Trim()),
+                        new SqlClient.SqlParameter("@StateId", model.StateId),
+                        new SqlClient.SqlParameter("@CountryId", model.CountryId),
+                        new SqlClient.SqlParameter("@Preferredlanguage", model.Preferredlanguage?.Trim() ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@PetsDetails", model.PetsDetails?.Trim() ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@CommunicationStyle", model.CommunicationStyle ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@OtherCommunicationNote", model.OtherCommunicationNote ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@EquipmentIds", equipmentIds ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@EquipmentOtherNote", model.OtherEquipmentNote ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@Allergies", model.Allergies ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@SensitiveTriggers", model.SensitiveTriggers ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@AdditionalDetails", model.AdditionalDetails ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@DefineGoals", goalsString ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@UpdatedBy", userId),
+                        retParam
+                    };
+
+                DbHelper.ExecuteNonQuery("sp_UpdateClientProfileDetails", CommandType.StoredProcedure, parameters, ConnectionString);
+                var resultCode = (int)retParam.Value;
+                if (resultCode == -4)
+                {
+                    response.Status = false;
+                    response.Code = 404;
+                    response.Message = CommonResources.InvalidPostalCode;
+                }
+                else if (resultCode == -1)
+                {
+                    response.Status = false;
+                    response.Code = 404;
+                    response.Message = string.Format(CommonResources.NotFound, CommonResources.ClientText);
+                }
+                else if (resultCode == 1)
+                {
+                    response.Message = string.Format(CommonResources.UpdatedSuccessfully, CommonResources.ProfileDetails);
+                }
+                else
+                {
+                    response.Status = false;
+                    response.Code = 500;
+                    response.Message = CommonResources.SomethingWentWrongErrorMsg;
+                }
+            }
+            catch (Exception ex)
+            {
+                response.Code = 500;
+                response.Status = false;
+                response.Message = CommonResources.CommonException;
+                _logger.LogError(ex, "UpdateUserProfile : Error occurred while updating client profile ");
+            }
+            return response;
+        }
+
+        public async Task<ResponseViewModel> UpdateProfileImageAsync(Guid userId, string imageName)
+        {
+            var response = new ResponseViewModel();
+
+            try
+            {
+                var parameters = new[]
+                {
+                    new SqlClient.SqlParameter("@ClientId", userId),
+                    new SqlClient.SqlParameter("@ImageName", imageName)
+                };
+
+                var ds = await DbHelper.GetDataSet("sp_UpdateClientProfileImage", CommandType.StoredProcedure, parameters, ConnectionString);
+                if (ds.Tables.Count > 0)
+                {
+                    var result = Convert.ToInt32(ds.Tables[0].Rows[0]["ResultCode"]);
+                    if (result == 0)
+                    {
+                        response.Status = false;
+                        response.Code = 404;
+                        response.Message = string.Format(CommonResources.NotFound, CommonResources.ClientText);
+                    }
+                    else if (result == 1)
+                    {
+                        response.Status = true;
+                        response.Code = 200;
+                        response.Message = string.Format(CommonResources.UpdatedSuccessfully, CommonResources.ProfilePicture);
+                    }
+                    else
+                    {
+                        response.Status = false;
+                        response.Code = 500;
+                        response.Message = CommonResources.CommonException;
+                    }
+                }
+                else
+                {
+                    response.Status = false;
+                    response.Code = 500;
+                    response.Message = CommonResources.CommonException;
+                }
+            }
+            catch (Exception ex)
+            {
+                response.Code = 500;
+                response.Status = false;
+                response.Message = CommonResources.CommonException;
+                _logger.LogError(ex, "UpdateProfileImageAsync : Error occurred while updating client profile image ");
+            }
+            return response;
+        }
+
+        public async Task<ResponseViewModel> ChangeUserPassword(Guid userId, ClientChangePassRequestModel model)
+        {
+            var response = new ResponseViewModel();
+            try
+            {
+                var user = await _context.Clients.FirstOrDefaultAsync(u => u.Id == userId && u.Status == (byte)CommonEnum.Status.Active);
+                if (user == null)
+                {
+                    response.Status = false;
+                    response.Code = 404;
+                    response.Message = string.Format(CommonResources.NotFound, CommonResources.UserText);
+                    return response;
+                }
+
+                var decryptedPassword = user.Password != null ? AesEncryption.Decrypt(user.Password) : string.Empty;
+                if (string.IsNullOrEmpty(decryptedPassword) || model.CurrentPassword != decryptedPassword)
+                {
+                    response.Status = false;
+                    response.Code = 400;
+                    response.Message = CommonResources.InvalidCurrentPassword;
+                    return response;
+                }
+
+                if (model.NewPassword == decryptedPassword)
+                {
+                    response.Status = false;
+                    response.Code = 400;
+                    response.Message = CommonResources.CurrentPassword_NewPasswordSameMsg;
+                    return response;
+                }
+
+                user.Password = AesEncryption.Encrypt(model.NewPassword);
+                user.UpdatedBy = userId;
+                user.UpdatedOn = DateTime.UtcNow;
+
+                await _context.SaveChangesAsync();
+
+                response.Status = true;
+                response.Code = 200;
+                response.Message = string.Format(CommonResources.PasswordChangedSuccessfully, "User");
+            }
+            catch (Exception ex)
+            {
+                response.Status = false;
+                response.Code = 500;
+                response.Message = CommonResources.CommonException;
+                _logger.LogError(ex, "ChangeUserPassword : Error occurred while changing user password ");
+            }
+            return response;
+        }
+
+        public async Task<ResponseViewModel> ClientAcceptInvitationByCode(string code, string Email)
+        {
+            var response = new ResponseViewModel();
+            try
+            {
+                var resultParam = new SqlClient.SqlParameter("@Result", System.Data.SqlDbType.Int)
+                {
+                    Direction = System.Data.ParameterDirection.Output
+                };
+
+                var agencyIdParam = new SqlClient.SqlParameter("@AgencyId", System.Data.SqlDbType.UniqueIdentifier)
+                {
+                    Direction = System.Data.ParameterDirection.Output
+                };
+
+                var agencyNameParam = new SqlClient.SqlParameter("@AgencyName", System.Data.SqlDbType.NVarChar, 300)
+                {
+                    Direction = System.Data.ParameterDirection.Output
+                };
+                var cityParam = new SqlClient.SqlParameter("@City", System.Data.SqlDbType.NVarChar, 100)
+                {
+                    Direction = System.Data.ParameterDirection.Output
+                };
+
+                var parameters = new[]
+                {
+                        new SqlClient.SqlParameter("@Code", code),
+                        new SqlClient.SqlParameter("@Email", Email),
+                        agencyIdParam,
+                        agencyNameParam,
+                        cityParam,
+                        resultParam
+                    };
+
+                DbHelper.ExecuteNonQuery("sp_ClientAcceptInvitationByCode", CommandType.StoredProcedure, parameters, ConnectionString);
+
+                int result = (int?)resultParam.Value ?? 0;
+
+                switch (result)
+                {
+                    case 6: // Success
+                        response.Status = true;
+                        response.Code = 200;
+                        response.Message = string.Format(CommonResources.retrievedsuccessfully, CommonResources.AgencyText);
+                        response.Data = new AgencyListModel
+                        {
+                            AgencyId = (Guid)agencyIdParam.Value,
+                            AgencyName = agencyNameParam.Value?.ToString(),
+                            City = cityParam.Value?.ToString(),
+                        };
+                        break;
+
+                    case 0: // Agency not found
+                        response.Status = false;
+                        response.Code = 404;
+                        response.Message = string.Format(CommonResources.NotFound, CommonResources.AgencyCode);
+                        break;
+
+                    case 1: // Already accepted
+                        response.Status = false;
+                        response.Code = 400;
+                        response.Message = CommonResources.InvitationAlreadyAccepted;
+                        break;
+
+                    case 2: // Revoked
+                        response.Status = false;
+                        response.Code = 400;
+                        response.Message = CommonResources.Theinvitationcoderevoked;
+                        break;
+
+                    case 3: // Expired
+                        response.Status = false;
+                        response.Code = 400;
+                        response.Message = CommonResources.Theinvitationcodeexpired;
+                        break;
+
+                    case 4:
+                        response.Status = false;
+                        response.Code = 404;
+                        response.Message = string.Format(CommonResources.NotFound, CommonResources.AgencyText);
+                        break;
+
+                    case -1: // Invalid code
+                        response.Status = false;
+                        response.Code = 404;
+                        response.Message = CommonResources.incorrectinvitationcode;
+                        break;
+
+                    default:
+                        response.Status = false;
+                        response.Code = 500;
+                        response.Message = CommonResources.CommonException;
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                response.Status = false;
+                response.Code = 500;
+                response.Message = CommonResources.CommonException;
+                _logger.LogError(ex, "ClientAcceptInvitationByCode : Error occurred while accepting agency invitation by code for email {Email}", Email);
+            }
+
+            return response;
+        }
+    }
+}
