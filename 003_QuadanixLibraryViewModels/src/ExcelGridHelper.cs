@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using ClosedXML.Excel;
 using Kendo.Mvc;
 using Kendo.Mvc.UI;

@@ -5,7 +5,7 @@ using Quadanix.Library.ViewModels.SupportTickets;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
-using static Quadanix.Library.ViewModels.Common.CommonSettingsModel;
+using Quadanix.Library.ViewModels.Common.CommonSettingsModel;
 
 namespace Quadanix.API.Controllers;
 

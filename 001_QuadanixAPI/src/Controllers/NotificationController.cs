@@ -5,7 +5,7 @@ using Quadanix.Library.Services.TenantConfigurationService;
 using Quadanix.Library.ViewModels.Common;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
-using static Quadanix.Library.ViewModels.Common.CommonSettingsModel;
+using Quadanix.Library.ViewModels.Common.CommonSettingsModel;
 
 namespace Quadanix.API.Controllers
 {

@@ -1,8 +1,5 @@
-using Quadanix.DataLayer;
 using Quadanix.Library.ViewModels.Common;
 using System.ComponentModel.DataAnnotations;
-using Quadanix.Library.Enums;
-using Quadanix.Library.ViewModels.CaregiverReview;
 
 namespace Quadanix.Library.ViewModels.Client
 {

@@ -1,6 +1,3 @@
-using Quadanix.DataLayer;
-using Quadanix.Library.Helper;
-using Quadanix.Library.Utilities;
 using Quadanix.Library.ViewModels.ClientSubscriptionPlan;
 using Quadanix.Library.ViewModels.Common;
 using System;

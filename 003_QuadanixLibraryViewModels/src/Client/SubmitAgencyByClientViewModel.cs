@@ -1,4 +1,3 @@
-using Quadanix.DataLayer;
 using System;
 
 namespace Quadanix.Library.ViewModels.Client

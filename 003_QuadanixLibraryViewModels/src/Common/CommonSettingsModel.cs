@@ -9,7 +9,7 @@ namespace Quadanix.Library.ViewModels.Common
     /// Container for the shared paging, search, export and import request shapes, declared as
     /// nested classes.
     /// </summary>
-    public class CommonSettingsModel
+    namespace CommonSettingsModel
     {
         /// <summary>
         /// Wraps the Kendo grid request with an extra free-text search that the grid itself does

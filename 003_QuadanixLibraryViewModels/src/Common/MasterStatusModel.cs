@@ -1,4 +1,3 @@
-using Quadanix.DataLayer.Models.Entities;
 using System;
 using System.Collections.Generic;
 
@@ -8,7 +7,7 @@ namespace Quadanix.Library.ViewModels.Common
     /// <summary>
     /// Container for the lookup lists, country and state data, and status-update requests.
     /// </summary>
-    public class MasterStatusModel
+    namespace MasterStatusModel
     {
 
         /// <summary>

@@ -14,7 +14,7 @@ using Quadanix.Library.ViewModels.AgencyManageRole;
 using Quadanix.Library.ViewModels.Common;
 using static Quadanix.Library.ViewModels.AdminManageRole.AdminManageRoleViewModel;
 using static Quadanix.Library.ViewModels.AgencyManageRole.AgencyRoleDataModel;
-using static Quadanix.Library.ViewModels.Common.CommonSettingsModel;
+using Quadanix.Library.ViewModels.Common.CommonSettingsModel;
 
 namespace Quadanix.Repository.AgencyManageRoleRepository
 {

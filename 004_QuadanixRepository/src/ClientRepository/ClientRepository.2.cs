@@ -13,7 +13,7 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using SqlClient = Microsoft.Data.SqlClient;
-using static Quadanix.Library.ViewModels.Common.MasterStatusModel;
+using Quadanix.Library.ViewModels.Common.MasterStatusModel;
 using static Quadanix.Library.Resources.CommonEnum;
 namespace Quadanix.Repository.ClientRepository
 {

@@ -1,0 +1,6 @@
+namespace Quadanix.Library.ViewModels.AdminManageRole
+{
+    public class RolePermissionDto
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Quadanix.Library.ViewModels.Agency
+{
+    public class UpdateAdminAgencyViewModel
+    {
+    }
+}

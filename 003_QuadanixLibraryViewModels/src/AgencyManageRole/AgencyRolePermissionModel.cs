@@ -1,0 +1,6 @@
+namespace Quadanix.Library.ViewModels.AgencyManageRole
+{
+    public class AgencyRolePermissionModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Quadanix.Library.ViewModels.AgencyViewCaregiver
+{
+    /// <summary>
+    /// Row model of sp_SearchCaregiversByEmail.Tables[0]: property names are the procedure's column names.
+    /// </summary>
+    public class SearchCaregiverByEmailViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Quadanix.Library.ViewModels.Caregiver
+{
+    /// <summary>
+    /// Row model of sp_GetFavoriteCaregivers.Tables[0]: property names are the procedure's column names.
+    /// </summary>
+    public class ClientFavoriteCaregiverViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Quadanix.Library.ViewModels.Client
+{
+    public class ClientLoginRequestModel
+    {
+        public string Email { get; set; }
+        public string Password { get; set; }
+        public string? UserDeviceToken { get; set; }
+    }
+}

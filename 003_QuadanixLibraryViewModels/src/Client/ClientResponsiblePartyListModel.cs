@@ -1,0 +1,6 @@
+namespace Quadanix.Library.ViewModels.Client
+{
+    public class ClientResponsiblePartyListModel
+    {
+    }
+}

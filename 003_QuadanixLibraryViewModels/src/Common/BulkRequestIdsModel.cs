@@ -1,0 +1,8 @@
+namespace Quadanix.Library.ViewModels.Common
+{
+    public class BulkRequestIdsModel
+    {
+        public string? NotificationIds { get; set; }
+        public Guid UserId { get; set; }
+    }
+}

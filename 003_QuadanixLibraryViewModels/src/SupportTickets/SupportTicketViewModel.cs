@@ -1,0 +1,6 @@
+namespace Quadanix.Library.ViewModels.SupportTickets
+{
+    public class SupportTicketViewModel
+    {
+    }
+}
