@@ -1,3 +1,5 @@
+using Quadanix.Library.ViewModels.Meetings;
+
 namespace Quadanix.Library.ViewModels.Agency
 {
     /// <summary>
@@ -11,17 +13,5 @@ namespace Quadanix.Library.ViewModels.Agency
         /// Starts empty, so a visit without notes yields an empty list, not null.
         /// </summary>
         public List<MeetingNotesList> MeetingNotes { get; set; } = new List<MeetingNotesList>();
-    }
-
-    public class MeetingNotesList
-    {
-        public string Notes { get; set; }
-
-        /// <summary>
-        /// Sender kind is free text, not a code.
-        /// </summary>
-        public string SenderType { get; set; }
-
-        public DateTime CreatedDate { get; set; }
     }
 }

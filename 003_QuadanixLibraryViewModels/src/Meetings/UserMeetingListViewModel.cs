@@ -19,6 +19,15 @@ namespace Quadanix.Library.ViewModels.Meetings
     {
         public string MeetingNotes { get; set; }
         public string AddedBy { get; set; }
+
+        public string Notes { get; set; }
+
+        /// <summary>
+        /// Sender kind is free text, not a code.
+        /// </summary>
+        public string SenderType { get; set; }
+
+        public DateTime CreatedDate { get; set; }
     }
     /// <summary>
     /// MeetingNotes and most flags are nullable and stay null unless the source fills them.

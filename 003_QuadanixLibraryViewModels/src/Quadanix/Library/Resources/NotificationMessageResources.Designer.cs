@@ -47,7 +47,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, your agency meeting with  {1}, {2} {3} has been rescheduled. They have offered a new date and time. If you have any questions or concerns about this, please let us know.
+        ///   Looks up a localized string similar to {0}, your agency meeting has been rescheduled to {1}. They have offered a new date and time. If you have any questions or concerns about this, please let us know.
         /// </summary>
         public static string AgenctMeetResche {
             get {
@@ -74,7 +74,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, your agency meeting with  {1}, {2} {3} has been cancelled. If you have any questions or concerns about this, please let us know.
+        ///   Looks up a localized string similar to {0}, your agency meeting with {1} has been cancelled. If you have any questions or concerns about this, please let us know.
         /// </summary>
         public static string AgencyMeetCancel {
             get {
@@ -83,7 +83,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, your agency meeting with  {1}, {2} {3} is now complete. Please finalize your notes/ratings so we can improve the process for you and other agencies. If there&apos;s any issues re: associationg or find the ideal match, please contract us.
+        ///   Looks up a localized string similar to {0}, your agency meeting with {1} is now complete. Please finalize your notes/ratings so we can improve the process for you and other agencies.
         /// </summary>
         public static string AgencyMeetCimplete {
             get {
@@ -92,7 +92,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, you have scheduled an agency meeting with {1}, {2} {3} for {4} at {5}. Please let us know if you have any questions.
+        ///   Looks up a localized string similar to {0}, you have scheduled an agency meeting with {1}. Please let us know if you have any questions.
         /// </summary>
         public static string AgencyMeetScheduled {
             get {
@@ -119,7 +119,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, your agency meeting with {1}, {2} {3} has been rescheduled. They have offered a new date and time. If you have any questions or concerns about this, please let us know.
+        ///   Looks up a localized string similar to {0}, your agency meeting with {1} has been rescheduled. They have offered a new date and time. If you have any questions or concerns about this, please let us know.
         /// </summary>
         public static string AgenMeetResc {
             get {
@@ -273,7 +273,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to You have been verified on Quadanix. You can login to your dashboard.
+        ///   Looks up a localized string similar to {0}, you have been verified on Quadanix. You can login to your dashboard.
         /// </summary>
         public static string CareVerifiedMsg {
             get {
@@ -282,7 +282,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to You have been associated with a &lt;consumer name&gt;. You can login to your dashboard.
+        ///   Looks up a localized string similar to You have been associated with {0}. You can login to your dashboard.
         /// </summary>
         public static string ClientAssociatedYAge {
             get {
@@ -291,7 +291,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Client - {0} is no longer associated with you on Quadanix as the agency is no longer active.{1}.
+        ///   Looks up a localized string similar to Client - {0} is no longer associated with you on Quadanix as the agency is no longer active.
         /// </summary>
         public static string ClientInactiveAgency {
             get {
@@ -327,7 +327,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, {1}, your individual meeting request came to an end with  {2} {3} and there aren&apos;t any other meetings scheduled. Please finalize your notes/ratings so we can improve the association matching process for you and other agencies. If there are any issues re: associationg or find the ideal match, please contract us.
+        ///   Looks up a localized string similar to {0}, your individual meeting request came to an end and there aren't any other meetings scheduled. Please finalize your notes/ratings so we can improve the association matching process for you and other agencies.
         /// </summary>
         public static string MeetingCancelled {
             get {
@@ -345,7 +345,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Your meeting has ended with a client
+        ///   Looks up a localized string similar to Your meeting with {0} has ended.
         /// </summary>
         public static string MeetingCompleted {
             get {
@@ -354,7 +354,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, {1}, {2} {3} has declined your individual meeting request. If you have any questions or concerns, please let us know.
+        ///   Looks up a localized string similar to {0} has declined your individual meeting request. If you have any questions or concerns, please let us know.
         /// </summary>
         public static string MeetingDecline {
             get {
@@ -399,7 +399,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, you have a new individual meeting request from {1} {2} for {3} at {4}. Please log into Quadanix to accept/reject.
+        ///   Looks up a localized string similar to You have a new individual meeting request from {0}. Please log into Quadanix to accept/reject.
         /// </summary>
         public static string MeetingRequest {
             get {
@@ -435,7 +435,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to final interview.
+        ///   Looks up a localized string similar to final interview with {0}.
         /// </summary>
         public static string MeetingRescheduledNoteReview {
             get {
@@ -471,7 +471,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to New Agency Onboarding Request
+        ///   Looks up a localized string similar to New Agency Onboarding Request from {0}
         /// </summary>
         public static string NewAgencyOnboardingRequest {
             get {
@@ -489,7 +489,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to You have a new association request
+        ///   Looks up a localized string similar to You have a new {0} association request
         /// </summary>
         public static string NewAssociationRequest {
             get {
@@ -498,7 +498,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to A new meeting request has been sent. Please login to your Portal to see your upcoming meetings.
+        ///   Looks up a localized string similar to A new meeting request has been sent by {0}. Please login to your Portal to see your upcoming meetings.
         /// </summary>
         public static string NewIntdMeetingRequest {
             get {
@@ -543,7 +543,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to You have a new meeting note
+        ///   Looks up a localized string similar to You have a new meeting note from {0}
         /// </summary>
         public static string NoteAdd {
             get {
@@ -571,7 +571,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} is now officially associated with {1} on Quadanix.
+        ///   Looks up a localized string similar to {0} is now officially associated with you on Quadanix.
         /// </summary>
         public static string Paired {
             get {
@@ -616,7 +616,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} is no longer associated with {1} on Quadanix.
+        ///   Looks up a localized string similar to {0} is no longer associated with you on Quadanix.
         /// </summary>
         public static string UnPaired {
             get {
@@ -639,6 +639,87 @@ namespace Quadanix.Library.Resources {
         public static string VerificationFailed {
             get {
                 return ResourceManager.GetString("VerificationFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0}, your agency meeting with {1} has been rescheduled. If you have any questions or concerns about this, please let us know.
+        /// </summary>
+        public static string AgencyMeetRescheduled {
+            get {
+                return ResourceManager.GetString("AgencyMeetRescheduled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Meeting started
+        /// </summary>
+        public static string CareGiverMeetingStart {
+            get {
+                return ResourceManager.GetString("CareGiverMeetingStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your caregiver has checked in and started the meeting.
+        /// </summary>
+        public static string CareGiverMeetingStartMeg {
+            get {
+                return ResourceManager.GetString("CareGiverMeetingStartMeg", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} has rescheduled your meeting. Please review the new date and time.
+        /// </summary>
+        public static string MeetingRescheduledBodyMsg {
+            get {
+                return ResourceManager.GetString("MeetingRescheduledBodyMsg", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Meeting rescheduled by the caregiver
+        /// </summary>
+        public static string MeetingRescheduledCaregiver {
+            get {
+                return ResourceManager.GetString("MeetingRescheduledCaregiver", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Meeting scheduled
+        /// </summary>
+        public static string MeetingScheduled {
+            get {
+                return ResourceManager.GetString("MeetingScheduled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} has scheduled a meeting with you.
+        /// </summary>
+        public static string MeetingShecduled {
+            get {
+                return ResourceManager.GetString("MeetingShecduled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You have cancelled your meeting with {0}.
+        /// </summary>
+        public static string SelfCancelledMeetingMsg {
+            get {
+                return ResourceManager.GetString("SelfCancelledMeetingMsg", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Meeting cancelled
+        /// </summary>
+        public static string SelfCancelledMeetingTitle {
+            get {
+                return ResourceManager.GetString("SelfCancelledMeetingTitle", resourceCulture);
             }
         }
     }

@@ -1,9 +1,0 @@
-namespace Quadanix.Library.ViewModels.Client
-{
-    /// <summary>
-    /// Declares no members.
-    /// </summary>
-    public class ClientAvailabilityViewModel
-    {
-    }
-}

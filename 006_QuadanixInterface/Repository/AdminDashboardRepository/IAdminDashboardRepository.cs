@@ -1,0 +1,9 @@
+using Quadanix.Library.ViewModels.Common;
+
+namespace Quadanix.Interface.Repository.AdminDashboardRepository
+{
+    public interface IAdminDashboardRepository
+    {
+        Task<ResponseViewModel> GetAdminDashboardDataAsync(Guid userId);
+    }
+}

@@ -1,0 +1,7 @@
+
+namespace Quadanix.Interface.Repository.AgencyManageRoleRepository
+{
+    public interface IAgencyManageRoleRepository
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Quadanix.Library.ViewModels.Common;
+using Quadanix.Library.ViewModels.Common.CommonSettingsModel;
+
+namespace Quadanix.Interface.Repository.AgencyRepository
+{
+    public interface IAgencyViewMeetingsRepository
+    {
+        Task<ResponseViewModel> ExportMeetingDataAsync(GridRequestFilterWithDatesModel request, Guid agencyId);
+        Task<ResponseViewModel> GetAllMeetingsListAsync(GridRequestFilterWithDatesModel request, Guid agencyId);
+        Task<ResponseViewModel> GetMeetingByIdAsync(Guid meetingId, Guid agencyId);
+    }
+}

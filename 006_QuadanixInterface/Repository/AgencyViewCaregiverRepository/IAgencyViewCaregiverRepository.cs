@@ -1,0 +1,22 @@
+using Quadanix.Library.ViewModels.AgencyViewCaregiver;
+using Quadanix.Library.ViewModels.Common;
+using Quadanix.Library.ViewModels.Common.CommonSettingsModel;
+
+namespace Quadanix.Interface.Repository.AgencyViewCaregiverRepository
+{
+    public interface IAgencyViewCaregiverRepository
+    {
+        Task<ResponseViewModel> AssociateCaregiverWithAgencyAsync(Guid caregiverId, Guid CreatedBy, Guid AgencyId);
+        Task<ResponseViewModel> DeleteCaregiverAgencyAsync(Guid id, Guid DeletedBy, Guid AgencyId);
+        Task<ResponseViewModel> ExportCaregiverDataAsync(GridRequestFilterWithIdModel request);
+        Task<ResponseViewModel> GetAllCaregiversAsync(GridRequestFilterModel request, Guid AgencyId);
+        Task<ResponseViewModel> GetCaregiverAvailabilityAsync(Guid caregiverId, Guid agencyId);
+        Task<ResponseViewModel> GetCaregiverByIdAsync(Guid caregiverId, Guid AgencyId);
+        Task<ResponseViewModel> GetCaregiverByUniqueIdAsync(string uniqueId);
+        Task<ResponseViewModel> GetPairedClientList(Guid caregiverId, Guid CreatedBy, Guid AgencyId);
+        Task<ResponseViewModel> SearchCaregiversByEmailAsync(string email);
+        Task<ResponseViewModel> SendCaregiverInvitationAsync(string caregiverEmail, Guid CreatedBy, Guid AgencyId);
+        Task<ResponseViewModel> UpdateCaregiverAgencyStatusAsync(UpdateCaregiverAgencyStatusModel model, Guid UpdatedBy, Guid AgencyId);
+        Task<ResponseViewModel> UpdateCaregiverApprovalStatusAsync(UpdateCaregiverApprovalStatusModel model, Guid UpdatedBy, Guid AgencyId);
+    }
+}

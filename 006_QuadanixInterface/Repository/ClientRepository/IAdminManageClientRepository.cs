@@ -1,0 +1,7 @@
+
+namespace Quadanix.Interface.Repository.ClientRepository
+{
+    public interface IAdminManageClientRepository
+    {
+    }
+}

@@ -1,0 +1,8 @@
+
+namespace Quadanix.Interface.Repository.ClientRepository
+{
+    public interface IClientSubscriptionJobRepository
+    {
+        Task AutoCheckSubscriptionPlanAsync();
+    }
+}

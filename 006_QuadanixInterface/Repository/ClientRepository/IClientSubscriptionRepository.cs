@@ -1,0 +1,13 @@
+using Quadanix.Library.ViewModels.ClientSubscriptionPlan;
+using Quadanix.Library.ViewModels.Common;
+
+namespace Quadanix.Interface.Repository.ClientRepository
+{
+    public interface IClientSubscriptionRepository
+    {
+        Task<ResponseViewModel> AndroidSubscriptionPlan(SubscriptionRequest request, Guid userId);
+        Task<ResponseViewModel> GetAppleSubscriptionAsync(SubscriptionRequest request, Guid userId);
+        Task<ResponseViewModel> GetClientSubscriptionDetail(SubscriptionRequest request, Guid userId);
+        Task<ResponseViewModel> GetUserSubscriptionPlanStatusAsync(Guid userId);
+    }
+}

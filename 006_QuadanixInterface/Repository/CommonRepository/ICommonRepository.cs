@@ -1,0 +1,16 @@
+using Quadanix.DataLayer.QuadanixContext;
+using Quadanix.Library.ViewModels.Common;
+
+namespace Quadanix.Interface.Repository.CommonRepository
+{
+    public interface ICommonRepository
+    {
+        Task<bool> CheckAndExpireMeetingAsync(Guid meetingId, Guid? updatedBy = null);
+        Task<string> GenerateUniqueCodeAsync(string firstName, string lastName, QuadanixContext _context, int userType);
+        Task<CaregiverBasicViewModel?> GetCaregiverAsync(Guid? caregiverId = null, string? email = null);
+        Task<ClientBasicViewModel?> GetClientAsync(Guid? clientId = null, string? email = null);
+        Task<bool> SendCaregiverAppInvitationEmail(UserEmailActionModel userObj);
+        Task<bool> SendUserSetPasswordLinkEmail(UserEmailActionModel userObj);
+        Task<ResponseViewModel> UpdateZipCodeCoordinatesFromMapboxAsync();
+    }
+}

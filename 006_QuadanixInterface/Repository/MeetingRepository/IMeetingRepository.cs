@@ -1,0 +1,10 @@
+
+namespace Quadanix.Interface.Repository.MeetingRepository
+{
+    public interface IMeetingRepository
+    {
+        Task AutoCheckoutMeetingsAsync(DateTime startUtc, DateTime endUtc, int offset, bool isDaylight);
+        Task CancelExpiredMeetingsAsync(DateTime startUtc, DateTime endUtc);
+        Task CheckOutNotifyMeetingsAsync(DateTime currentUtc);
+    }
+}

@@ -1,0 +1,7 @@
+
+namespace Quadanix.Interface.Repository.SearchRepository
+{
+    public interface IClientSearchRepository
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Quadanix.Library.ViewModels.Common;
+
+namespace Quadanix.Interface.Services.AdminDashboardService
+{
+    public interface IAdminDashboardService
+    {
+        Task<ResponseViewModel> GetAdminDashboardAsync(Guid userId);
+    }
+}

@@ -1,0 +1,7 @@
+
+namespace Quadanix.Interface.Services.AdminManageCaregiverService
+{
+    public interface IAdminManageCaregiverService
+    {
+    }
+}

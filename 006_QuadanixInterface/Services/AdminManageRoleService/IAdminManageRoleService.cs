@@ -1,0 +1,7 @@
+
+namespace Quadanix.Interface.Services.AdminManageRoleService
+{
+    public interface IAdminManageRoleService
+    {
+    }
+}

@@ -1,0 +1,7 @@
+
+namespace Quadanix.Interface.Services.AgencyServices
+{
+    public interface IAgencyDashboardService
+    {
+    }
+}
