@@ -84,7 +84,7 @@ namespace Quadanix.API.Controllers
                 {
                     // Only the password-reset code type is served here; any other type gets 400
                     // with the invalid-type message and the service is not called.
-                    if (resendVerificationCodeModel.VerificationCodeType == (int)VerificationCodeType.PasswordResetCode)
+                    if (resendVerificationCodeModel.VerificationCodeType == (int)VerificationCodeType.ResetPassword)
                     {
                         response = await _adminUserService.AdminSendPasswordResetCode(resendVerificationCodeModel);
                     }

@@ -104,7 +104,7 @@ namespace Quadanix.API.Controllers
                 {
                     ClientId = requestModel.ClientId,
                     ClientAssociatedId = requestModel.ClientAssociatedId,
-                    Status = (int)CommonEnum.ClientAssociatedstatusType.Deleted,
+                    Status = (int)Status.Delete,
                     Reason = string.Empty
                 };
                 ResponseViewModel finalresponse;

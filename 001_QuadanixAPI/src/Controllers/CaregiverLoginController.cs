@@ -141,11 +141,11 @@ namespace Quadanix.API.Controllers
                     // VerificationCodeType arrives as an int and is matched against the enum
                     // values. Only FORGET_PASSWORD and ACCOUNT_ACTIVATION lead to a code being
                     // sent.
-                    if (resendVerificationCodeModel.VerificationCodeType == (int)UserVerificationCodeType.FORGET_PASSWORD)
+                    if (resendVerificationCodeModel.VerificationCodeType == (int)VerificationCodeType.ResetPassword)
                     {
                         response = await _caregiverService.SendPasswordResetCode(resendVerificationCodeModel);
                     }
-                    else if (resendVerificationCodeModel.VerificationCodeType == (int)UserVerificationCodeType.ACCOUNT_ACTIVATION)
+                    else if (resendVerificationCodeModel.VerificationCodeType == (int)VerificationCodeType.Activation)
                     {
                         response = await _caregiverService.SendActivationCode(resendVerificationCodeModel);
                     }

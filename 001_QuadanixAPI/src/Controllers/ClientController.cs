@@ -810,7 +810,7 @@ namespace Quadanix.API.Controllers
                 // This is the same service call as the completed list, with the Upcoming status
                 // byte. Keep the two actions' requests of the same model type so that both filter
                 // the same way.
-                ResponseViewModel response = await _clientService.GetUsersMeetingsListAsync(request, UserClaims.UserId, Convert.ToByte(Enums.MeetingStatus.Upcoming));
+                ResponseViewModel response = await _clientService.GetUsersMeetingsListAsync(request, UserClaims.UserId, Convert.ToByte(Enums.MeetingStatus.Accepted));
 
                 return StatusCode(response.Code, response);
             }

@@ -9,7 +9,7 @@ namespace Quadanix.Library.ViewModels.Common
         public string? CaregiverName { get; set; }
         public string Email { get; set; }
         public string FirstName { get; set; }
-        public Guid? Id { get; set; }
+        public Guid Id { get; set; }
         public bool Isemailverified { get; set; }
         public string LastName { get; set; }
         public string? MiddleName { get; set; }

@@ -18,5 +18,11 @@ namespace Quadanix.Library.ViewModels.Meetings
         public DateTime? StartTime { get; set; }
         [Required]
         public DateTime? EndTime { get; set; }
+        public string? Note { get; set; }
+        public DateTime? SchedulingDateTime { get; set; }
+        public byte ApprovedStatus { get; set; }
+        public DateTime? Date { get; set; }
+        public string? TimeSlot { get; set; }
+        public string? ReschedulingReason { get; set; }
     }
 }

@@ -55,7 +55,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
             {
                 // GridBinder turns the Kendo filter and sort state into SQL-ready text for the
                 // Caregiver module. The procedure receives that text as plain parameters.
-                var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.Caregiver);
+                var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.AdminCaregiver);
                 var filtersForSql = gridBinder.GetFilterDescriptor();
 
                 string sortOrder = string.Empty;
@@ -194,7 +194,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
                         {
                             await _notificationRepository.AddNotification(new NotificationRequest
                             {
-                                NotificationType = (byte)NotificationTypeEnum.Caregiver,
+                                NotificationType = (byte)NotificationType.Caregiver,
                                 Title = NotificationMessageResources.CaregiverReActivated,
                                 Message = string.Format(NotificationMessageResources.CaregiverReactivatedMsg, CareGiverName),
                                 CreatedBy = UpdatedBy,
@@ -215,7 +215,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
                         {
                             await _notificationRepository.AddNotification(new NotificationRequest
                             {
-                                NotificationType = (byte)NotificationTypeEnum.Caregiver,
+                                NotificationType = (byte)NotificationType.Caregiver,
                                 Title = NotificationMessageResources.AssociatedCaregiverInactivated,
                                 Message = string.Format(NotificationMessageResources.CaregiverIsInActivatedMsg, CareGiverName),
                                 CreatedBy = UpdatedBy,
@@ -238,7 +238,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
                                 Guid ClientId = x.Field<Guid>("ClientId");
                                 await _notificationRepository.AddNotification(new NotificationRequest
                                 {
-                                    NotificationType = (byte)NotificationTypeEnum.Meetings,
+                                    NotificationType = (byte)NotificationType.Meetings,
                                     Title = NotificationMessageResources.MeetingCancel,
                                     Message = NotificationMessageResources.MultipleMeetingCancel,
                                     CreatedBy = UpdatedBy,
@@ -264,7 +264,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
 
                                 // The push message is sent under the Client profile type, so it
                                 // goes to the client's devices.
-                                await _notificationRepository.SendNotification(ClientId, notification, (int)NotificationTypeEnum.Meetings, (int)ProfileTypeEnum.Client);
+                                await _notificationRepository.SendNotification(ClientId, notification, (int)NotificationType.Meetings, (int)UserType.Client);
 
                             });// send notification to client 
 
@@ -273,7 +273,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
                             //send notification to caregivers
                             await _notificationRepository.AddNotification(new NotificationRequest
                             {
-                                NotificationType = (byte)NotificationTypeEnum.Meetings,
+                                NotificationType = (byte)NotificationType.Meetings,
                                 Title = NotificationMessageResources.MeetingCancel,
                                 Message = NotificationMessageResources.MeetingCancelled,
                                 CreatedBy = UpdatedBy,
@@ -300,7 +300,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
                             // The caregiver receives a single cancellation notice however many
                             // clients were affected. It is sent only when at least one client row
                             // exists.
-                            await _notificationRepository.SendNotification(model.Id, notification, (int)NotificationTypeEnum.Meetings, (int)ProfileTypeEnum.Caregiver);
+                            await _notificationRepository.SendNotification(model.Id, notification, (int)NotificationType.Meetings, (int)UserType.Caregiver);
 
                         }
 
@@ -394,8 +394,8 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
                             // caregiver's availability through an agency, and Caregiver rows are
                             // their independent availability. Rows with any other ProfileType are
                             // dropped.
-                            caregiver.AssociatedAvailabilityList = availabilities.Where(r => r.ProfileType == (int)ProfileTypeEnum.Agency).ToList();
-                            caregiver.IndependentAvailabilityList = availabilities.Where(r => r.ProfileType == (int)ProfileTypeEnum.Caregiver).ToList();
+                            caregiver.AssociatedAvailabilityList = availabilities.Where(r => r.ProfileType == (int)UserType.Agency).ToList();
+                            caregiver.IndependentAvailabilityList = availabilities.Where(r => r.ProfileType == (int)UserType.Caregiver).ToList();
                         }
                     }
                     response.Status = true;
@@ -432,7 +432,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
             ResponseViewModel response = new ResponseViewModel();
             try
             {
-                var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.Caregiver);
+                var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.AdminCaregiver);
                 var filtersForSql = gridBinder.GetFilterDescriptor();
 
                 string sortOrder = string.Empty;

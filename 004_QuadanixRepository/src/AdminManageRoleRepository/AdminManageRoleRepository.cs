@@ -3,7 +3,6 @@ using Quadanix.Interface.Repository.AdminManageRoleRepository;
 using Quadanix.Interface.Repository.TokenRepository;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.Resources;
-using Quadanix.Library.ViewModels.AdminManageRole.AdminRoleMenuViewModel;
 using Quadanix.Library.ViewModels.Common;
 using Kendo.Mvc.Extensions;
 using Microsoft.Data.SqlClient;
@@ -59,7 +58,7 @@ namespace Quadanix.Repository.AdminManageRoleRepository
             {
                 // GridBinder turns the Kendo request into the filter JSON and sort info that the
                 // stored procedure expects for this module.
-                var gridUtil = new GridBinder(request.KendoDataSourceRequest, ModuleType.AdminRoleManagement);
+                var gridUtil = new GridBinder(request.KendoDataSourceRequest, ModuleType.AdminRole);
                 var filterJson = gridUtil.GetFilterDescriptor();
 
                 // An empty string, not null, is sent when the grid has no sort, so the DBNull

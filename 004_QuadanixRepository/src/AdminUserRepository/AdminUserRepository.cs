@@ -81,14 +81,14 @@ namespace Quadanix.Repository.AdminUserRepository
                             response.Message = string.Format(CommonResources.UserAccountSetupNotCompleted, "admin");
                             return response;
                         }
-                        if (userData.Status == (byte)Enums.CommonStatus.Deleted)
+                        if (userData.Status == (byte)Enums.Status.Delete)
                         {
                             response.Status = false;
                             response.Message = string.Format(CommonResources.NotFound, "Account");
                             response.Code = 404;
                             return response;
                         }
-                        if (userData.Status == (byte)Enums.UserActiveStatus.Blocked)
+                        if (userData.Status == (byte)Enums.Status.Delete)
                         {
                             response.Status = false;
                             response.Message = CommonResources.AccessDenied;
@@ -100,7 +100,7 @@ namespace Quadanix.Repository.AdminUserRepository
                                     Inactive : Deny login
                         ----------------------------------------------------------------------- */
 
-                        if (userData.Status == (byte)Enums.UserActiveStatus.Inactive)
+                        if (userData.Status == (byte)Enums.Status.Inactive)
                         {
                             var userViewModel = new AdminUserViewModel
                             {
@@ -382,7 +382,7 @@ namespace Quadanix.Repository.AdminUserRepository
             try
             {
                 GridBinder _gridBinder;
-                _gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.AdminUsers);
+                _gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.AdminUser);
                 string filters = _gridBinder.GetFilterDescriptor();
 
                 var sortOrder = String.Empty;
@@ -661,7 +661,7 @@ namespace Quadanix.Repository.AdminUserRepository
             {
                 var parameters = new[]
                 {
-                   new SqlParameter("@Status", Enums.Status.Deleted),
+                   new SqlParameter("@Status", Enums.Status.Delete),
                    new SqlParameter("@Id", Id),
                    new SqlParameter("@UpdatedBy", UpdatedBy),
                };
@@ -779,7 +779,7 @@ namespace Quadanix.Repository.AdminUserRepository
                     }
                     else
                     {
-                        adminUser.Status = (byte)Enums.CommonStatus.Active;
+                        adminUser.Status = (byte)Enums.Status.Active;
                         adminUser.Password = encryptedPassword;
                         adminUser.InvitationStatus = (byte)Enums.InvitationStatus.Accepted;
                         response.Code = StatusCodes.Status200OK;
@@ -853,7 +853,7 @@ namespace Quadanix.Repository.AdminUserRepository
             var response = new ResponseViewModel();
             try
             {
-                var user = await _context!.AdminUsers.FirstOrDefaultAsync(u => u.Id == userId && u.Status == (byte)Enums.CommonStatus.Active);
+                var user = await _context!.AdminUsers.FirstOrDefaultAsync(u => u.Id == userId && u.Status == (byte)Enums.Status.Active);
                 if (user is null)
                 {
                     response.Status = false;

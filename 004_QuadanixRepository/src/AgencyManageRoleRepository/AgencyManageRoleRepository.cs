@@ -53,7 +53,7 @@ namespace Quadanix.Repository.AgencyManageRoleRepository
             ResponseViewModel response = new ResponseViewModel();
             try
             {
-                GridBinder gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.Role);
+                GridBinder gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.AgencyRole);
                 string filters = gridBinder.GetFilterDescriptor();
                 // The sort is passed as "Member Direction" text, for example "RoleName Ascending".
                 // It stays empty when the grid has no sort member.

@@ -3,7 +3,6 @@ using Quadanix.Library.Helpers;
 using Quadanix.Library.Resources;
 using Quadanix.Library.ViewModels.AgencyDashboard;
 using Quadanix.Library.ViewModels.Common;
-using Quadanix.Library.ViewModels.Earnings;
 using Quadanix.Interface.Repository.CommonRepository;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;

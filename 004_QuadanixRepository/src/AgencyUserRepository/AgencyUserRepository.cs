@@ -7,7 +7,6 @@ using Quadanix.Library.ViewModels.AdminUser;
 using Quadanix.Library.ViewModels.AgencyUser;
 using Quadanix.Library.ViewModels.Common;
 using Quadanix.Library.ViewModels.Common.CommonSettingsModel;
-using Quadanix.Library.ViewModels.Common.KendoDataSource;
 using Quadanix.DataLayer.QuadanixContext;
 using Kendo.Mvc.Extensions;
 using Microsoft.AspNetCore.Hosting;
@@ -180,7 +179,7 @@ namespace Quadanix.Repository.AgencyUserRepository
             var response = new ResponseViewModel();
             try
             {
-                var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.User);
+                var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.AgencyUser);
 
                 var filterQuery = gridBinder.GetFilterDescriptor();
                 var sortOrder = string.Empty;
@@ -195,7 +194,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                      new SqlParameter("@CustomSearch", request.CustomSearch ?? (object)DBNull.Value),
                      new SqlParameter("@Filters", filterQuery ?? (object)DBNull.Value),
                      new SqlParameter("@SortOrder", sortOrder ?? (object)DBNull.Value),
-                      new SqlParameter("@AgencyId", request.Id ?? (object)DBNull.Value)
+                      new SqlParameter("@AgencyId", request.Id)
                 };
 
                 var perksData = new AgencyUserDataModel();
@@ -764,11 +763,11 @@ namespace Quadanix.Repository.AgencyUserRepository
                           var agency = await _context.Agencies.Where(x => x.Id == user.AgencyId).FirstOrDefaultAsync();
                           if (agency is not null)
                           {
-                              agency.Status = (byte)Enums.AgencyStatus.Active;
+                              agency.Status = (byte)Enums.Status.Active;
                               agency.UpdatedOn = DateTime.UtcNow;
                           }
 
-                          user.Status = (byte)Enums.AdminUserStatus.Active;
+                          user.Status = (byte)Enums.Status.Active;
                           user.Password = encryptedPassword;
                           user.InvitationStatus = (byte)Enums.InvitationStatus.Accepted;
 
@@ -843,7 +842,7 @@ namespace Quadanix.Repository.AgencyUserRepository
             try
             {
                 var user = await _context.AgencyUsers
-       .FirstOrDefaultAsync(u => u.Id == userId && u.Status == (byte)Enums.AdminUserStatus.Active);
+       .FirstOrDefaultAsync(u => u.Id == userId && u.Status == (byte)Enums.Status.Active);
 
                 if (user == null)
                 {

@@ -1,3 +1,4 @@
+using Kendo.Mvc.Extensions;
 using Quadanix.Interface.Repository.AgencyViewCaregiverRepository;
 using Quadanix.DataLayer.QuadanixContext;
 using Quadanix.Library.Helpers;
@@ -14,12 +15,9 @@ using System.Net.Http.Headers;
 using Quadanix.Interface.Repository.CommonRepository;
 using Quadanix.Interface.Repository.NotificationRepository;
 using Quadanix.Library.ViewModels.Common.CommonSettingsModel;
-using Quadanix.Library.ViewModels.Admin.ClientModels;
 using Quadanix.Library.ViewModels.Notification;
 using Quadanix.Library.Enumeration;
-using Quadanix.Library.CommonMethod;
 using Quadanix.Library.ViewModels.Common;
-using Quadanix.Library.Enumeration.GridModuleTypeEnums;
 using String = System.String;
 
 namespace Quadanix.Repository.AgencyViewCaregiverRepository
@@ -50,7 +48,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
             var response = new ResponseViewModel();
             try
             {
-                var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.Caregiver);
+                var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.AgencyViewCaregiver);
                 var filterDescriptor = gridBinder.GetFilterDescriptor();
                 var sortOrder = string.Empty;
                 if (gridBinder.SortInfo.Member.HasValue())
@@ -115,7 +113,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                     int resultCode = Convert.ToInt32(dataSet.Tables[0].Rows[0]["ResultCode"]);
                     if (resultCode == 0)
                     {
-                        bool isApproved = model.ApprovalStatus == (int)Enums.CaregiverApprovalStatus.Approved;
+                        bool isApproved = model.ApprovalStatus == (int)Enums.ApprovalStatus.Approve;
                         string agencyname = dataSet.Tables[0].Columns.Contains("AgencyName") ? Convert.ToString(dataSet.Tables[0].Rows[0]["AgencyName"]) : string.Empty;
                         Guid CaregiverId = dataSet.Tables[0].Rows[0]["CaregiverId"] != System.DBNull.Value ? (Guid)dataSet.Tables[0].Rows[0]["CaregiverId"] : Guid.Empty;
                         if (CaregiverId != Guid.Empty && !string.IsNullOrEmpty(agencyname))
@@ -131,7 +129,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                                 IsCreatedByMe = "false"
                             });
 
-                            bool hasAccess = _context.CaregiversAssociatedAgencies.Any(x => x.CaregiversId == CaregiverId && x.ApprovalStatus == (int)Enums.CaregiverApprovalStatus.Approved);
+                            bool hasAccess = _context.CaregiversAssociatedAgencies.Any(x => x.CaregiversId == CaregiverId && x.ApprovalStatus == (int)Enums.ApprovalStatus.Approve);
                             var notificationData = new FcmNotification()
                             {
                                 Data = new NotificationParameters
@@ -456,7 +454,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                     if(dataSet.Tables[3].Rows.Count > 0)
                     {
                         List<Quadanix.Library.ViewModels.Caregiver.UserAvailabilityListModel> Availability = GlobalCode.ConvertToList<Quadanix.Library.ViewModels.Caregiver.UserAvailabilityListModel>(dataSet.Tables[3]);
-                        caregiverModel.AssociatedAvailabilityList = Availability.Where(r => r.ProfileType == (byte)Enums.AvailabilityProfileType.Associated).ToList();
+                        caregiverModel.AssociatedAvailabilityList = Availability.Where(r => r.ProfileType == (byte)Enums.ProfileType.Associated).ToList();
                     }
 
                     response.Data = caregiverModel;
@@ -808,7 +806,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
             var response = new ResponseViewModel();
             try
             {
-                var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.Caregiver);
+                var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.AgencyViewCaregiver);
                 var filterDescriptor = gridBinder.GetFilterDescriptor();
                 var sortOrder = string.Empty;
                 if (gridBinder.SortInfo.Member.HasValue())

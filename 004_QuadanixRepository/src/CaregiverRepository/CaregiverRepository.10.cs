@@ -1,8 +1,6 @@
 using Quadanix.Interface.Repository.CaregiverRepository;
 using Quadanix.Library.Resources;
-using Quadanix.Library.ViewModels.Chat;
 using Quadanix.Library.ViewModels.Common;
-using Quadanix.Library.ViewModels.Assignment;
 using Quadanix.DataLayer.QuadanixContext;
 using Microsoft.EntityFrameworkCore;
 using Quadanix.Library.ViewModels.Notification;

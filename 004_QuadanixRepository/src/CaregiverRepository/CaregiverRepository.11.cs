@@ -15,8 +15,6 @@ using System.Security.Cryptography;
 using Quadanix.Library.Helpers;
 using Microsoft.Extensions.Configuration;
 using ClosedXML.Excel;
-using static Quadanix.Library.ViewModels.Caregiver.CaregiverRegistrationViewModel;
-using static Quadanix.Library.ViewModels.ClientAccount.ClientAccountViewModels;
 using Microsoft.Data.SqlClient;
 
 namespace Quadanix.Repository.CaregiverRepository
@@ -24,7 +22,7 @@ namespace Quadanix.Repository.CaregiverRepository
     public partial class CaregiverRepository : ICaregiverRepository
     {
 
-        public async Task<ResponseViewModel> CaregiverLogin(CaregiverRequest request)
+        public async Task<ResponseViewModel> Login(CaregiverRequest request)
         {
             var response = new ResponseViewModel();
             try
@@ -175,7 +173,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
                 userDetails.IsRequestedForCheckr = _context.CaregiverCheckrBackgroundStatuses
                                   .Any(x => x.CaregiverId == userId &&
-                                            (int?)x.Status == (int)BackGroundToClientAssociationStatus.Pending);
+                                            (int?)x.Status == (int)CheckrStatus.AwaitingForPayment);
 
                 if (string.IsNullOrWhiteSpace(Address) || string.IsNullOrWhiteSpace(City) || StateId == null || StateId <= 0 || CountryId == null || CountryId <= 0 || string.IsNullOrWhiteSpace(PostalCode))
                 {
@@ -232,7 +230,7 @@ namespace Quadanix.Repository.CaregiverRepository
                             _context.UserDeviceTokens.Add(new UserDeviceToken()
                             {
                                 Userid = userId,
-                                Usertype = (byte)Enums.UsertTypeEnum.Caregiver,
+                                Usertype = (byte)Enums.UserType.Caregiver,
                                 DeviceId = request.UserDeviceToken.DeviceId,
                                 Devicetype = request.UserDeviceToken.DeviceType,
                                 FcmToken = request.UserDeviceToken.FcmToken,

@@ -1,19 +1,8 @@
-using Quadanix.DataLayer.Context;
-using Quadanix.DataLayer.Entities;
-using Quadanix.Interface.Helper;
 using Quadanix.Interface.Repository.CaregiverRepository;
-using Quadanix.Interface.Repository.GlobalCode;
 using Quadanix.Library.Enumeration;
-using Quadanix.Library.Enumeration.Enums;
 using Quadanix.Library.Helpers;
-using Quadanix.Library.Helpers.GlobalCode;
 using Quadanix.Library.Resources;
-using Quadanix.Library.ViewModels.Ccaregiver;
 using Quadanix.Library.ViewModels.Common;
-using Quadanix.Library.ViewModels.GlobalCode;
-using Quadanix.Library.ViewModels.WebModels.CaregiverWeb;
-using Quadanix.Library.ViewModels.WebModels.ClientWeb;
-using Quadanix.Repository.GlobalCodeRepository;
 using Kendo.Mvc.UI;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Data.SqlClient;
@@ -25,7 +14,6 @@ using System.Reflection.Emit;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Google.Apis.Util;
-using Quadanix.Library.ViewModels.WebModels.AdminWeb;
 
 namespace Quadanix.Repository.CaregiverRepository
 {
@@ -35,7 +23,7 @@ namespace Quadanix.Repository.CaregiverRepository
         /// Reads one client's profile through a stored procedure. A missing client gives Status
         /// false with code 404; no exception is thrown for it. On success Code is not set here.
         /// </summary>
-        public async Task<ResponseViewModel> ClientProfileAsync(Guid clientId)
+        public async Task<ResponseViewModel> ViewClientProfile(Guid clientId, Guid userId)
         {
             var resultModel = new ResponseViewModel();
 

@@ -365,7 +365,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     DocPath = request.FileName,
                     CreatedOn = DateTime.UtcNow,
                     CreatedBy = userId,
-                    Status = (byte)StatusEnum.Active
+                    Status = (byte)Status.Active
                 };
 
                 _context.CaregiversDocuments.Add(entity);
@@ -409,7 +409,7 @@ namespace Quadanix.Repository.CaregiverRepository
             {
                 // find the document
                 var document = await _context.CaregiversDocuments
-                    .FirstOrDefaultAsync(x => x.Id == request.RequestId && x.CaregiverId == userId && x.Status != (byte)StatusEnum.Deleted);
+                    .FirstOrDefaultAsync(x => x.Id == request.RequestId && x.CaregiverId == userId && x.Status != (byte)Status.Delete);
 
                 if (document == null)
                 {
@@ -420,7 +420,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 }
 
                 // soft delete
-                document.Status = (byte)StatusEnum.Deleted;
+                document.Status = (byte)Status.Delete;
                 document.UpdatedBy = userId;
                 document.UpdatedOn = DateTime.UtcNow;
 

@@ -7,7 +7,6 @@ using Quadanix.Library.Helpers;
 using Quadanix.Library.Resources;
 using Quadanix.Library.ViewModels.Caregiver;
 using Quadanix.Library.ViewModels.Common;
-using Quadanix.Library.ViewModels.Common.CommonRequestResponseModel;
 using Quadanix.Library.ViewModels.Common.CommonSettingsModel;
 using Quadanix.Library.ViewModels.Notification;
 using Microsoft.AspNetCore.Http;
@@ -313,7 +312,7 @@ namespace Quadanix.Repository.CaregiverRepository
                             };
 
                             // The push is sent with the Android platform type only.
-                            await _notificationRepository.SendNotification(request.ClientId, fcmNotification, (byte)RoleTypes.Client, (byte)DevicePlateFormType.Android);
+                            await _notificationRepository.SendNotification(request.ClientId, fcmNotification, (byte)UserType.Client, (byte)DeviceType.Android);
 
 
                             if (!request.IsIndependent)
@@ -327,7 +326,7 @@ namespace Quadanix.Repository.CaregiverRepository
                                 // returned. If the caregiver has no such row, FirstOrDefault
                                 // yields Guid.Empty and no agency notification is sent.
                                 if (_context.CaregiversAssociatedAgencies
-                                        .Where(x => x.CaregiversId == userId && x.ApprovalStatus == (byte)ApprovalStatus.Approve && x.Status == (byte)StatusType.Active)
+                                        .Where(x => x.CaregiversId == userId && x.ApprovalStatus == (byte)ApprovalStatus.Approve && x.Status == (byte)Status.Active)
                                         .Select(x => x.AgencyId)
                                         .FirstOrDefault() == agencyId)
                                 {

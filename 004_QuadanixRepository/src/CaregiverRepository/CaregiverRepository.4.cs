@@ -4,9 +4,7 @@ using Quadanix.Library.Enumeration;
 using static Quadanix.Library.Enumeration.Enums;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.Resources;
-using Quadanix.Library.ViewModels.Auth;
 using Quadanix.Library.ViewModels.Caregiver;
-using Quadanix.Library.ViewModels.CaregiverClient;
 using Quadanix.Library.ViewModels.Common;
 using Quadanix.Library.ViewModels.Meetings;
 using Quadanix.Library.ViewModels.Notification;
@@ -87,7 +85,7 @@ namespace Quadanix.Repository.CaregiverRepository
                             // error text, even though the procedure has already run.
                             await _notificationRepository.AddNotification(new NotificationRequest()
                             {
-                                NotificationType = (byte)NotificationTypes.Agency_assigned,
+                                NotificationType = (byte)NotificationType.AgencyAssigned,
                                 Title = toggleOn ? NotificationMessageResources.PairedText : NotificationMessageResources.UnPairedText,
                                 Message = toggleOn
                                 ? string.Format(NotificationMessageResources.Paired, caregiverName)
@@ -104,7 +102,7 @@ namespace Quadanix.Repository.CaregiverRepository
                                 // only the message changes with toggleOn.
                                 await _notificationRepository.AddNotification(new NotificationRequest()
                                 {
-                                    NotificationType = (byte)NotificationTypes.Meeting_reminders,
+                                    NotificationType = (byte)NotificationType.Meetings,
                                     Title = NotificationMessageResources.PairedText,
                                     Message = toggleOn
                                         ? string.Format(NotificationMessageResources.AgencyPaired, clientName, caregiverName)
@@ -197,18 +195,18 @@ namespace Quadanix.Repository.CaregiverRepository
                             .Select(x => x.IndependentScheduleType)
                             .FirstOrDefault() == (byte?)ScheduleType.Days
                         && meeting.Client.ClientAvailabilities
-                            .Any(x => x.ProfileType == (byte)CaregiverProfile.Profile_1)
+                            .Any(x => x.ProfileType == (byte)ProfileType.Independent)
                             ? string.Join(",", meeting.Client.ClientAvailabilities
-                                .Where(x => x.ProfileType == (byte)CaregiverProfile.Profile_1)
+                                .Where(x => x.ProfileType == (byte)ProfileType.Independent)
                                 .Select(ca => GlobalCode.GetEnumDescription<CaregiverAvailabilityDays>((int)ca.Day)))
                         : meeting.IsIndependent == false
                         && meeting.Client.ClientDetails
                             .Select(x => x.AssociatedScheduleType)
                             .FirstOrDefault() == (byte?)ScheduleType.Days
                         && meeting.Client.ClientAvailabilities
-                            .Any(x => x.ProfileType == (byte)CaregiverProfile.Profile_2)
+                            .Any(x => x.ProfileType == (byte)ProfileType.Associated)
                             ? string.Join(",", meeting.Client.ClientAvailabilities
-                                .Where(x => x.ProfileType == (byte)CaregiverProfile.Profile_2)
+                                .Where(x => x.ProfileType == (byte)ProfileType.Associated)
                                 .Select(ca => GlobalCode.GetEnumDescription<CaregiverAvailabilityDays>((int)ca.Day)))
                             : null,
                     AvailableHours = meeting.IsIndependent == true

@@ -20,13 +20,9 @@ using Quadanix.Interface.Repository.NotificationRepository;
 
 namespace Quadanix.Repository.CaregiverRepository
 {
-    public class CaregiverRepository(QuadanixContext context, ICommonRepository commonRepository,INotificationRepository notificationRepository) : ICaregiverRepository
+    public partial class CaregiverRepository : ICaregiverRepository
     {
         #region Variable Declarion
-        private readonly QuadanixContext _context = context;
-        private readonly string ConnectionString = context.Database.GetConnectionString()!;
-        private readonly ICommonRepository _commonRepository = commonRepository;
-        private readonly INotificationRepository _notificationRepository = notificationRepository;
         #endregion
 
         #region Retrieve List Of Requested meeting
@@ -121,7 +117,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     ScheduleDates = scheduleDates,
                 };
                 response.Status = true;
-                response.Code = (int)ResponseStatusCode.Ok;
+                response.Code = (int)ResponseStatusCode.OK;
                 response.Data= meetingsData;
                 response.Message = CommonResources.Requestmeetingsretrieved;
             }
@@ -192,7 +188,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
                     response.Data = meetingsData;
                     response.Status = true;
-                    response.Code = (int)ResponseStatusCode.Ok;
+                    response.Code = (int)ResponseStatusCode.OK;
                     response.Message = string.Format(CommonResources.retrievedsuccessfully, CommonResources.MeetingText);
                 }
                 else
@@ -236,7 +232,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 {
                     if (currentMeetingSchedule is not null && currentMeetingSchedule.CheckIn is null)
                     {
-                        currentMeetingSchedule.MeetingStatus = (byte)Library.Enumeration.MeetingStatus.Live;
+                        currentMeetingSchedule.MeetingStatus = (byte)MeetingStatus.Live;
                         currentMeetingSchedule.CheckIn = DateTime.UtcNow;
                         currentMeetingSchedule.Latitude = currentMeetingSchedule.Longitude = 0;
 
@@ -264,7 +260,7 @@ namespace Quadanix.Repository.CaregiverRepository
                         };
                         await _notificationRepository.SendNotification(await _context.Meetings.Where(m => m.Id == meetingId).Select(m => m.ClientId).FirstOrDefaultAsync(), fcmNotification, 1, 2);
 
-                        response.Code = (int)ResponseStatusCode.Ok;
+                        response.Code = (int)ResponseStatusCode.OK;
                         response.Message = CommonResources.CaregiverCheckInMessage;
                         response.Status = true;
                     }
@@ -279,14 +275,14 @@ namespace Quadanix.Repository.CaregiverRepository
                 {
                     if (currentMeetingSchedule is not null && currentMeetingSchedule.CheckOut is null)
                     {
-                        currentMeetingSchedule.MeetingStatus = (byte)Library.Enumeration.MeetingStatus.Completed;
+                        currentMeetingSchedule.MeetingStatus = (byte)MeetingStatus.Completed;
                         currentMeetingSchedule.CheckOut = DateTime.UtcNow;
                         currentMeetingSchedule.Latitude = currentMeetingSchedule.Longitude = 0;
 
                         _context.MeetingSchedulesData.Update(currentMeetingSchedule);
                         await _context.SaveChangesAsync();
 
-                        response.Code = (int)ResponseStatusCode.Ok;
+                        response.Code = (int)ResponseStatusCode.OK;
                         response.Message = CommonResources.CareGiverCheckOutMessage;
                         response.Status = true;
                     }
@@ -326,7 +322,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
             if (meetingDetail != null)
             {
-                if(meetingDetail.MeetingStatus == (byte)Library.Enumeration.MeetingStatus.Cancelled || meetingDetail.MeetingStatus == (byte)Library.Enumeration.MeetingStatus.CancelByAgency)
+                if(meetingDetail.MeetingStatus == (byte)MeetingStatus.Cancelled || meetingDetail.MeetingStatus == (byte)MeetingStatus.CancelByAgency)
                 {
                     response.Code = (int)ResponseStatusCode.BadRequest;
                     response.Message = CommonResources.MeetingAlreadyCancelled;
@@ -334,9 +330,9 @@ namespace Quadanix.Repository.CaregiverRepository
                     return response;
                 }
 
-                var ifCompletedMeeting = _context.MeetingSchedulesData.FirstOrDefault(item => item.MeetingId == meetingId && (item.MeetingStatus == (byte)Library.Enumeration.MeetingStatus.Completed || item.MeetingStatus == (byte)Library.Enumeration.MeetingStatus.Live));
+                var ifCompletedMeeting = _context.MeetingSchedulesData.FirstOrDefault(item => item.MeetingId == meetingId && (item.MeetingStatus == (byte)MeetingStatus.Completed || item.MeetingStatus == (byte)MeetingStatus.Live));
 
-                if(ifCompletedMeeting is not null && ifCompletedMeeting.MeetingStatus == (byte)Library.Enumeration.MeetingStatus.Completed)
+                if(ifCompletedMeeting is not null && ifCompletedMeeting.MeetingStatus == (byte)MeetingStatus.Completed)
                 {
                     response.Code = (int)ResponseStatusCode.BadRequest;
                     response.Message = CommonResources.MeetingAlreadyCompleted;
@@ -344,7 +340,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     return response;
                 }
 
-                if (ifCompletedMeeting is not null && ifCompletedMeeting.MeetingStatus == (byte)Library.Enumeration.MeetingStatus.Live)
+                if (ifCompletedMeeting is not null && ifCompletedMeeting.MeetingStatus == (byte)MeetingStatus.Live)
                 {
                     response.Code = (int)ResponseStatusCode.BadRequest;
                     response.Message = CommonResources.CareGiverStartedMeeting;
@@ -352,9 +348,9 @@ namespace Quadanix.Repository.CaregiverRepository
                     return response;
                 }
 
-                meetingDetail.MeetingStatus = (byte)Library.Enumeration.MeetingStatus.Cancelled;
+                meetingDetail.MeetingStatus = (byte)MeetingStatus.Cancelled;
                 meetingDetail.UpdatedBy = caregiverId;
-                meetingDetail.ModifiedOn = DateTime.UtcNow;
+                meetingDetail.UpdatedOn = DateTime.UtcNow;
                 _context.Update(meetingDetail);
 
                 var meetingSchedules = await _context.MeetingSchedulesData.Where(m => m.MeetingId == meetingId).ToListAsync();
@@ -396,7 +392,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     await _notificationRepository.SendNotification(meetingUsers.FirstOrDefault(), fcmNotification, 1, 2);
                 }
 
-                response.Code = (int)ResponseStatusCode.Ok;
+                response.Code = (int)ResponseStatusCode.OK;
                 response.Message = CommonResources.MeetingCancelledSuccessfully;
                 response.Status = true;
             }
@@ -493,7 +489,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
          
 
-            response.Code = (int)ResponseStatusCode.Ok;
+            response.Code = (int)ResponseStatusCode.OK;
             response.Message = CommonResources.Caregivernoteadded;
             response.Status = true;
 
@@ -542,7 +538,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     MeetingId = meeting.Id,
                     Note = request.Note,
                     SchedulingDateTime = request.SchedulingDateTime,
-                    ApprovedStatus=(byte)ApprovedStatus.Pending,
+                    ApprovedStatus=(byte)ApprovalStatus.Pending,
                     CreatedOn = DateTime.UtcNow,
                     CreatedBy = caregiverId,
                     DateStatus = 0,
@@ -577,10 +573,10 @@ namespace Quadanix.Repository.CaregiverRepository
             await _notificationRepository.AddNotification(notificationRequest);
             await _notificationRepository.SendNotification(meeting.ClientId, notification, 1, 2);
 
-            response.Code = (int)ResponseStatusCode.Ok;
+            response.Code = (int)ResponseStatusCode.OK;
             response.Message = CommonResources.RequestSendSuccessfully;
             response.Status = true;
-            response.Data = new { IsProfileOpenToWork = caregiverDetail.ProfileOpenToWorkStatus == (byte)OpenToWorkStatus.Active };
+            response.Data = new { IsProfileOpenToWork = caregiverDetail.ProfileOpenToWorkStatus == (byte)Status.Active };
             return response;
         }
         #endregion

@@ -18,7 +18,6 @@ using Quadanix.Library.Resources;
 using Microsoft.Data.SqlClient;
 using Quadanix.Repository.ClientRepository;
 using Quadanix.DataLayer.QuadanixContext;
-using Quadanix.Repository.AdminRepository;
 using System.Security.Cryptography;
 using Quadanix.Interface.Repository.CommonRepository;
 using Quadanix.Interface.Repository.NotificationRepository;
@@ -114,7 +113,7 @@ namespace Quadanix.Repository.CaregiverRepository
 			// so the client screen can open that meeting.
 			await _notificationRepository.AddNotification(new NotificationRequest
 			{
-				NotificationType = (byte)NotificationType.Notification,
+				NotificationType = (byte)NotificationType.Normal,
 				Title = NotificationMessageResources.MeetingReq,
 				Message = String.Format(NotificationMessageResources.MeetingRequest, caregiver.CaregiverFullName),
 				CreatedBy = caregiverId,
@@ -142,7 +141,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
 			// The push goes only to the client, using the client user type and the plain user
 			// role.
-			await _notificationRepository.SendNotification(meeting.ClientId, fcmNotification, (byte)UserType.Client, (byte)UserRoleType.User);
+			await _notificationRepository.SendNotification(meeting.ClientId, fcmNotification, (byte)UserType.Client, (byte)UserType.Client);
 
 			response.Code = 200;
             response.Message = CommonResources.Meetingaccepted;
@@ -205,7 +204,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
 			await _notificationRepository.AddNotification(new NotificationRequest
 			{
-				NotificationType = (byte)NotificationType.Notification,
+				NotificationType = (byte)NotificationType.Normal,
 				Title = NotificationMessageResources.MeetingDeclined,
 				Message = String.Format(NotificationMessageResources.MeetingDecline, caregiver.CaregiverFullName),
 				CreatedBy = caregiverId,
@@ -229,7 +228,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
 			fcmNotification.Notification = notyParam;
 
-			await _notificationRepository.SendNotification(meeting.ClientId, fcmNotification, (byte)UserType.Client, (byte)UserRoleType.User);
+			await _notificationRepository.SendNotification(meeting.ClientId, fcmNotification, (byte)UserType.Client, (byte)UserType.Client);
 
 
 

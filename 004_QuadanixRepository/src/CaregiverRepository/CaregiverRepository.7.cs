@@ -7,9 +7,6 @@ using Quadanix.Library.ViewModels.Common;
 using Quadanix.Library.ViewModels.Caregiver;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.ViewModels.Meetings;
-using Quadanix.Library.ViewModels.CaregiverSchedule;
-using Quadanix.Library.Helpers.GlobalCode;
-using Quadanix.Library.Helpers.EmailHelper;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
@@ -103,7 +100,7 @@ namespace Quadanix.Repository.CaregiverRepository
                             meeting.UpdatedOn = now;
                             // Setting the schedule job status to cancelled as well as the meeting
                             // status keeps the scheduled job for this meeting marked cancelled.
-                            meeting.ScheduleJobStatus = (byte)MeetingScheduleJobStatus.Cancelled;
+                            meeting.ScheduleJobStatus = (byte)ScheduleJobStatus.CaregiverIndependentProfileOff;
 
                             // Prepare meeting notes
                             string cancelReason = CommonResources.CaregiverIndependentProfileOffMsg;
@@ -153,7 +150,7 @@ namespace Quadanix.Repository.CaregiverRepository
                             // Push messages are sent inside the loop, before SaveChangesAsync. If
                             // a later send or the save throws, earlier recipients have already
                             // been told about a cancellation that was never stored.
-                            await _notificationRepository.SendNotification(meeting.ClientId, notificationClient, (byte)NotificationType.Normal, (byte)Role.Client);
+                            await _notificationRepository.SendNotification(meeting.ClientId, notificationClient, (byte)NotificationType.Normal, (byte)UserType.Client);
 
                             notifications.Add(new NotificationRequest
                             {
@@ -181,7 +178,7 @@ namespace Quadanix.Repository.CaregiverRepository
                                     Body = string.Format(NotificationMessageResources.MeetingCancelled, clientName.ClientFullName)
                                 }
                             };
-                            await _notificationRepository.SendNotification(meeting.CaregiverId, notificationCaregiver, (byte)NotificationType.Normal, (byte)Role.Caregiver);
+                            await _notificationRepository.SendNotification(meeting.CaregiverId, notificationCaregiver, (byte)NotificationType.Normal, (byte)UserType.Caregiver);
                         }
 
                         // Bulk save meeting notes

@@ -1,14 +1,10 @@
 using Quadanix.DataLayer.QuadanixContext;
 using Quadanix.Interface.Repository.CaregiverRepository;
-using Quadanix.Library.Helper;
 using Quadanix.Library.Resources;
 using Quadanix.Library.ViewModels;
-using Quadanix.Library.ViewModels.Calendar;
 using Quadanix.Library.ViewModels.Caregiver;
 using Quadanix.Library.ViewModels.Common;
-using Quadanix.Library.ViewModels.CommonNavigation;
 using Quadanix.Library.ViewModels.Notification;
-using Quadanix.Library.ViewModels.User;
 using Quadanix.Repository.CommonRepository;
 using Quadanix.Repository.NotificationRepository;
 using Microsoft.EntityFrameworkCore;
@@ -47,7 +43,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 return response;
             }
 
-            meeting.MeetingStatus = (byte)MeetingStatusEnum.MeetingStatus.Cancelled;
+            meeting.MeetingStatus = (byte)MeetingStatus.Cancelled;
             meeting.UpdatedOn = DateTime.UtcNow;
             meeting.UpdatedBy = caregiverId;
 
@@ -68,7 +64,7 @@ namespace Quadanix.Repository.CaregiverRepository
             var caregiver = await _commonRepository.GetCaregiverAsync(meeting.CaregiverId);
             await _notificationRepository.AddNotification(new NotificationRequest()
             {
-                NotificationType = (byte)NotificationTypeEnum.NotificationType.ScreenRelated,
+                NotificationType = (byte)NotificationType.ScreenRelated,
                 Title = NotificationMessageResources.MeetingCancel,
                 Message = string.Format(NotificationMessageResources.MeetingCancelled, caregiver.CaregiverFullName),
                 CreatedBy = caregiverId,
@@ -88,7 +84,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 Title = NotificationMessageResources.MeetingCancel,
                 Body = string.Format(NotificationMessageResources.MeetingCancelled, caregiver.CaregiverFullName)
             };
-            await _notificationRepository.SendNotification(meeting.ClientId, notification, (byte)NotificationTypeEnum.NotificationType.ScreenRelated, (byte)NotificationTypeEnum.SendType.Both);
+            await _notificationRepository.SendNotification(meeting.ClientId, notification, (byte)NotificationType.ScreenRelated, (byte)UserType.Client);
 
             var caregvierAgencyId = _context.CaregiversAssociatedAgencies.Where(x => x.CaregiversId == caregiverId && x.ApprovalStatus == 1 && x.Status == 1).Select(x => x.AgencyId).FirstOrDefault();
             var cid = _context.ClientAssociatedAgencies.Where(x => x.ClientId == meeting.ClientId && x.ApprovalStatus == 1 && x.Status == 1).Select(x => x.AgencyId).FirstOrDefault();

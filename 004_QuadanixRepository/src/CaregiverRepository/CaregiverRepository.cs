@@ -8,7 +8,6 @@ using Quadanix.Library.ViewModels.Common;
 using Quadanix.Interface.Repository.CommonRepository;
 using Quadanix.Interface.Repository.NotificationRepository;
 using Quadanix.Interface.Repository.TokenRepository;
-using Quadanix.Library.ViewModels.Login;
 using Quadanix.Library.ViewModels.Notification;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.EntityFrameworkCore;
@@ -108,7 +107,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 if (result == null || result.Rows.Count == 0)
                 {
                     response.Status = false;
-                    response.Code = System.Net.HttpStatusCode.InternalServerError;
+                    response.Code = (int)System.Net.HttpStatusCode.InternalServerError;
                     response.Message = Quadanix.Library.Resources.CommonResources.SomethingWentWrongErrorMsg;
                     return response;
                 }
@@ -136,7 +135,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     {
                         response.Status = false;
                         response.Message = CommonResources.SomethingWentWrongErrorMsg;
-                        response.Code = System.Net.HttpStatusCode.InternalServerError;
+                        response.Code = (int)System.Net.HttpStatusCode.InternalServerError;
                     }
                 }
                 else
@@ -144,7 +143,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     if (statusCode == 0)
                     {
                         response.Status = false;
-                        response.Code = System.Net.HttpStatusCode.Conflict;
+                        response.Code = (int)System.Net.HttpStatusCode.Conflict;
                         response.Message = string.Format(CommonResources.AlreadyExist, Quadanix.Library.Resources.CommonResources.EmailText);
                     }
                 }
@@ -152,7 +151,7 @@ namespace Quadanix.Repository.CaregiverRepository
             catch (Exception ex)
             {
                 response.Status = false;
-                response.Code = System.Net.HttpStatusCode.InternalServerError;
+                response.Code = (int)System.Net.HttpStatusCode.InternalServerError;
                 response.Message = Quadanix.Library.Resources.CommonResources.SomethingWentWrongErrorMsg;
             }
             return response;
@@ -189,7 +188,7 @@ namespace Quadanix.Repository.CaregiverRepository
                         "EXEC sp_InsertCaregiverVerificationCode @CaregiverId, @VerificationCode, @VerificationCodeType",
                      new SqlParameter("@CaregiverId", userObj.Id),
                      new SqlParameter("@VerificationCode", verificationCode),
-                     new SqlParameter("@VerificationCodeType", (byte)VerificationCodeType.ActiveAccount));
+                     new SqlParameter("@VerificationCodeType", (byte)VerificationCodeType.Activation));
                 }
             }
             catch (Exception ex)
@@ -218,7 +217,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 if (result == null || result.Rows.Count == 0)
                 {
                     response.Status = false;
-                    response.Code = System.Net.HttpStatusCode.InternalServerError;
+                    response.Code = (int)System.Net.HttpStatusCode.InternalServerError;
                     response.Message = Quadanix.Library.Resources.CommonResources.SomethingWentWrongErrorMsg;
                     return response;
                 }
@@ -249,17 +248,17 @@ namespace Quadanix.Repository.CaregiverRepository
                     {
                         case 0:
                             response.Status = false;
-                            response.Code = System.Net.HttpStatusCode.NotFound;
+                            response.Code = (int)System.Net.HttpStatusCode.NotFound;
                             response.Message = string.Format(Quadanix.Library.Resources.CommonResources.NotFound, Quadanix.Library.Resources.CommonResources.CaregiverText);
                             break;
                         case -1:
                             response.Status = false;
-                            response.Code = System.Net.HttpStatusCode.NotFound;
+                            response.Code = (int)System.Net.HttpStatusCode.NotFound;
                             response.Message = Quadanix.Library.Resources.CommonResources.InvalidOTP;
                             break;
                         case -2:
                             response.Status = false;
-                            response.Code = System.Net.HttpStatusCode.NotFound;
+                            response.Code = (int)System.Net.HttpStatusCode.NotFound;
                             response.Message = Quadanix.Library.Resources.CommonResources.incorrectverificationcode;
                             break;
                     }
@@ -268,7 +267,7 @@ namespace Quadanix.Repository.CaregiverRepository
             catch (Exception)
             {
                 response.Status = false;
-                response.Code = System.Net.HttpStatusCode.InternalServerError;
+                response.Code = (int)System.Net.HttpStatusCode.InternalServerError;
                 response.Message = Quadanix.Library.Resources.CommonResources.CommonException;
             }
             return response;
@@ -285,17 +284,17 @@ namespace Quadanix.Repository.CaregiverRepository
             try
             {
                 var userDetails = await _commonRepository.GetCaregiverAsync(null, resendVerificationCodeModel.Email);
-                if (userDetails == null || userDetails.Status == (int)Status.Deleted)
+                if (userDetails == null || userDetails.Status == (int)Status.Delete)
                 {
                     response.Status = false;
-                    response.Code = System.Net.HttpStatusCode.NotFound;
+                    response.Code = (int)System.Net.HttpStatusCode.NotFound;
                     response.Message = string.Format(Quadanix.Library.Resources.CommonResources.NotFound, Quadanix.Library.Resources.CommonResources.CaregiverText);
                     return response;
                 }
                 if (userDetails.Isemailverified == true)
                 {
                     response.Status = false;
-                    response.Code = System.Net.HttpStatusCode.Conflict;
+                    response.Code = (int)System.Net.HttpStatusCode.Conflict;
                     response.Message = Quadanix.Library.Resources.CommonResources.AlreadyVerified;
                     return response;
                 }
@@ -314,11 +313,11 @@ namespace Quadanix.Repository.CaregiverRepository
                 }
                 else
                 {
-                    CaregiverVerificationCode? chk = _context.CaregiverVerificationCodes.Where(x => x.CaregiverId == userObj.Id && x.Expirationdate > DateTime.UtcNow && x.Verificationcodetype == (byte)VerificationCodeType.ActiveAccount).FirstOrDefault();
+                    CaregiverVerificationCode? chk = _context.CaregiverVerificationCodes.Where(x => x.CaregiverId == userObj.Id && x.Expirationdate > DateTime.UtcNow && x.Verificationcodetype == (byte)VerificationCodeType.Activation).FirstOrDefault();
                     if (chk == null)
                     {
                         response.Status = false;
-                        response.Code = System.Net.HttpStatusCode.NotFound;
+                        response.Code = (int)System.Net.HttpStatusCode.NotFound;
                         response.Message = Quadanix.Library.Resources.CommonResources.VerificationCodeExpired;
                         return response;
                     }
@@ -332,7 +331,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 {
                     response.Status = false;
                     response.Message = CommonResources.SomethingWentWrongErrorMsg;
-                    response.Code = System.Net.HttpStatusCode.InternalServerError;
+                    response.Code = (int)System.Net.HttpStatusCode.InternalServerError;
                 }
 
                 return response;
@@ -340,7 +339,7 @@ namespace Quadanix.Repository.CaregiverRepository
             catch (Exception ex)
             {
                 response.Status = false;
-                response.Code = System.Net.HttpStatusCode.InternalServerError;
+                response.Code = (int)System.Net.HttpStatusCode.InternalServerError;
                 response.Message = CommonResources.CommonException;
                 return response;
             }
@@ -356,10 +355,10 @@ namespace Quadanix.Repository.CaregiverRepository
             try
             {
                 var userDetails = await _commonRepository.GetCaregiverAsync(null, resendVerificationCodeModel.Email);
-                if (userDetails == null || (userDetails.Status == (int)Status.Deleted && String.IsNullOrEmpty(userDetails.Password)))
+                if (userDetails == null || (userDetails.Status == (int)Status.Delete && String.IsNullOrEmpty(userDetails.Password)))
                 {
                     response.Status = false;
-                    response.Code = System.Net.HttpStatusCode.NotFound;
+                    response.Code = (int)System.Net.HttpStatusCode.NotFound;
                     response.Message = string.Format(Quadanix.Library.Resources.CommonResources.NotFound, Quadanix.Library.Resources.CommonResources.UserText);
                     return response;
                 }
@@ -375,7 +374,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     if (chk == null)
                     {
                         response.Status = false;
-                        response.Code = System.Net.HttpStatusCode.NotFound;
+                        response.Code = (int)System.Net.HttpStatusCode.NotFound;
                         response.Message = Quadanix.Library.Resources.CommonResources.VerificationCodeExpired;
                         return response;
                     }
@@ -422,14 +421,14 @@ namespace Quadanix.Repository.CaregiverRepository
                 {
                     response.Status = false;
                     response.Message = CommonResources.SomethingWentWrongErrorMsg;
-                    response.Code = System.Net.HttpStatusCode.InternalServerError;
+                    response.Code = (int)System.Net.HttpStatusCode.InternalServerError;
                 }
                 return response;
             }
             catch (Exception ex)
             {
                 response.Status = false;
-                response.Code = System.Net.HttpStatusCode.InternalServerError;
+                response.Code = (int)System.Net.HttpStatusCode.InternalServerError;
                 response.Message = CommonResources.CommonException;
                 return response;
             }
@@ -455,7 +454,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 if (result == null || result.Rows.Count == 0)
                 {
                     response.Status = false;
-                    response.Code = System.Net.HttpStatusCode.NotFound;
+                    response.Code = (int)System.Net.HttpStatusCode.NotFound;
                     response.Message = string.Format(Quadanix.Library.Resources.CommonResources.NotFound, Quadanix.Library.Resources.CommonResources.UserText);
                     return response;
                 }
@@ -471,25 +470,25 @@ namespace Quadanix.Repository.CaregiverRepository
                     {
                         case 0:
                             response.Status = false;
-                            response.Code = System.Net.HttpStatusCode.NotFound;
+                            response.Code = (int)System.Net.HttpStatusCode.NotFound;
                             response.Message = string.Format(Quadanix.Library.Resources.CommonResources.NotFound, Quadanix.Library.Resources.CommonResources.CaregiverText);
                             break;
 
 
                         case -1:
                             response.Status = false;
-                            response.Code = System.Net.HttpStatusCode.BadRequest;
+                            response.Code = (int)System.Net.HttpStatusCode.BadRequest;
                             response.Message = Quadanix.Library.Resources.CommonResources.InvalidOTP;
                             break;
 
                         case -2:
                             response.Status = false;
-                            response.Code = System.Net.HttpStatusCode.InternalServerError;
+                            response.Code = (int)System.Net.HttpStatusCode.InternalServerError;
                             response.Message = Quadanix.Library.Resources.CommonResources.SomethingWentWrongErrorMsg;
                             break;
                         case -3:
                             response.Status = false;
-                            response.Code = System.Net.HttpStatusCode.NotFound;
+                            response.Code = (int)System.Net.HttpStatusCode.NotFound;
                             response.Message = Quadanix.Library.Resources.CommonResources.incorrectverificationcode;
                             break;
                     }
@@ -500,7 +499,7 @@ namespace Quadanix.Repository.CaregiverRepository
             catch (Exception)
             {
                 response.Status = false;
-                response.Code = System.Net.HttpStatusCode.InternalServerError;
+                response.Code = (int)System.Net.HttpStatusCode.InternalServerError;
                 response.Message = Quadanix.Library.Resources.CommonResources.CommonException;
             }
 
@@ -571,14 +570,14 @@ namespace Quadanix.Repository.CaregiverRepository
                 else
                 {
                     response.Status = false;
-                    response.Code = System.Net.HttpStatusCode.NotFound;
+                    response.Code = (int)System.Net.HttpStatusCode.NotFound;
                     response.Message = string.Format(CommonResources.NotFound, CommonResources.CaregiverText);
                 }
             }
             catch (Exception)
             {
                 response.Status = false;
-                response.Code = System.Net.HttpStatusCode.InternalServerError;
+                response.Code = (int)System.Net.HttpStatusCode.InternalServerError;
                 response.Message = CommonResources.SomethingWentWrongErrorMsg;
             }
             return response;

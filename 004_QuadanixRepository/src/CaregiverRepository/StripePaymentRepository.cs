@@ -25,7 +25,6 @@ using static Quadanix.Library.Resources.NotificationMessageResources;
 using CreateCandidateResponse = Quadanix.Library.ViewModels.Checkr.CreateCandidateResponse;
 using CreateInvitationRequest = Quadanix.Library.ViewModels.Checkr.CreateInvitationRequest;
 using CreateInvitationResponse = Quadanix.Library.ViewModels.Checkr.CreateInvitationResponse;
-using MonthlyIframeResponse = Quadanix.Library.ViewModels.Stripe.MonthlyIframeResponse;
 using Session = Stripe.Checkout.Session;
 
 namespace Quadanix.Repository.CaregiverRepository

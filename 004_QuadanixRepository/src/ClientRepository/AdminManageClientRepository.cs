@@ -1,8 +1,8 @@
+using Kendo.Mvc.Extensions;
 using ClosedXML.Excel;
 using Quadanix.Interface.Repository.ClientRepository;
 using Quadanix.Interface.Repository.CommonRepository;
 using Quadanix.Interface.Repository.NotificationRepository;
-using global::Quadanix.Interface.Repository.UserRepository;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.ViewModels.Client;
 using Quadanix.Library.ViewModels.Common;
@@ -53,7 +53,7 @@ namespace Quadanix.Repository.ClientRepository
             {
                 // The grid request is turned into a filter string and sort information. The export
                 // below does the same, so an export matches what the grid shows.
-                GridBinder gridBinder = new(request.KendoDataSourceRequest, ModuleType.ClientList);
+                GridBinder gridBinder = new(request.KendoDataSourceRequest, ModuleType.AdminClient);
                 string filterDiscriptor = gridBinder.GetFilterDescriptor();
                 // The sort string is "Member Direction", for example "ClientName asc". It stays
                 // empty when the grid has no sort member, so the procedure receives an empty
@@ -265,7 +265,7 @@ namespace Quadanix.Repository.ClientRepository
             ResponseViewModel response = new();
             try
             {
-                GridBinder gridBinder = new(request.KendoDataSourceRequest, ModuleType.ClientList);
+                GridBinder gridBinder = new(request.KendoDataSourceRequest, ModuleType.AdminClient);
                 string filterDiscriptor = gridBinder.GetFilterDescriptor();
                 string sortOrder = string.Empty;
                 if (gridBinder.SortInfo.Member.HasValue())

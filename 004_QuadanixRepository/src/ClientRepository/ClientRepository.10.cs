@@ -13,7 +13,6 @@ using Quadanix.Library.Helpers;
 using Quadanix.Library.Resources;
 using Microsoft.Extensions.Options;
 using Microsoft.Extensions.Configuration;
-using File = Quadanix.Library.Helpers.File;
 using Quadanix.Interface.Repository.ClientRepository;
 using Quadanix.Library.ViewModels.Client;
 using Microsoft.Extensions.Logging;
@@ -30,7 +29,7 @@ namespace Quadanix.Repository.ClientRepository
         /// hour total, ScheduleType 1 stores day slots, and any other value only clears the old
         /// rows and stamps the audit fields.
         /// </summary>
-        public async Task<ResponseViewModel> UpdateClientAvailabilityAsync(Guid userId, ClientAvailabilityUpdateRequest request)
+        public async Task<ResponseViewModel> UpdateClientAvailabilityAsync(ClientAvailabilityUpdateRequest request, Guid userId)
         {
             var response = new ResponseViewModel();
 
@@ -109,11 +108,9 @@ namespace Quadanix.Repository.ClientRepository
                     {
                         ClientId = userId,
                         ProfileType = request.ProfileType,
-                        ScheduleType = request.ScheduleType,
-                        DayOfWeek = schedule.Day,
-                        FromTime = schedule.FromTime,
-                        ToTime = schedule.ToTime,
-                        IsWholeDayBusy = schedule.IsWholeDayBusy
+                        Day = (byte)schedule.Day,
+                        StartTime = schedule.StartTime,
+                        EndTime = schedule.EndTime
                     }).ToList();
 
                     // Each slot is copied as given. Overlapping or duplicate days are not checked
@@ -148,7 +145,7 @@ namespace Quadanix.Repository.ClientRepository
         /// Builds the caregiver view from a stored procedure result set, then adds document URLs
         /// and age groups. The success response leaves Code at its default value.
         /// </summary>
-        public async Task<ResponseViewModel> GetCaregiverDetailById(Guid careGiverId)
+        public async Task<ResponseViewModel> ViewCaregvierProfile(Guid careGiverId, Guid userId)
         {
             var response = new ResponseViewModel();
 

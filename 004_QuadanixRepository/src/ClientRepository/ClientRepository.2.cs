@@ -14,7 +14,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using SqlClient = Microsoft.Data.SqlClient;
 using Quadanix.Library.ViewModels.Common.MasterStatusModel;
-using static Quadanix.Library.Resources.CommonEnum;
 namespace Quadanix.Repository.ClientRepository
 {
     public partial class ClientRepository : IClientRepository
@@ -189,7 +188,7 @@ namespace Quadanix.Repository.ClientRepository
                     Direction = System.Data.ParameterDirection.ReturnValue
                 };
 
-                if (model.CommunicationStyle == (byte)CommonEnum.CommunicationPreference.Other &&
+                if (model.CommunicationStyle == (byte)CommunicationStyle.Other &&
                     string.IsNullOrEmpty(model.OtherCommunicationNote))
                 {
                     response.Status = false;
@@ -335,7 +334,7 @@ namespace Quadanix.Repository.ClientRepository
             var response = new ResponseViewModel();
             try
             {
-                var user = await _context.Clients.FirstOrDefaultAsync(u => u.Id == userId && u.Status == (byte)CommonEnum.Status.Active);
+                var user = await _context.Clients.FirstOrDefaultAsync(u => u.Id == userId && u.Status == (byte)Status.Active);
                 if (user == null)
                 {
                     response.Status = false;

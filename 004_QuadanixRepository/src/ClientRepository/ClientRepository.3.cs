@@ -1,7 +1,6 @@
 using Quadanix.DataLayer.QuadanixContext;
 using Quadanix.Interface.Repository.ClientRepository;
 using Quadanix.Interface.Repository.NotificationRepository;
-using Quadanix.Interface.Service.IUow;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.Resources;
 using Quadanix.Library.ViewModels.Client;
@@ -84,10 +83,10 @@ namespace Quadanix.Repository.ClientRepository
                         // Looks up the agency's active admin to receive both notifications. If no
                         // such user exists, user is null and user.Id throws; the catch then
                         // returns a 500 even though the association is already saved.
-                        var user = await _context.AgencyUsers.FirstOrDefaultAsync(au => au.AgencyId == request.AgencyId && au.IsAgencyAdmin == true && au.Status == CommonEnum.status.Active);
+                        var user = await _context.AgencyUsers.FirstOrDefaultAsync(au => au.AgencyId == request.AgencyId && au.IsAgencyAdmin == true && au.Status == (byte)Status.Active);
                         await _notificationRepository.AddNotification(new NotificationRequest
                         {
-                            NotificationType = (byte)CommonEnum.NotificationCategory.Clients,
+                            NotificationType = (byte)NotificationType.Clients,
                             Title = string.Format(NotificationMessageResources.NewAssociationRequest, CommonResources.ClientText),
                             Message = string.Format(NotificationMessageResources.AssociatedAgencyRequest, clientName),
                             CreatedBy = request.AgencyId,
@@ -100,7 +99,7 @@ namespace Quadanix.Repository.ClientRepository
                         // the link.
                         await _notificationRepository.AddNotification(new NotificationRequest
                         {
-                            NotificationType = (byte)CommonEnum.NotificationCategory.Clients,
+                            NotificationType = (byte)NotificationType.Clients,
                             Title = NotificationMessageResources.ClientMappedSuccess,
                             Message = string.Format(NotificationMessageResources.ClientAssociatedYAge, clientName),
                             CreatedBy = request.AgencyId,
@@ -185,7 +184,7 @@ namespace Quadanix.Repository.ClientRepository
                     Guid SuperAdminId = dt.Rows[0].Field<Guid>("SuperAdminId");
                     await _notificationRepository.AddNotification(new NotificationRequest
                     {
-                        NotificationType = (byte)CommonEnum.NotificationCategory.Clients,
+                        NotificationType = (byte)NotificationType.Clients,
                         Title = NotificationMessageResources.NewAgencyLeadSubmitted,
                         Message = string.Format(NotificationMessageResources.NewAgencyOnboardingRequest, Clientname),
                         CreatedBy = userId,

@@ -2,7 +2,6 @@ using Google.Apis.Logging;
 using Quadanix.DataLayer.QuadanixContext;
 using Quadanix.Interface.Repository.ClientRepository;
 using Quadanix.Interface.Repository.NotificationRepository;
-using Quadanix.Library.Enums;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.Resources;
 using Quadanix.Library.ViewModels.Agency;
@@ -10,11 +9,6 @@ using Quadanix.Library.ViewModels.Client;
 using Quadanix.Library.ViewModels.Common;
 using Quadanix.Library.ViewModels.Meetings;
 using Quadanix.Library.ViewModels.Notification;
-using Quadanix.Library.ViewModels.UserAccount;
-using Quadanix.Repository.AgencyRespository;
-using Quadanix.Repository.APP;
-using Quadanix.Repository.UserAccounts;
-using Quadanix.Repository.Web;
 using Kendo.Mvc.Extensions;
 using Kendo.Mvc.UI;
 using Microsoft.AspNetCore.Http;
@@ -28,7 +22,6 @@ using System.Linq;
 using System.Security.AccessControl;
 using System.Threading.Tasks;
 using System.Transactions;
-using static Quadanix.Repository.ClientRepository.ClientRespository;
 #nullable disable
 namespace Quadanix.Repository.ClientRepository
 {
@@ -59,12 +52,12 @@ namespace Quadanix.Repository.ClientRepository
                         // The weekly day check applies only when the schedule type for the chosen
                         // profile is AvailableAll; other schedule types go straight to the stored
                         // procedure with no day check here.
-                        if (caregiverDetails.IndependentScheduleType == (int)(ScheduleType.AvailableAll))
+                        if (caregiverDetails.IndependentScheduleType == (int)(ScheduleType.Full_Time_Available))
                         {
                             // Availability rows are split by profile type, so an independent
                             // booking is checked only against the caregiver's independent days,
                             // never the associated ones.
-                            if (!_context.CaregiversAvailabilities.Any(x => x.CaregiverId == request.CaregiverId && x.Day == day && x.ProfileType == (int)AccountType.Independent))
+                            if (!_context.CaregiversAvailabilities.Any(x => x.CaregiverId == request.CaregiverId && x.Day == day && x.ProfileType == (int)ProfileType.Independent))
                             {
                                 response.Code = 410;
                                 response.Message = string.Format(CommonResources.UserNotAvailableOnSelectedDay, CommonResources.CaregiverText, Convert.ToDateTime(request.StartTime).DayOfWeek.ToString());
@@ -75,9 +68,9 @@ namespace Quadanix.Repository.ClientRepository
                     }
                     else
                     {
-                        if (caregiverDetails.AssociatedScheduleType == (int)(ScheduleType.AvailableAll))
+                        if (caregiverDetails.AssociatedScheduleType == (int)(ScheduleType.Full_Time_Available))
                         {
-                            if (!_context.CaregiversAvailabilities.Any(x => x.CaregiverId == request.CaregiverId && x.Day == day && x.ProfileType == (int)AccountType.Associated))
+                            if (!_context.CaregiversAvailabilities.Any(x => x.CaregiverId == request.CaregiverId && x.Day == day && x.ProfileType == (int)ProfileType.Associated))
                             {
                                 response.Code = 410;
                                 response.Message = string.Format(CommonResources.UserNotAvailableOnSelectedDay, CommonResources.CaregiverText, Convert.ToDateTime(request.StartTime).DayOfWeek.ToString());
@@ -190,7 +183,7 @@ namespace Quadanix.Repository.ClientRepository
                         // The push goes to the caregiver with the iOS device type and the user FCM
                         // type. It runs after the stored notification, so a failure here still
                         // leaves the in-app notification saved, and the caller gets a 500.
-                        await _notificationRepository.SendNotification(request.CaregiverId, fcm, (int)DeviceType.Ios, (int)FcmType.User);
+                        await _notificationRepository.SendNotification(request.CaregiverId, fcm, (int)DeviceType.iOS, (int)UserType.Caregiver);
 
                         // The agency admin is told only for associated bookings; independent
                         // bookings involve no agency.
@@ -198,7 +191,7 @@ namespace Quadanix.Repository.ClientRepository
                         {
                             //notification for agency admin
                             var clientAgencyId = _context.ClientAssociatedAgencies
-                           .Where(x => x.ClientId == userId && x.ApprovalStatus == (int)ApprovalStatus.Approved && x.Status == (int)Status.Active)
+                           .Where(x => x.ClientId == userId && x.ApprovalStatus == (int)ApprovalStatus.Approve && x.Status == (int)Status.Active)
                            .Select(x => x.AgencyId).FirstOrDefault();
                             // A DBNull admin becomes Guid.Empty, and the notification is still
                             // added for that empty user id when the agencies match.
@@ -357,7 +350,7 @@ namespace Quadanix.Repository.ClientRepository
                     // For rejected or cancelled meetings the notes list is empty, and the note
                     // text becomes the cancellation reason instead.
                     var meetingNotes = notes
-                        .Where(n => n.Field<Guid>("MeetingId") == meeting.MeetingId && meeting.MeetingStatus != (int)MeetingStatus.Rejected
+                        .Where(n => n.Field<Guid>("MeetingId") == meeting.MeetingId && meeting.MeetingStatus != (int)MeetingStatus.Declined
                             && meeting.MeetingStatus != (int)MeetingStatus.Cancelled)
                         .Select(n => new MeetingNotesList
                         {
@@ -370,7 +363,7 @@ namespace Quadanix.Repository.ClientRepository
 
                     // Only the first matching note is taken as the cancellation reason; any
                     // further notes on a rejected or cancelled meeting are dropped.
-                    var CancellationReason = notes.Where(n => n.Field<Guid>("MeetingId") == meeting.MeetingId && (meeting.MeetingStatus == (int)MeetingStatus.Rejected
+                    var CancellationReason = notes.Where(n => n.Field<Guid>("MeetingId") == meeting.MeetingId && (meeting.MeetingStatus == (int)MeetingStatus.Declined
                         || meeting.MeetingStatus == (int)MeetingStatus.Cancelled))
                         .Select(n => n["Notes"].ToString())
                         .FirstOrDefault();

@@ -2,12 +2,9 @@ using Quadanix.Interface.Repository.ClientRepository;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.Resources;
 using Quadanix.Library.ViewModels;
-using Quadanix.Library.ViewModels.Clients;
 using Quadanix.Library.ViewModels.Common;
 using Quadanix.Library.ViewModels.Common.CommonSettingsModel;
 using Quadanix.Library.ViewModels.Meetings;
-using Quadanix.Library.ViewModels.MessageNotification;
-using Quadanix.Library.ViewModels.Payment;
 using Microsoft.EntityFrameworkCore;
 using Quadanix.DataLayer.QuadanixContext;
 using Microsoft.Extensions.Logging;
@@ -18,12 +15,10 @@ using System.Data;
 using Microsoft.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
-using Quadanix.Library.Helpers.GoogleCalendarHelpers;
 using Stripe;
 using Quadanix.Library.Enumeration;
 using static Quadanix.Library.Enumeration.Enums;
 using Quadanix.Interface.Repository.CommonRepository;
-using Quadanix.Library.Models.Google;
 
 namespace Quadanix.Repository.ClientRepository
 {
@@ -199,15 +194,15 @@ namespace Quadanix.Repository.ClientRepository
                 // independent flag is Both and there are availability rows for that profile type;
                 // otherwise null. Only the first caregiver details row is consulted. A null
                 // IsIndependent matches neither branch and gives null.
-                meetingDetail.DaysName = meeting.IsIndependent == true && meeting.Caregiver.CaregiversDetails.Select(x => x.IndependentScheduleType).FirstOrDefault() == (byte)Enums.ScheduleType.Both && meeting.Caregiver.CaregiversAvailabilities.Any(x => x.ProfileType == (byte)Enums.CaregiverProfileType.IndependentSchedule)
-                                                   ? string.Join(",", meeting.Caregiver.CaregiversAvailabilities.Where(x => x.ProfileType == (byte)Enums.CaregiverProfileType.IndependentSchedule).Select(ca => GlobalCode.GetEnumDescription<Enums.CaregiverAvailabilityDays>(ca.Day)))
-                                                   : meeting.IsIndependent == false && meeting.Caregiver.CaregiversDetails.Select(x => x.AssociatedScheduleType).FirstOrDefault() == (byte)Enums.ScheduleType.Both && meeting.Caregiver.CaregiversAvailabilities.Any(x => x.ProfileType == (byte)Enums.CaregiverProfileType.AssociatedSchedule)
-                                                   ? string.Join(",", meeting.Caregiver.CaregiversAvailabilities.Where(x => x.ProfileType == (byte)Enums.CaregiverProfileType.AssociatedSchedule).Select(ca => GlobalCode.GetEnumDescription<Enums.CaregiverAvailabilityDays>(ca.Day)))
+                meetingDetail.DaysName = meeting.IsIndependent == true && meeting.Caregiver.CaregiversDetails.Select(x => x.IndependentScheduleType).FirstOrDefault() == (byte)Enums.ScheduleType.Days && meeting.Caregiver.CaregiversAvailabilities.Any(x => x.ProfileType == (byte)Enums.ProfileType.Independent)
+                                                   ? string.Join(",", meeting.Caregiver.CaregiversAvailabilities.Where(x => x.ProfileType == (byte)Enums.ProfileType.Independent).Select(ca => GlobalCode.GetEnumDescription<Enums.CaregiverAvailabilityDays>(ca.Day)))
+                                                   : meeting.IsIndependent == false && meeting.Caregiver.CaregiversDetails.Select(x => x.AssociatedScheduleType).FirstOrDefault() == (byte)Enums.ScheduleType.Days && meeting.Caregiver.CaregiversAvailabilities.Any(x => x.ProfileType == (byte)Enums.ProfileType.Associated)
+                                                   ? string.Join(",", meeting.Caregiver.CaregiversAvailabilities.Where(x => x.ProfileType == (byte)Enums.ProfileType.Associated).Select(ca => GlobalCode.GetEnumDescription<Enums.CaregiverAvailabilityDays>(ca.Day)))
                                                    : null;
                 // Weekly hours apply only when the matching schedule type is Virtual; every other
                 // case, including a null IsIndependent, gives 0.
-                meetingDetail.AvailableHours = meeting.IsIndependent == true && meeting.Caregiver.CaregiversDetails.Select(x => x.IndependentScheduleType).FirstOrDefault() == (byte)Enums.ScheduleType.Virtual ? meeting.Caregiver.CaregiversDetails.Select(x => x.IndependentHoursAvailablePerWeek).FirstOrDefault()
-                                              : meeting.IsIndependent == false && meeting.Caregiver.CaregiversDetails.Select(x => x.AssociatedScheduleType).FirstOrDefault() == (byte)Enums.ScheduleType.Virtual ? meeting.Caregiver.CaregiversDetails.Select(x => x.AssociatedHoursAvailablePerWeek).FirstOrDefault()
+                meetingDetail.AvailableHours = meeting.IsIndependent == true && meeting.Caregiver.CaregiversDetails.Select(x => x.IndependentScheduleType).FirstOrDefault() == (byte)Enums.ScheduleType.Hours ? meeting.Caregiver.CaregiversDetails.Select(x => x.IndependentHoursAvailablePerWeek).FirstOrDefault()
+                                              : meeting.IsIndependent == false && meeting.Caregiver.CaregiversDetails.Select(x => x.AssociatedScheduleType).FirstOrDefault() == (byte)Enums.ScheduleType.Hours ? meeting.Caregiver.CaregiversDetails.Select(x => x.AssociatedHoursAvailablePerWeek).FirstOrDefault()
                                               : 0;
 
                 // Unlike the two fields above, a null IsIndependent is treated as associated here,

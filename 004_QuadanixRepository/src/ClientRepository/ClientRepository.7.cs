@@ -2,13 +2,11 @@ using Quadanix.DataLayer.QuadanixContext;
 using Quadanix.Interface.Repository.ClientRepository;
 using Quadanix.Interface.Repository.CommonRepository;
 using Quadanix.Interface.Repository.NotificationRepository;
-using Quadanix.Interface.Repository.UserRepository;
 using Quadanix.Library.ViewModels.Caregiver;
 using Quadanix.Library.ViewModels.Client;
 using Quadanix.Library.ViewModels.Common;
 using Quadanix.Library.ViewModels.Common.CommonSettingsModel;
 using Quadanix.Library.ViewModels.Notification;
-using Quadanix.Library.ViewModels.Shift;
 using Kendo.Mvc.Extensions;
 using System;
 using System.Collections.Generic;
@@ -19,10 +17,8 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
-using Quadanix.DataLayer.AppContext;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.ViewModels.Meetings;
-using Quadanix.Library.ViewModels.User;
 using Quadanix.Library.Resources;
 
 namespace Quadanix.Repository.ClientRepository
@@ -290,9 +286,9 @@ namespace Quadanix.Repository.ClientRepository
                     // is left as it is, so running this twice does not touch the same meetings
                     // again.
                     var meetingList = await _context.Meetings.Where(m => m.ClientId == clientID &&
-                                                     m.MeetingStatus != (byte)MeetingStatusEnum.ClientCancelled &&
-                                                     m.MeetingStatus != (byte)MeetingStatusEnum.SchedulingIssue &&
-                                                     m.MeetingStatus != (byte)MeetingStatusEnum.NoResponseCancelJob && m.IsIndependent == true).ToListAsync();
+                                                     m.MeetingStatus != (byte)MeetingStatus.Cancelled &&
+                                                     m.MeetingStatus != (byte)MeetingStatus.Declined &&
+                                                     m.MeetingStatus != (byte)MeetingStatus.Cancelled && m.IsIndependent == true).ToListAsync();
 
                     if (meetingList.Any())
                     {
@@ -306,10 +302,10 @@ namespace Quadanix.Repository.ClientRepository
                         {
                             // Both status fields are set to SchedulingIssue, which also keeps
                             // these meetings out of the query above on a later run.
-                            item.MeetingStatus = (byte)MeetingStatusEnum.SchedulingIssue;
+                            item.MeetingStatus = (byte)MeetingStatus.Declined;
                             item.UpdatedBy = clientID;
                             item.UpdatedOn = now;
-                            item.ScheduleJobStatus = (byte)MeetingStatusEnum.SchedulingIssue;
+                            item.ScheduleJobStatus = (byte)MeetingStatus.Declined;
 
                             // The note is attributed to the meeting's creator rather than to the
                             // client who switched the mode off, and is flagged as neither
@@ -331,7 +327,7 @@ namespace Quadanix.Repository.ClientRepository
                             var caregiverdetail = await _commonRepository.GetCaregiverAsync(item.CaregiverId, null);
                             notifications.Add(new NotificationRequest
                             {
-                                NotificationType = (byte)NotificationModuleEnum.Meetings,
+                                NotificationType = (byte)NotificationType.Meetings,
                                 Title = NotificationMessageResources.MeetingCancel,
                                 Message = string.Format(NotificationMessageResources.MeetingCancelled, caregiverdetail.CaregiverFullName),
                                 CreatedBy = clientID,
@@ -356,12 +352,12 @@ namespace Quadanix.Repository.ClientRepository
                             // Push notifications go out inside the loop, before the status changes
                             // and notes are saved; if saving later fails, the pushes have already
                             // been sent.
-                            await _notificationRepository.SendNotification(item.ClientId, notificationReqClient, (byte)NotificationModuleEnum.Meetings, (byte)RoleType.Client);
+                            await _notificationRepository.SendNotification(item.ClientId, notificationReqClient, (byte)NotificationType.Meetings, (byte)UserType.Client);
 
 
                             notifications.Add(new NotificationRequest
                             {
-                                NotificationType = (byte)NotificationModuleEnum.Meetings,
+                                NotificationType = (byte)NotificationType.Meetings,
                                 Title = NotificationMessageResources.MeetingCancel,
                                 Message = string.Format(NotificationMessageResources.MeetingCancelled, clientName),
                                 CreatedBy = item.ClientId,
@@ -384,7 +380,7 @@ namespace Quadanix.Repository.ClientRepository
                                 Title = NotificationMessageResources.MeetingCancel,
                                 Body = string.Format(NotificationMessageResources.MeetingCancelled, clientName),
                             };
-                            await _notificationRepository.SendNotification(item.CaregiverId, notificationReqCaregiver, (byte)NotificationModuleEnum.Meetings, (byte)RoleType.Caregiver);
+                            await _notificationRepository.SendNotification(item.CaregiverId, notificationReqCaregiver, (byte)NotificationType.Meetings, (byte)UserType.Caregiver);
 
                         }
 

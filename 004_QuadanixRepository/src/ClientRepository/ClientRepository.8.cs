@@ -4,17 +4,10 @@ using Quadanix.Interface.Repository.ClientRepository;
 using Quadanix.Interface.Repository.CommonRepository;
 using Quadanix.Interface.Repository.MeetingRepository;
 using Quadanix.Interface.Repository.NotificationRepository;
-using Quadanix.Interface.Repository.UserRepository;
-using Quadanix.Library.Enums;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.ViewModels.Caregiver;
-using Quadanix.Library.ViewModels.Caregiver.WorkExperience;
-using Quadanix.Library.ViewModels.Client.Dashboard;
 using Quadanix.Library.ViewModels.Common;
-using Quadanix.Library.ViewModels.IPAddress;
 using Quadanix.Library.ViewModels.Notification;
-using Quadanix.Library.ViewModels.SocialAccounts;
-using Quadanix.Library.ViewModels.User;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
@@ -28,9 +21,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Quadanix.Library.ViewModels.Client;
 using System.Linq.Expressions;
-using Quadanix.Library.ViewModels.Invoice;
-using Quadanix.Library.ViewModels.Appointments;
-using Quadanix.Library.Constants;
 using Quadanix.Library.ViewModels.Meetings;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Data.SqlClient;
@@ -38,7 +28,7 @@ namespace Quadanix.Repository.ClientRepository
 {
     public partial class ClientRepository : IClientRepository
     {
-        public async Task<ResponseViewModel> CancelMeeting(Guid clientId, Guid meetingId, string? cancellationNote)
+        public async Task<ResponseViewModel> CancelMeetingAsync(Guid meetingId, Guid clientId, string? cancellationNote)
         {
             SqlParameter[] parameters = {
                     new SqlParameter("@MeetingId", meetingId),
@@ -112,19 +102,19 @@ namespace Quadanix.Repository.ClientRepository
                         Title = NotificationMessageResources.MeetingCancel,
                         Body = string.Format(NotificationMessageResources.MeetingCancelled, clientName)
                     };
-                    await _notificationRepository.SendNotification(caregiverId, fcm, (int)UserRole.Caregiver, (int)NotificationType.MeetingCanceled);
+                    await _notificationRepository.SendNotification(caregiverId, fcm, (int)UserType.Caregiver, (int)NotificationType.MeetingCanceled);
 
                     var caregiverAssociatedAgencies = _context.CaregiversAssociatedAgencies
-                .Where(x => x.CaregiversId == caregiverId && x.ApprovalStatus == (int)ClientAgencyApprovalStatus.Joined && x.Status == (int)AgencyStatus.Active)
+                .Where(x => x.CaregiversId == caregiverId && x.ApprovalStatus == (int)ApprovalStatus.Approve && x.Status == (int)Status.Active)
                 .Select(x => x.AgencyId).FirstOrDefault();
 
                     var agencyIdofClient = _context.ClientAssociatedAgencies
-                       .Where(x => x.ClientId == clientId && x.ApprovalStatus == (int)ClientAgencyApprovalStatus.Joined && x.Status == (int)AgencyStatus.Active)
+                       .Where(x => x.ClientId == clientId && x.ApprovalStatus == (int)ApprovalStatus.Approve && x.Status == (int)Status.Active)
                        .Select(x => x.AgencyId).FirstOrDefault();
 
                     if (caregiverAssociatedAgencies != null && caregiverAssociatedAgencies == agencyIdofClient)
                     {
-                        int agencyRole = _context.AgencyRoles.Where(x => x.RoleName.ToLower() == "admin" && x.Status == (int)SystemAppointmentStatus.Active && x.AgencyId == agencyIdofClient).Select(x => x.Id).FirstOrDefault();
+                        int agencyRole = _context.AgencyRoles.Where(x => x.RoleName.ToLower() == "admin" && x.Status == (int)Status.Active && x.AgencyId == agencyIdofClient).Select(x => x.Id).FirstOrDefault();
                         Guid AgencyUserId = (from AU in _context.AgencyUsers
                                              where AU.AgencyId == agencyIdofClient && AU.IsAgencyAdmin == true && AU.RoleId == agencyRole
                                              select AU.Id).FirstOrDefault();
@@ -171,7 +161,7 @@ namespace Quadanix.Repository.ClientRepository
                 {
                     SqlParameter[] parameters = {
                         new SqlParameter("@MeetingId", request.MeetingId),
-                        new SqlParameter("@RescheduleBy", (int)RescheduleBy.Client),
+                        new SqlParameter("@RescheduleBy", (int)UserType.Client),
                         new SqlParameter("@RescheduleDate", request.Date),
                         new SqlParameter("@TimeSlot", request.TimeSlot),
                         new SqlParameter("@ReschedulReason", request.ReschedulingReason),
@@ -257,19 +247,19 @@ namespace Quadanix.Repository.ClientRepository
                                 Title = NotificationMessageResources.MeetingScheduled,
                                 Body = string.Format(NotificationMessageResources.MeetingShecduled, clientName)
                             };
-                            await _notificationRepository.SendNotification(caregiverId, fcm, (int)UserRole.Caregiver, (int)NotificationType.MeetingRescheduled);
+                            await _notificationRepository.SendNotification(caregiverId, fcm, (int)UserType.Caregiver, (int)NotificationType.MeetingRescheduled);
 
                             var caregiverAssociatedAgency = _context.CaregiversAssociatedAgencies
-                    .Where(x => x.CaregiversId == caregiverId && x.ApprovalStatus == (int)ClientAgencyApprovalStatus.Joined && x.Status == (int)AgencyStatus.Active)
+                    .Where(x => x.CaregiversId == caregiverId && x.ApprovalStatus == (int)ApprovalStatus.Approve && x.Status == (int)Status.Active)
                     .Select(x => x.AgencyId).FirstOrDefault();
 
                             var clientAgencyId = _context.ClientAssociatedAgencies
-                .Where(x => x.ClientId == clientId && x.ApprovalStatus == (int)ClientAgencyApprovalStatus.Joined && x.Status == (int)AgencyStatus.Active)
+                .Where(x => x.ClientId == clientId && x.ApprovalStatus == (int)ApprovalStatus.Approve && x.Status == (int)Status.Active)
                 .Select(x => x.AgencyId).FirstOrDefault();
 
                             if (caregiverAssociatedAgency != null && caregiverAssociatedAgency == clientAgencyId)
                             {
-                                int agencyRole = _context.AgencyRoles.Where(x => x.RoleName.ToLower() == Roles.Admin && x.Status == (int)SystemAppointmentStatus.Active && x.AgencyId == clientAgencyId).Select(x => x.Id).FirstOrDefault();
+                                int agencyRole = _context.AgencyRoles.Where(x => x.RoleName.ToLower() == Roles.Admin && x.Status == (int)Status.Active && x.AgencyId == clientAgencyId).Select(x => x.Id).FirstOrDefault();
                                 Guid AgencyUserId = (from AU in _context.AgencyUsers
                                                      where AU.AgencyId == clientAgencyId && AU.IsAgencyAdmin == true && AU.RoleId == agencyRole
                                                      select AU.Id).FirstOrDefault();

@@ -16,27 +16,16 @@ using Microsoft.AspNetCore.Mvc;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.Resources;
 using static Quadanix.Library.Enumeration.Enums;
-using Quadanix.Library.ViewModels.Superadmin;
 using Quadanix.Interface.Repository.NotificationRepository;
 using Quadanix.Library.ViewModels.Notification;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
-using NetTopologySuite.Utilities;
 
 namespace Quadanix.Repository.ClientRepository;
 
 public partial class ClientRepository : IClientRepository
 {
-    private readonly QuadanixContext _context;
-    public readonly string ConnectionString;
-    private readonly INotificationRepository _notificationRepository;
-    public ClientRepository(IQuadanixConnection connection, INotificationRepository notificationRepository)
-    {
-        _context = new QuadanixContext();
-        ConnectionString = connection.GetConnection();
-        _notificationRepository = notificationRepository;
-    }
-    public async Task<ResponseViewModel> RescheduleMeetingByClient(RescheduleMeetingRequestModel request, Guid clientId)
+    public async Task<ResponseViewModel> RescheduleMeetingAsync(RescheduleMeetingRequestModel request, Guid clientId)
     {
         var response = new ResponseViewModel();
         try
@@ -165,7 +154,7 @@ public partial class ClientRepository : IClientRepository
                         // the caregiver sees the same wording in the list and on the device.
                         await _notificationRepository.AddNotification(new NotificationRequest
                         {
-                            NotificationType = (byte)NotificationUserType.Caregiver,
+                            NotificationType = (byte)UserType.Caregiver,
                             Title = NotificationMessageResources.MeetingRescheduled,
                             Message = string.Format(NotificationMessageResources.AgenctMeetResche, clientName, request.StartTime?.ToString("MM/dd/yyyy, HH:mm")),
                             CreatedBy = clientId,
@@ -191,7 +180,7 @@ public partial class ClientRepository : IClientRepository
                         // The push goes out after the stored notification is written; if either
                         // call throws, the catch turns the result into a 500 although the meeting
                         // was already moved.
-                        await _notificationRepository.SendNotification(caregiverId, payload, (byte)NotificationType.Meeting, (byte)NotificationUserType.Caregiver);
+                        await _notificationRepository.SendNotification(caregiverId, payload, (byte)NotificationType.Meetings, (byte)UserType.Caregiver);
                         // Only an approved and active link counts as the caregiver's or client's
                         // agency; with no such link the id comes back as its default.
                         var agencyId = _context.CaregiversAssociatedAgencies.Where(x => x.CaregiversId == (Guid?)caregiverId && x.ApprovalStatus == (int?)1 && x.Status == (int?)1).Select(x => x.AgencyId).FirstOrDefault();
@@ -207,7 +196,7 @@ public partial class ClientRepository : IClientRepository
                             var agentAdmin = _context.AgencyUsers.Where(x => x.AgencyId == clientAgencyId && x.IsAgencyAdmin == true && x.RoleId == agencyRole).Select(x => x.Id).FirstOrDefault();
                             _ = await _notificationRepository.AddNotification(new NotificationRequest()
                             {
-                                NotificationType = (byte)NotificationUserType.Agent,
+                                NotificationType = (byte)UserType.Agency,
                                 Title = NotificationMessageResources.MeetingRescheduled,
                                 Message = string.Format(NotificationMessageResources.AgenMeetResc, clientName, caregiverName),
                                 CreatedBy = clientId,

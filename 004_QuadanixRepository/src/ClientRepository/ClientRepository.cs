@@ -22,7 +22,7 @@ using CommonResources = Quadanix.Library.Resources.CommonResources;
 namespace Quadanix.Repository.ClientRepository
 {
 
-    public class ClientRepository : IClientRepository
+    public partial class ClientRepository : IClientRepository
     {
         private readonly ILogger<ClientRepository> _logger;
         private readonly QuadanixContext _context;
@@ -122,7 +122,7 @@ namespace Quadanix.Repository.ClientRepository
                     return response;
                 }
 
-                if (userModel.Status == (byte)Enums.Status.Removed)
+                if (userModel.Status == (byte)Enums.Status.Delete)
                 {
                     response.Status = false;
                     response.Message = string.Format(CommonResources.NotFound, CommonResources.Account);
@@ -226,7 +226,7 @@ namespace Quadanix.Repository.ClientRepository
                             _context.UserDeviceTokens.Add(new()
                             {
                                 Userid = userModel.Id,
-                                Usertype = (byte)Enums.UserType.ClientUser,
+                                Usertype = (byte)Enums.UserType.Client,
                                 DeviceId = request.UserDeviceToken.DeviceId,
                                 Devicetype = request.UserDeviceToken.DeviceType,
                                 FcmToken = request.UserDeviceToken.FcmToken,
@@ -258,7 +258,7 @@ namespace Quadanix.Repository.ClientRepository
             try
             {
                 string encryptedPassword = AesEncryption.Encrypt(userRegistration.Password,"","");
-                string uniqueCode = await _commonRepository.GenerateUniqueCodeAsync(userRegistration.FirstName.Trim(), userRegistration.LastName.Trim(),_context,(byte)Enums.UserType.ClientUser);
+                string uniqueCode = await _commonRepository.GenerateUniqueCodeAsync(userRegistration.FirstName.Trim(), userRegistration.LastName.Trim(),_context,(byte)Enums.UserType.Client);
                 SqlParameter[] parameters = {
                     new SqlParameter("@FirstName", userRegistration.FirstName.Trim()),
                     new SqlParameter("@MiddleName", (userRegistration.MiddleName?.Trim()) ?? (object)DBNull.Value),
@@ -348,7 +348,7 @@ namespace Quadanix.Repository.ClientRepository
                     await _context.Database.ExecuteSqlRawAsync("EXEC sp_InsertClientVerificationCode @ClientId, @VerificationCode, @VerificationCodeType",
                     new SqlParameter("@ClientId", userObj.Id),
                     new SqlParameter("@VerificationCode", verificationCode),
-                    new SqlParameter("@VerificationCodeType", (int)Enums.VerificationCodeType.EmailVerification)
+                    new SqlParameter("@VerificationCodeType", (int)Enums.VerificationCodeType.Activation)
                     );
                 }
             }

@@ -1,5 +1,4 @@
 using Quadanix.DataLayer.QuadanixContext;
-using Quadanix.Library.HelperClasses;
 using Quadanix.Library.ViewModels.Client;
 using Quadanix.Interface.Repository.ClientRepository;
 using Microsoft.AspNetCore.Hosting;
@@ -17,8 +16,8 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using FirebaseAdmin.Auth;
 using Google.Apis.Auth.OAuth2;
-using Google.Apis.AndroidPublisher.v3;
 using Google.Apis.Services;
+using Google.Apis.AndroidPublisher.v3;
 using System.IO;
 using Microsoft.IdentityModel.Tokens;
 using Microsoft.Extensions.Options;
@@ -67,7 +66,7 @@ namespace Quadanix.Repository.ClientSubscriptionJobRepository
                 // Only plans with a purchase token and Active status are loaded, so a plan already
                 // marked Expired is not revisited here even if the store later renews it.
                 List<ClientPlanDetail> expiredSubs = _context.ClientPlanDetails
-                    .Where(x => x.PurchaseToken != null && x.ExpiryDate > DateTime.UtcNow.AddDays(-2) && x.Status == (byte)Enums.PlanStatusViewModel.Active)
+                    .Where(x => x.PurchaseToken != null && x.ExpiryDate > DateTime.UtcNow.AddDays(-2) && x.Status == (byte)Enums.SubscriptionStatus.Active)
                     .ToList();
 
                 foreach (var sub in expiredSubs)
@@ -77,11 +76,11 @@ namespace Quadanix.Repository.ClientSubscriptionJobRepository
                     // for more than two days is never rechecked.
                     if (sub.ExpiryDate < DateTime.UtcNow)
                     {
-                        if (sub.DeviceType == ((byte)HelperClass.DeviceType.Android))
+                        if (sub.DeviceType == ((byte)DeviceType.Android))
                         {
                             await ValidateAndUpdateAsync(sub);
                         }
-                        if (sub.DeviceType == ((byte)HelperClass.DeviceType.IOS))
+                        if (sub.DeviceType == ((byte)DeviceType.iOS))
                         {
                             await GetAppleSubscriptionAsync(sub);
                         }
@@ -158,7 +157,7 @@ namespace Quadanix.Repository.ClientSubscriptionJobRepository
                 // future, makes the plan Expired.
                 bool isPremium = (subscription.SubscriptionState == "SUBSCRIPTION_STATE_ACTIVE" || subscription.SubscriptionState == "SUBSCRIPTION_STATE_CANCELED")
                     && subscription.ExpiryDate > DateTime.UtcNow;
-                subscription.Status = isPremium ? ((byte)Enums.PlanStatusViewModel.Active) : ((byte)Enums.PlanStatusViewModel.Expired);
+                subscription.Status = isPremium ? ((byte)Enums.SubscriptionStatus.Active) : ((byte)Enums.SubscriptionStatus.Expired);
                 //check indy cli /Client
                 var client = _context.ClientDetails.FirstOrDefault(x => x.ClientId == subscription.ClientId);
                 if (client != null)
@@ -290,7 +289,7 @@ namespace Quadanix.Repository.ClientSubscriptionJobRepository
                         // Expired status and the same independent-client flag for equal states.
                         bool isPremium = (subscription.SubscriptionState == "SUBSCRIPTION_STATE_ACTIVE" || subscription.SubscriptionState == "SUBSCRIPTION_STATE_CANCELED")
                         && subscription.ExpiryDate > DateTime.UtcNow;
-                        subscription.Status = isPremium ? ((byte)Enums.PlanStatusViewModel.Active) : ((byte)Enums.PlanStatusViewModel.Expired);
+                        subscription.Status = isPremium ? ((byte)Enums.SubscriptionStatus.Active) : ((byte)Enums.SubscriptionStatus.Expired);
 
                         var clientDetail = _context.ClientDetails.FirstOrDefault(x => x.ClientId == subscription.ClientId);
                         if (clientDetail != null)

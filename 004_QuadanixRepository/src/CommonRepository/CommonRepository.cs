@@ -354,7 +354,7 @@ namespace Quadanix.Repository.CommonRepository
                 // ends up as the 500 response.
                 var deCryptedToken = Quadanix.Library.Helpers.AesEncryption.Decrypt(model.Token);
                 var userId = Guid.Parse(deCryptedToken);
-                if (model.UserType == (int)Quadanix.Library.Enumeration.Enums.UserType.Admin)
+                if (model.UserType == (int)Quadanix.Library.Enumeration.Enums.UserType.SuperAdmin)
                 {
                     var admin = await _context.AdminUsers.Where(x => x.Id == userId).FirstOrDefaultAsync();
                     if (admin != null)
@@ -393,7 +393,7 @@ namespace Quadanix.Repository.CommonRepository
                         return response;
                     }
                 }
-                else if (model.UserType == (int)Quadanix.Library.Enumeration.Enums.UserType.User)
+                else if (model.UserType == (int)Quadanix.Library.Enumeration.Enums.UserType.Agency)
                 {
                     var admin = await _context.AgencyUsers.Where(x => x.Id == userId).FirstOrDefaultAsync();
                     if (admin != null)

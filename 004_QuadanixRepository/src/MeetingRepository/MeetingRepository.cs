@@ -39,7 +39,7 @@ namespace Quadanix.Repository.MeetingRepository
                         "EXEC dbo.sp_AutoCancelExpiredMeetings @StartUtc, @EndUtc, @ScheduleJobStatus,@Note",
                         new SqlParameter("@StartUtc", startUtc),
                         new SqlParameter("@EndUtc", endUtc),
-                        new SqlParameter("@ScheduleJobStatus", Enums.ScheduleJobStatus.AutoCancel),
+                        new SqlParameter("@ScheduleJobStatus", Enums.ScheduleJobStatus.SystemAutoCancel),
                         new SqlParameter("@Note", Library.Resources.CommonResources.MeetingAutoCancelledMsg)
                     );
             }
@@ -98,7 +98,7 @@ namespace Quadanix.Repository.MeetingRepository
                             Title = Library.Resources.NotificationMessageResources.NotificationCheckOut,
                             Body = Library.Resources.NotificationMessageResources.MeetingForgotCheckout
                         };
-                        await _notificationRepository.SendNotification(carId.CaregiverId, fcm, (byte)Enums.NotificationType.CheckOut, (int)Enums.UserTypes.CareGiver);
+                        await _notificationRepository.SendNotification(carId.CaregiverId, fcm, (byte)Enums.NotificationType.CheckOut, (int)Enums.UserType.Caregiver);
 
                     } //end loop   
                 }
@@ -123,7 +123,7 @@ namespace Quadanix.Repository.MeetingRepository
                     new SqlParameter("@EndUtc", endUtc),
                     new SqlParameter("@currentOffset", offset),
                     new SqlParameter("@IsDaylight", isDaylight),
-                      new SqlParameter("@ScheduleJobStatus", Enums.ScheduleJobStatus.AutoCheckOut)
+                      new SqlParameter("@ScheduleJobStatus", Enums.ScheduleJobStatus.SystemCheckoutTimePassed)
                 );
 
             }

@@ -1,9 +1,7 @@
 using Quadanix.DataLayer.QuadanixContext;
-using Quadanix.Interface.Repository.CareProfiles;
 using Quadanix.Interface.Repository.SearchRepository;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.Resources;
-using Quadanix.Library.StaticModel;
 using Quadanix.Library.ViewModels.Client;
 using Quadanix.Library.ViewModels.Common;
 using Kendo.Mvc.Extensions;

@@ -74,7 +74,7 @@ namespace Quadanix.Repository.SearchRepository
                 {
                     // Only slots of the matching profile type are loaded, so independent and
                     // associated availability never mix.
-                    searchCriteriaModel.AvailabilityList = _context.CaregiversAvailabilities.Where(x => x.CaregiverId == caregiverId && x.ProfileType == (int)CareGiverAvailabilityType.AssociatedAccountAvailability).Select(x => new AvailabilityListModel
+                    searchCriteriaModel.AvailabilityList = _context.CaregiversAvailabilities.Where(x => x.CaregiverId == caregiverId && x.ProfileType == (int)ProfileType.Associated).Select(x => new AvailabilityListModel
                     {
                         Day = x.Day,
                         StartTime = x.StartTime,
@@ -85,7 +85,7 @@ namespace Quadanix.Repository.SearchRepository
                 }
                 else if (caregiverDetails.IsIndependentCaregiver == true)
                 {
-                    searchCriteriaModel.AvailabilityList = _context.CaregiversAvailabilities.Where(x => x.CaregiverId == caregiverId && x.ProfileType == (int)CareGiverAvailabilityType.IndependentCaregiverAvailability).Select(x => new AvailabilityListModel
+                    searchCriteriaModel.AvailabilityList = _context.CaregiversAvailabilities.Where(x => x.CaregiverId == caregiverId && x.ProfileType == (int)ProfileType.Independent).Select(x => new AvailabilityListModel
                     {
                         Day = x.Day,
                         StartTime = x.StartTime,

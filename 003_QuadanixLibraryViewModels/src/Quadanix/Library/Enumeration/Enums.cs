@@ -308,11 +308,32 @@ namespace Quadanix.Library.Enumeration
             Cancelled = 4,
             [Description("Declined")]
             Declined = 5,
+            [Description("Live")]
+            Live = 6,
+            [Description("Cancelled By Agency")]
+            CancelByAgency = 7,
+            [Description("Draft")]
+            Draft = 8
         }
         public enum NotificationType
         {
             Push = 1,
-            InApp = 2
+            InApp = 2,
+            Normal = 3,
+            Meetings = 4,
+            MeetingRescheduled = 5,
+            MeetingCanceled = 6,
+            Matching = 7,
+            CheckOut = 8,
+            ProfileApprovedorrejected = 9,
+            NewIntroductionMeetingRequest = 10,
+            IntroductionMeetingScheduled = 11,
+            ClientNewMeetingRequest = 12,
+            AgencyAdminNewMeeting = 13,
+            ScreenRelated = 14,
+            Caregiver = 15,
+            AgencyAssigned = 16,
+            Clients = 17
         }
         public enum ProfileType
         {
@@ -410,12 +431,127 @@ namespace Quadanix.Library.Enumeration
             Caregiver = 1,
             Client = 2,
             Agency = 3,
-            SuperAdmin = 4
+            SuperAdmin = 4,
         }
         public enum VerificationCodeType
         {
             Activation = 1,
             ResetPassword = 2
+        }
+        /// <summary>
+        /// Kinds of meeting note a user adds.
+        /// </summary>
+        public enum MeetingNoteType
+        {
+            Notes = 1,
+            RescheduleNote = 2
+        }
+
+        /// <summary>
+        /// How a caregiver's availability is given: by days, by hours, or available at all times.
+        /// </summary>
+        public enum ScheduleType
+        {
+            Days = 1,
+            Hours = 2,
+            Full_Time_Available = 3
+        }
+
+        /// <summary>
+        /// IsExired value of the invitation check.
+        /// </summary>
+        public enum InvitaionAccepted
+        {
+            No = 0,
+            LinkExpired = 1
+        }
+
+        /// <summary>
+        /// The roles a signed-in user's token carries.
+        /// </summary>
+        public enum Role
+        {
+            AdminUser,
+            AgencyUser,
+            CareGiverUser,
+            ClientUser
+        }
+
+        /// <summary>
+        /// Return codes of sp_CreateMeetingByClient.
+        /// </summary>
+        public enum ResultCode
+        {
+            Success = 0,
+            DatePast = 1,
+            EndTimeGreaterThanStart = 2,
+            MeetingExits = 3,
+            CaregiverHaveMeeting = 4,
+            ClientNotAssociatedWithAgency = 5,
+            CaregiverNotAssociateWithClientAgency = 6
+        }
+
+        /// <summary>
+        /// IsExist result of sp_ClientRegistration.
+        /// </summary>
+        public enum AlreadyExist
+        {
+            AlreadyExist = 1,
+            Registered = 2
+        }
+
+        /// <summary>
+        /// Return codes of sp_ActivateClientUser.
+        /// </summary>
+        public enum ClientActivateCodeResult
+        {
+            UserNotFound = 1,
+            VerificationCodeNotFound = 2,
+            VerificationCodeInvalid = 3
+        }
+
+        /// <summary>
+        /// Return codes of sp_SendClientActivationCode.
+        /// </summary>
+        public enum ClientResendVerificationCodeResult
+        {
+            UserNotFound = 1,
+            UserAlreadyActive = 2,
+            VerificationCodeExpired = 3
+        }
+
+        /// <summary>
+        /// Return codes of sp_SendClientPasswordResetCode and sp_ResetClientPassword.
+        /// </summary>
+        public enum UserPasswordResetCodeResult
+        {
+            UserNotFound = 1,
+            VerificationCodeExpired = 2,
+            SomethingWentWrong = 3
+        }
+
+        /// <summary>
+        /// Return code of a procedure that found no row to act on.
+        /// </summary>
+        public enum SpReturnCode
+        {
+            NotFound = -1
+        }
+
+        /// <summary>
+        /// Name of the agency role that every agency has for its administrators, in lower case.
+        /// </summary>
+        public static class Roles
+        {
+            public const string Admin = "admin";
+        }
+
+        /// <summary>
+        /// Screens the app opens from a notification.
+        /// </summary>
+        public static class ScreenName
+        {
+            public const string CareGiverMeetingView = "/intro-meetings/view/";
         }
     }
 }

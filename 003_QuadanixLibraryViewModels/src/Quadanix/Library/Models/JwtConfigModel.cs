@@ -3,7 +3,7 @@ namespace Quadanix.Library.Models
     public class JwtConfigModel
     {
         public string Audience { get; set; }
-        public string? ExpiryMinutes { get; set; }
+        public double ExpiryMinutes { get; set; }
         public string Issuer { get; set; }
         public string? SecretKey { get; set; }
     }
