@@ -1,6 +1,5 @@
 using Hangfire;
 using Quadanix.Interface.Repository.MeetingRepository;
-using Quadanix.Interface.Services.MeetingService;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

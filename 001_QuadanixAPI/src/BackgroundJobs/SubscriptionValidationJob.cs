@@ -2,7 +2,6 @@ using Hangfire;
 using Quadanix.Interface.Repository.ClientRepository;
 using Quadanix.Interface.Repository.CommonRepository;
 using Quadanix.Interface.Repository.MeetingRepository;
-using Quadanix.Interface.Services.MeetingService;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

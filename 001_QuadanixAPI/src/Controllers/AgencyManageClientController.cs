@@ -1,3 +1,4 @@
+using Resources = Quadanix.Library.Resources;
 using Quadanix.Interface.Services.ClientService;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.ViewModels.AgencyViewCaregiver;

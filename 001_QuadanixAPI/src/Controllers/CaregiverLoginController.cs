@@ -2,7 +2,6 @@ using Quadanix.Library.Helpers;
 using Quadanix.Library.ViewModels.AdminUser;
 using Quadanix.Library.ViewModels.Caregiver;
 using Quadanix.Library.ViewModels.Common;
-using Quadanix.Library.ViewModels.Users;
 using Quadanix.Interface.Services.CaregiverService;
 using Quadanix.Library.Resources;
 using Quadanix.Library.ViewModels.Client;

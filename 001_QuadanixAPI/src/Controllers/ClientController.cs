@@ -2,7 +2,6 @@ using Quadanix.Interface.Services.SupportTicketService;
 using Quadanix.Library;
 using Quadanix.Library.Enumeration;
 using Quadanix.Library.Helpers;
-using Quadanix.Library.Helpers.Token;
 using Quadanix.Library.ViewModels.Common;
 using Quadanix.Library.ViewModels.Common.CommonSettingsModel;
 using Quadanix.Library.ViewModels.Meetings;
@@ -26,7 +25,7 @@ namespace Quadanix.API.Controllers
     [ApiVersion("1.0")]
     [Route("api/v{version:apiVersion}/[controller]")]
     [ApiController]
-    [Authorize(Roles = nameof(Role.ClientUser))]
+    [Authorize(Roles = nameof(Library.Models.TokenType.ClientUser))]
     public class ClientController : BaseController
     {
         private readonly ILogger<ClientController> _logger;

@@ -1,13 +1,9 @@
 using FirebaseAdmin.Auth;
-using Quadanix.API.Helpers;
-using Quadanix.Interface.IService;
 using Quadanix.Interface.Services.CommonService;
-using Quadanix.Interface.Services.EmailService;
 using Quadanix.Library.Attributes;
 using Quadanix.Library.Enumeration;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.ViewModels.Common;
-using Quadanix.Service.Services.EmailService;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.HttpResults;
 using Microsoft.AspNetCore.Mvc;
@@ -371,7 +367,7 @@ namespace Quadanix.API.Controllers
                 }
                 var obj = new ExportExcelData()
                 {
-                    fileByte = data.Data,
+                    fileByte = (byte[]?)data.Data,
                     fileName = fileName
                 };
                 data.Data = obj;

@@ -1,7 +1,4 @@
 using Quadanix.Interface.Services.NotificationService;
-using Quadanix.Library.Constants;
-using Quadanix.Library.Helpers.Tenant;
-using Quadanix.Library.Services.TenantConfigurationService;
 using Quadanix.Library.ViewModels.Common;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;

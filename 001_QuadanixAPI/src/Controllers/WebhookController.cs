@@ -1,4 +1,3 @@
-using Quadanix.API.Common;
 using Quadanix.Interface.Services.CaregiverService;
 using Quadanix.Library.ViewModels.Checkr;
 using Quadanix.Library.ViewModels.Stripe;
@@ -54,8 +53,8 @@ public class WebhookController : ControllerBase
                     {
                         CaregiverId = Guid.Parse(caregiverId),
                         ReferenceId = session.PaymentIntentId,
-                        CheckrStatus = (int)CheckrStatus.paid_success,
-                        ParentCheckrStatus = (int)ParentCheckrStatus.notpaid
+                        CheckrStatus = (int)CheckrStatus.PaymentCompleted,
+                        ParentCheckrStatus = (int)CheckrParentStatus.Payment
                     };
 
                     await _stripePaymentService.AddCaregiverCheckrStatus(checkrStatus);
@@ -74,8 +73,8 @@ public class WebhookController : ControllerBase
                     {
                         CaregiverId = Guid.Parse(failedCaregiverId),
                         ReferenceId = paymentFailedSession.PaymentIntentId,
-                        CheckrStatus = (int)CheckrStatus.paid_failure,
-                        ParentCheckrStatus = (int)ParentCheckrStatus.notpaid
+                        CheckrStatus = (int)CheckrStatus.PaymentFailed,
+                        ParentCheckrStatus = (int)CheckrParentStatus.Payment
                     };
 
                     await _stripePaymentService.AddCaregiverCheckrStatus(failedCheckrStatus);
@@ -118,8 +117,8 @@ public class WebhookController : ControllerBase
                         {
                             CandidateId = candidateIdICreated,
                             ReferenceId = invitationCreated.report_id,
-                            CheckrStatus = (int)CheckrStatus.Invition_Sent,
-                            ParentCheckrStatus = (int)ParentCheckrStatus.Caregiverpending
+                            CheckrStatus = (int)CheckrStatus.InvitationSent,
+                            ParentCheckrStatus = (int)CheckrParentStatus.CheckrInvitation
                         };
                         await _stripePaymentService.AddCaregiverCheckrStatus(checkrStatusModelICreated);
                         break;
@@ -131,8 +130,8 @@ public class WebhookController : ControllerBase
                         {
                             CandidateId = candidateIdICompleted,
                             ReferenceId = invitationCompleted.report_id,
-                            CheckrStatus = (int)CheckrStatus.Invition_Completed,
-                            ParentCheckrStatus = (int)ParentCheckrStatus.Caregiverpending
+                            CheckrStatus = (int)CheckrStatus.FormSubmitted,
+                            ParentCheckrStatus = (int)CheckrParentStatus.CheckrInvitation
                         };
                         await _stripePaymentService.AddCaregiverCheckrStatus(checkrStatusModelICompleted);
                         break;
@@ -146,8 +145,8 @@ public class WebhookController : ControllerBase
                         {
                             CandidateId = candidateIdIUpdated,
                             ReferenceId = invitationExpired.report_id,
-                            CheckrStatus = (int)CheckrStatus.Invition_Expired,
-                            ParentCheckrStatus = (int)ParentCheckrStatus.ActionReq
+                            CheckrStatus = (int)CheckrStatus.InvitationExpired,
+                            ParentCheckrStatus = (int)CheckrParentStatus.UnderReview
                         };
                         await _stripePaymentService.AddCaregiverCheckrStatus(checkrStatusModelIUpdated);
                         }
@@ -162,8 +161,8 @@ public class WebhookController : ControllerBase
                             {
                                 CandidateId = candidateIdReportupdated,
                                 ReferenceId = Reportupdated.id,
-                                CheckrStatus = (int)CheckrStatus.Report_Open,
-                                ParentCheckrStatus = (int)ParentCheckrStatus.Caregiverpending,
+                                CheckrStatus = (int)CheckrStatus.UnderReview,
+                                ParentCheckrStatus = (int)CheckrParentStatus.CheckrInvitation,
                                 ExpectedDate = Reportupdated.estimated_completion_time
                             };
                             await _stripePaymentService.AddCaregiverCheckrStatus(ReportupdatedmodelIUpdated);
@@ -181,8 +180,8 @@ public class WebhookController : ControllerBase
                             {
                                 CandidateId = candidateIdReportcompleted,
                                 ReferenceId = Reportcompleted.id,
-                                CheckrStatus = (int)CheckrStatus.Report_Completed_Clear,
-                                ParentCheckrStatus = (int)ParentCheckrStatus.Clear,
+                                CheckrStatus = (int)CheckrStatus.ReviewCompleted,
+                                ParentCheckrStatus = (int)CheckrParentStatus.Completed,
                                 CompletedDate = Reportcompleted.completed_at
 
                             };
@@ -195,8 +194,8 @@ public class WebhookController : ControllerBase
                             {
                                 CandidateId = candidateIdReportcompleted,
                                 ReferenceId = Reportcompleted.report_id,
-                                CheckrStatus = (int)CheckrStatus.Report_Disqualified,
-                                ParentCheckrStatus = (int)ParentCheckrStatus.Caregiverpending,
+                                CheckrStatus = (int)CheckrStatus.VerificationFailed,
+                                ParentCheckrStatus = (int)CheckrParentStatus.CheckrInvitation,
 
                             };
                             await _stripePaymentService.AddCaregiverCheckrStatus(Reportcompletedmodel);
@@ -214,8 +213,8 @@ public class WebhookController : ControllerBase
                             {
                                 CandidateId = candidateidReportsuspended,
                                 ReferenceId = Reportsuspended.id,
-                                CheckrStatus = (int)CheckrStatus.Report_Suspended,
-                                ParentCheckrStatus = (int)ParentCheckrStatus.Caregiverpending,
+                                CheckrStatus = (int)CheckrStatus.Suspended,
+                                ParentCheckrStatus = (int)CheckrParentStatus.CheckrInvitation,
                                 SuspendedDate = Reportsuspended.created_at
                             };
                             await _stripePaymentService.AddCaregiverCheckrStatus(Reportsuspendedmodel);

@@ -2,7 +2,7 @@ namespace Quadanix.Library.ViewModels.Checkr
 {
     public class CheckerWebhookResponseModel
     {
-        public string? data { get; set; }
+        public EventData? data { get; set; }
         public string? type { get; set; }
     }
 }

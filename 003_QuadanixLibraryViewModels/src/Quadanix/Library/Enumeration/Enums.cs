@@ -467,17 +467,6 @@ namespace Quadanix.Library.Enumeration
         }
 
         /// <summary>
-        /// The roles a signed-in user's token carries.
-        /// </summary>
-        public enum Role
-        {
-            AdminUser,
-            AgencyUser,
-            CareGiverUser,
-            ClientUser
-        }
-
-        /// <summary>
         /// Return codes of sp_CreateMeetingByClient.
         /// </summary>
         public enum ResultCode

@@ -1,0 +1,158 @@
+using System.Text;
+using System.Text.Json.Serialization;
+using FirebaseAdmin;
+using Google.Apis.Auth.OAuth2;
+using Hangfire;
+using Microsoft.AspNetCore.Authentication.JwtBearer;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.IdentityModel.Tokens;
+using Quadanix.API.BackgroundJobs;
+using Quadanix.DataLayer.QuadanixContext;
+using Quadanix.Interface.Repository.AdminDashboardRepository;
+using Quadanix.Interface.Repository.AdminUserRepository;
+using Quadanix.Interface.Repository.AgencyUserRepository;
+using Quadanix.Interface.Repository.AgencyViewCaregiverRepository;
+using Quadanix.Interface.Repository.CaregiverRepository;
+using Quadanix.Interface.Repository.ClientRepository;
+using Quadanix.Interface.Repository.CommonRepository;
+using Quadanix.Interface.Repository.MeetingRepository;
+using Quadanix.Interface.Repository.NotificationRepository;
+using Quadanix.Interface.Repository.SearchRepository;
+using Quadanix.Interface.Repository.TokenRepository;
+using Quadanix.Interface.Services.AdminDashboardService;
+using Quadanix.Interface.Services.AdminUserService;
+using Quadanix.Interface.Services.AgencyUserService;
+using Quadanix.Interface.Services.AgencyViewCaregiverService;
+using Quadanix.Interface.Services.CaregiverService;
+using Quadanix.Interface.Services.ClientService;
+using Quadanix.Interface.Services.CommonService;
+using Quadanix.Interface.Services.NotificationService;
+using Quadanix.Interface.Services.SearchService;
+using Quadanix.Library.Helpers;
+using Quadanix.Library.Models;
+using Quadanix.Library.ViewModels.Client;
+using Quadanix.Repository.AdminDashboardRepository;
+using Quadanix.Repository.AdminUserRepository;
+using Quadanix.Repository.AgencyUserRepository;
+using Quadanix.Repository.AgencyViewCaregiverRepository;
+using Quadanix.Repository.CaregiverRepository;
+using Quadanix.Repository.ClientRepository;
+using Quadanix.Repository.ClientSubscriptionJobRepository;
+using Quadanix.Repository.CommonRepository;
+using Quadanix.Repository.MeetingRepository;
+using Quadanix.Repository.NotificationRepository;
+using Quadanix.Repository.SearchRepository;
+using Quadanix.Repository.TokenRepository;
+using Quadanix.Service.AdminDashboardService;
+using Quadanix.Service.AdminUserService;
+using Quadanix.Service.AgencyUserService;
+using Quadanix.Service.AgencyViewCaregiverService;
+using Quadanix.Service.CaregiverService;
+using Quadanix.Service.ClientService;
+using Quadanix.Service.CommonService;
+using Quadanix.Service.NotificationService;
+using Quadanix.Service.SearchService;
+using StripeConfiguration = Stripe.StripeConfiguration;
+
+var builder = WebApplication.CreateBuilder(args);
+var configuration = builder.Configuration;
+var connectionString = configuration.GetConnectionString("DefaultConnection");
+
+builder.Services.AddHttpContextAccessor();
+builder.Services.AddScoped<IBaseClass, BaseClass>();
+builder.Services.AddDbContext<QuadanixContext>(options => options.UseSqlServer(connectionString));
+builder.Services.AddScoped<EmailHelper>();
+builder.Services.AddHttpClient<CheckrHelper>();
+builder.Services.Configure<JwtConfigModel>(configuration.GetSection("JwtConfig"));
+builder.Services.Configure<AppleSubscriptionSettings>(configuration.GetSection("AppleSubscriptionSettings"));
+
+builder.Services.AddScoped<ITokenRepository, TokenRepository>();
+builder.Services.AddScoped<ICommonRepository, CommonRepository>();
+builder.Services.AddScoped<INotificationRepository, NotificationRepository>();
+builder.Services.AddScoped<IMeetingRepository, MeetingRepository>();
+builder.Services.AddScoped<IClientSubscriptionJobRepository, ClientSubscriptionJobRepository>();
+builder.Services.AddScoped<IAdminDashboardRepository, AdminDashboardRepository>();
+builder.Services.AddScoped<IAdminUserRepository, AdminUserRepository>();
+builder.Services.AddScoped<IAgencyUserRepository, AgencyUserRepository>();
+builder.Services.AddScoped<IAgencyViewCaregiverRepository, AgencyViewCaregiverRepository>();
+builder.Services.AddScoped<ICaregiverRepository, CaregiverRepository>();
+builder.Services.AddScoped<IStripePaymentRepository, StripePaymentRepository>();
+builder.Services.AddScoped<IClientRepository, ClientRepository>();
+builder.Services.AddScoped<ICaregiverSearchRepository, CaregiverSearchRepository>();
+builder.Services.AddScoped<IClientSearchRepository, ClientSearchRepository>();
+
+builder.Services.AddScoped<IAdminDashboardService, AdminDashboardService>();
+builder.Services.AddScoped<IAdminUserService, AdminUserService>();
+builder.Services.AddScoped<IAgencyUserService, AgencyUserService>();
+builder.Services.AddScoped<IAgencyViewCaregiverService, AgencyViewCaregiverService>();
+builder.Services.AddScoped<ICaregiverService, CaregiverService>();
+builder.Services.AddScoped<IStripePaymentService, StripePaymentService>();
+builder.Services.AddScoped<IClientService, ClientService>();
+builder.Services.AddScoped<ICommonService, CommonService>();
+builder.Services.AddScoped<INotificationService, NotificationService>();
+builder.Services.AddScoped<ICaregiverSearchService, CaregiverSearchService>();
+builder.Services.AddScoped<IClientSearchService, ClientSearchService>();
+
+var jwtConfig = configuration.GetSection("JwtConfig").Get<JwtConfigModel>() ?? new JwtConfigModel();
+builder.Services.AddAuthentication(JwtBearerDefaults.AuthenticationScheme)
+    .AddJwtBearer(options =>
+    {
+        options.TokenValidationParameters = new TokenValidationParameters
+        {
+            ValidateIssuer = true,
+            ValidateAudience = true,
+            ValidateLifetime = true,
+            ValidateIssuerSigningKey = true,
+            ValidIssuer = jwtConfig.Issuer,
+            ValidAudience = jwtConfig.Audience,
+            IssuerSigningKey = new SymmetricSecurityKey(Encoding.ASCII.GetBytes(jwtConfig.SecretKey ?? string.Empty))
+        };
+    });
+builder.Services.AddAuthorization();
+builder.Services.AddApiVersioning(options =>
+{
+    options.DefaultApiVersion = new ApiVersion(1, 0);
+    options.AssumeDefaultVersionWhenUnspecified = true;
+}).AddMvc();
+builder.Services.AddControllers()
+    .AddJsonOptions(options => options.JsonSerializerOptions.ReferenceHandler = ReferenceHandler.IgnoreCycles);
+
+builder.Services.AddHangfire(options => options.UseSqlServerStorage(connectionString));
+builder.Services.AddHangfireServer(options => options.Queues = new[] { "low", "default" });
+
+// Settings that the static helpers read.
+AesEncryption.DefaultKey = configuration["Varification:Key"] ?? string.Empty;
+AesEncryption.DefaultIV = configuration["Varification:IV"] ?? string.Empty;
+StripeConfiguration.ApiKey = configuration["StripeSettings:SecretKey"];
+var firebaseCredential = configuration["Firebase:CredentialPath"];
+if (!string.IsNullOrEmpty(firebaseCredential) && File.Exists(firebaseCredential))
+    FirebaseApp.Create(new AppOptions { Credential = GoogleCredential.FromFile(firebaseCredential) });
+
+var app = builder.Build();
+
+app.UseStaticFiles();
+app.UseAuthentication();
+app.UseAuthorization();
+app.MapControllers();
+
+// Nightly jobs run soon after midnight in each US zone they serve.
+var recurringJobs = app.Services.GetRequiredService<IRecurringJobManager>();
+var usZones = new[] { "Eastern Standard Time", "Central Standard Time", "Mountain Standard Time", "Pacific Standard Time" };
+recurringJobs.AddOrUpdate<CancelMeetingJob>("cancel-meetings-est", job => job.ExecuteESTAsync(), Cron.Daily(0, 5), new RecurringJobOptions { TimeZone = TimeZoneInfo.FindSystemTimeZoneById(usZones[0]) });
+recurringJobs.AddOrUpdate<CancelMeetingJob>("cancel-meetings-cst", job => job.ExecuteCSTAsync(), Cron.Daily(0, 5), new RecurringJobOptions { TimeZone = TimeZoneInfo.FindSystemTimeZoneById(usZones[1]) });
+recurringJobs.AddOrUpdate<CancelMeetingJob>("cancel-meetings-mst", job => job.ExecuteMSTAsync(), Cron.Daily(0, 5), new RecurringJobOptions { TimeZone = TimeZoneInfo.FindSystemTimeZoneById(usZones[2]) });
+recurringJobs.AddOrUpdate<CancelMeetingJob>("cancel-meetings-pst", job => job.ExecutePSTAsync(), Cron.Daily(0, 5), new RecurringJobOptions { TimeZone = TimeZoneInfo.FindSystemTimeZoneById(usZones[3]) });
+foreach (var zone in usZones)
+    recurringJobs.AddOrUpdate<AutoCheckoutJob>($"auto-checkout-{zone.Replace(' ', '-').ToLowerInvariant()}", job => job.ExecuteByTimeZone(zone), Cron.Daily(0, 10), new RecurringJobOptions { TimeZone = TimeZoneInfo.FindSystemTimeZoneById(zone) });
+recurringJobs.AddOrUpdate<CheckoutMeetingNotificationJob>("checkout-reminder", job => job.ExecuteCheckoutNotifyAsync(), Cron.Hourly());
+recurringJobs.AddOrUpdate<SubscriptionValidationJob>("subscription-recheck", job => job.ExecuteSubscriptionAsync(), Cron.Daily(1, 0));
+recurringJobs.AddOrUpdate<SubscriptionValidationJob>("zip-code-coordinates", job => job.UpdateZipCodeCoordinatesFromMapboxAsync(), Cron.Daily(2, 0));
+
+app.Run();
+
+/// <summary>
+/// The program's entry class, visible to tests.
+/// </summary>
+public partial class Program
+{
+}
