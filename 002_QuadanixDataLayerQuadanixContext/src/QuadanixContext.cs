@@ -103,6 +103,23 @@ public partial class QuadanixContext : DbContext
 
         modelBuilder.Entity<Country>().HasKey(e => e.CountryId);
 
+        // Tables that only the stored procedures read and write.
+        modelBuilder.Entity<AdminActivityLog>().HasKey(e => e.LogId);
+        modelBuilder.Entity<AgencyUserActivityLog>().HasKey(e => e.LogId);
+        modelBuilder.Entity<AdminMenu>();
+        modelBuilder.Entity<AgencyMenu>();
+        modelBuilder.Entity<AgencyLead>();
+        modelBuilder.Entity<CaregiverPackageDetail>();
+        modelBuilder.Entity<CaregiverStripePaymentDetail>();
+        modelBuilder.Entity<ClientAdaptiveEquipment>();
+        modelBuilder.Entity<ClientGoal>();
+        modelBuilder.Entity<ClientInvitation>();
+        modelBuilder.Entity<ClientVerificationCode>();
+        modelBuilder.Entity<NotificationMessage>();
+        modelBuilder.Entity<SubscriptionPlan>();
+        modelBuilder.Entity<SupportTicket>();
+        modelBuilder.Entity<SupportTicketDocument>();
+
         modelBuilder.Entity<State>(entity =>
         {
             entity.HasKey(e => e.StateId);

@@ -1176,7 +1176,7 @@ namespace Quadanix.Library.Resources {
         /// </summary>
         public static string Meetingrescheduled {
             get {
-                return ResourceManager.GetString("Meetingrescheduled", resourceCulture);
+                return ResourceManager.GetString("MeetingRescheduled", resourceCulture);
             }
         }
         
