@@ -5,5 +5,12 @@ namespace Quadanix.Library.ViewModels.AdminUser
     /// </summary>
     public class AdminUserFormPermissionModel
     {
+        public int MenuId { get; set; }
+        public string MenuName { get; set; }
+        public string MenuDisplayName { get; set; }
+        public bool CanView { get; set; }
+        public bool CanAdd { get; set; }
+        public bool CanEdit { get; set; }
+        public bool CanDelete { get; set; }
     }
 }

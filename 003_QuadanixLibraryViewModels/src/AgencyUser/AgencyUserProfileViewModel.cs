@@ -5,5 +5,13 @@ namespace Quadanix.Library.ViewModels.AgencyUser
     /// </summary>
     public class AgencyUserProfileViewModel
     {
+        public Guid Id { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string Email { get; set; }
+        public string Phone { get; set; }
+        public string RoleName { get; set; }
+        public string ProfileImagePath { get; set; }
+        public string AgencyName { get; set; }
     }
 }
