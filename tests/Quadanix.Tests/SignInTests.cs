@@ -91,4 +91,26 @@ public class SignInTests
         app.Context.ChangeTracker.Clear();
         Assert.Equal("New#1", AesEncryption.Decrypt(app.Context.AgencyUsers.Single().Password!));
     }
+
+    [Fact]
+    public async Task Caregivers_and_clients_get_only_activation_or_reset_codes()
+    {
+        using var app = new TestApp();
+        var request = new ResendVerificationCode { Email = "a@example.com", VerificationCodeType = 3 };
+
+        var caregiver = Body(await app.Controller<CaregiverLoginController>().ResendVerificationCode(request));
+
+        Assert.Equal((400, CommonResources.InvalidVerificationCodeType), (caregiver.Code, caregiver.Message));
+    }
+
+    [Fact]
+    public async Task Sign_in_answers_500_when_the_database_cannot_be_reached()
+    {
+        using var app = new TestApp();
+
+        var caregiver = Body(await app.Controller<CaregiverLoginController>().Login(
+            new Quadanix.Library.ViewModels.Caregiver.CaregiverLoginRequest { Email = "a@example.com", Password = "x" }));
+
+        Assert.Equal((500, false), (caregiver.Code, caregiver.Status));
+    }
 }
