@@ -2,7 +2,7 @@ namespace Quadanix.Library.ViewModels.Common
 {
     public class BulkRequestIdsModel
     {
-        public string? NotificationIds { get; set; }
+        public List<Guid> NotificationIds { get; set; } = new();
         public Guid UserId { get; set; }
     }
 }
