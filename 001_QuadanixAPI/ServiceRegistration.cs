@@ -71,6 +71,7 @@ public static class ServiceRegistration
         services.AddScoped<ICaregiverRepository, CaregiverRepository>();
         services.AddScoped<IStripePaymentRepository, StripePaymentRepository>();
         services.AddScoped<IClientRepository, ClientRepository>();
+        services.AddScoped<IAgencyClientRepository, AgencyClientRepository>();
         services.AddScoped<ICaregiverSearchRepository, CaregiverSearchRepository>();
         services.AddScoped<IClientSearchRepository, ClientSearchRepository>();
 
@@ -81,6 +82,7 @@ public static class ServiceRegistration
         services.AddScoped<ICaregiverService, CaregiverService>();
         services.AddScoped<IStripePaymentService, StripePaymentService>();
         services.AddScoped<IClientService, ClientService>();
+        services.AddScoped<IAgencyClientService, AgencyClientService>();
         services.AddScoped<ICommonService, CommonService>();
         services.AddScoped<INotificationService, NotificationService>();
         services.AddScoped<ICaregiverSearchService, CaregiverSearchService>();

@@ -99,8 +99,11 @@ public class SignInTests
         var request = new ResendVerificationCode { Email = "a@example.com", VerificationCodeType = 3 };
 
         var caregiver = Body(await app.Controller<CaregiverLoginController>().ResendVerificationCode(request));
+        var client = Body(await app.Controller<ClientLoginController>().ResendVerificationCode(
+            new Quadanix.Library.ViewModels.Client.ClientResendVerificationCode { Email = "a@example.com", VerificationCodeType = 3 }));
 
         Assert.Equal((400, CommonResources.InvalidVerificationCodeType), (caregiver.Code, caregiver.Message));
+        Assert.Equal((400, CommonResources.InvalidVerificationCodeType), (client.Code, client.Message));
     }
 
     [Fact]

@@ -10,7 +10,7 @@ namespace Quadanix.Library.ViewModels.Client
         public string Email { get; set; }
         public string? FirstName { get; set; }
         public byte? Gender { get; set; }
-        public string? GoalList { get; set; }
+        public List<ClientGoalModel>? GoalList { get; set; }
         public string? LastName { get; set; }
         public double? Latitude { get; set; }
         public double? Longitude { get; set; }

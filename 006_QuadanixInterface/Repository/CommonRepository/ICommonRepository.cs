@@ -16,6 +16,7 @@ namespace Quadanix.Interface.Repository.CommonRepository
         Task<ResponseViewModel> GetStateListForDropdown(int countryid);
         Task<ResponseViewModel> SampleFileforImportDataAsync(RequestIdentityModel request, Guid userId);
         Task<bool> SendCaregiverAppInvitationEmail(UserEmailActionModel userObj);
+        Task<bool> SendUserInvitationEmail(UserEmailActionModel userObj);
         Task<bool> SendUserSetPasswordLinkEmail(UserEmailActionModel userObj);
         Task<ResponseViewModel> UpdateZipCodeCoordinatesFromMapboxAsync();
     }
