@@ -5,5 +5,11 @@ namespace Quadanix.Library.ViewModels.AgencyViewCaregiver
     /// </summary>
     public class CaregiverBasicInfoViewModel
     {
+        public Guid CaregiverId { get; set; }
+        public string? UniqueId { get; set; }
+        public string? CaregiverName { get; set; }
+        public string? Email { get; set; }
+        public string? ProfilePhoto { get; set; }
+        public bool IsAssociated { get; set; }
     }
 }

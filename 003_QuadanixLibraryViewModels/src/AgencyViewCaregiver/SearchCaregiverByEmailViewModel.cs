@@ -5,5 +5,9 @@ namespace Quadanix.Library.ViewModels.AgencyViewCaregiver
     /// </summary>
     public class SearchCaregiverByEmailViewModel
     {
+        public Guid CaregiverId { get; set; }
+        public string? UniqueId { get; set; }
+        public string? CaregiverName { get; set; }
+        public string? Email { get; set; }
     }
 }

@@ -5,6 +5,10 @@ namespace Quadanix.Library.ViewModels.Caregiver
     /// </summary>
     public class UserAvailabilityListModel
     {
+        public Guid Id { get; set; }
+        public int Day { get; set; }
+        public TimeSpan? StartTime { get; set; }
+        public TimeSpan? EndTime { get; set; }
         public int ProfileType { get; set; }
     }
 }
