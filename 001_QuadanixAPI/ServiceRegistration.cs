@@ -1,3 +1,7 @@
+using Quadanix.Interface.Repository.AgencyRepository;
+using Quadanix.Interface.Services.AgencyServices;
+using Quadanix.Repository.AgencyRepository;
+using Quadanix.Service.AgencyService;
 using Quadanix.Interface.Repository.AdminDashboardRepository;
 using Quadanix.Interface.Repository.AdminUserRepository;
 using Quadanix.Interface.Repository.AgencyUserRepository;
@@ -65,6 +69,7 @@ public static class ServiceRegistration
         services.AddScoped<IMeetingRepository, MeetingRepository>();
         services.AddScoped<IClientSubscriptionJobRepository, ClientSubscriptionJobRepository>();
         services.AddScoped<IAdminDashboardRepository, AdminDashboardRepository>();
+        services.AddScoped<IAgencyViewMeetingsRepository, AgencyViewMeetingsRepository>();
         services.AddScoped<IAdminUserRepository, AdminUserRepository>();
         services.AddScoped<IAgencyUserRepository, AgencyUserRepository>();
         services.AddScoped<IAgencyViewCaregiverRepository, AgencyViewCaregiverRepository>();
@@ -76,6 +81,7 @@ public static class ServiceRegistration
         services.AddScoped<IClientSearchRepository, ClientSearchRepository>();
 
         services.AddScoped<IAdminDashboardService, AdminDashboardService>();
+        services.AddScoped<IAgencyViewMeetingsService, AgencyViewMeetingsService>();
         services.AddScoped<IAdminUserService, AdminUserService>();
         services.AddScoped<IAgencyUserService, AgencyUserService>();
         services.AddScoped<IAgencyViewCaregiverService, AgencyViewCaregiverService>();

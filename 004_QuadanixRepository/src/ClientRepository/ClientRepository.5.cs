@@ -28,8 +28,7 @@ namespace Quadanix.Repository.ClientRepository
 
         /// <summary>
         /// Lists the client's meetings for one page, filtered by the optional status and the date
-        /// range. A null status is sent as DBNull. The user type sent to the procedure is Caregiver
-        /// while the id is the client's.
+        /// range. A null status is sent as DBNull.
         /// </summary>
         public async Task<ResponseViewModel> GetUsersMeetingsListAsync(UserMeetingRequestModel request, Guid clientId, byte? meetingStatus = default)
         {
@@ -41,7 +40,7 @@ namespace Quadanix.Repository.ClientRepository
                 new SqlParameter("@PageSize", request.PageSize),
                 new SqlParameter("@CustomSearch", request.CustomSearch ?? (object)DBNull.Value),
                 new SqlParameter("@UserId", clientId),
-                new SqlParameter("@UserType", Convert.ToByte(Enums.UserType.Caregiver)),
+                new SqlParameter("@UserType", Convert.ToByte(Enums.UserType.Client)),
                 new SqlParameter("@MeetingStatus", meetingStatus ?? (object)DBNull.Value),
                 new SqlParameter("@StartDateTime", request.StartDateTime),
                 new SqlParameter("@EndDateTime", request.EndDateTime)
