@@ -1,3 +1,7 @@
+using Quadanix.Interface.Repository.SupportTicketRepository;
+using Quadanix.Interface.Services.SupportTicketService;
+using Quadanix.Repository.SupportTicketRepository;
+using Quadanix.Service.SupportTicketService;
 using Quadanix.Interface.Repository.AgencyRepository;
 using Quadanix.Interface.Services.AgencyServices;
 using Quadanix.Repository.AgencyRepository;
@@ -76,6 +80,7 @@ public static class ServiceRegistration
         services.AddScoped<ICaregiverRepository, CaregiverRepository>();
         services.AddScoped<IStripePaymentRepository, StripePaymentRepository>();
         services.AddScoped<IClientRepository, ClientRepository>();
+        services.AddScoped<ISupportTicketRepository, SupportTicketRepository>();
         services.AddScoped<IAgencyClientRepository, AgencyClientRepository>();
         services.AddScoped<ICaregiverSearchRepository, CaregiverSearchRepository>();
         services.AddScoped<IClientSearchRepository, ClientSearchRepository>();
@@ -88,6 +93,7 @@ public static class ServiceRegistration
         services.AddScoped<ICaregiverService, CaregiverService>();
         services.AddScoped<IStripePaymentService, StripePaymentService>();
         services.AddScoped<IClientService, ClientService>();
+        services.AddScoped<ISupportTicketService, SupportTicketService>();
         services.AddScoped<IAgencyClientService, AgencyClientService>();
         services.AddScoped<ICommonService, CommonService>();
         services.AddScoped<INotificationService, NotificationService>();

@@ -324,7 +324,7 @@ CREATE TABLE [SubscriptionPlan] (
 GO
 
 
-CREATE TABLE [SupportTicket] (
+CREATE TABLE [SupportTickets] (
     [Id] uniqueidentifier NOT NULL,
     [Title] nvarchar(max) NOT NULL,
     [Description] nvarchar(max) NOT NULL,
@@ -338,7 +338,7 @@ CREATE TABLE [SupportTicket] (
     [UpdatedOn] datetime2 NULL,
     [Status] tinyint NOT NULL,
     [ViewByAdmin] bit NOT NULL,
-    CONSTRAINT [PK_SupportTicket] PRIMARY KEY ([Id])
+    CONSTRAINT [PK_SupportTickets] PRIMARY KEY ([Id])
 );
 GO
 
@@ -694,7 +694,7 @@ CREATE TABLE [States] (
 GO
 
 
-CREATE TABLE [SupportTicketDocument] (
+CREATE TABLE [SupportTicketDocuments] (
     [Id] uniqueidentifier NOT NULL,
     [SupportTicketId] uniqueidentifier NOT NULL,
     [FileName] nvarchar(max) NOT NULL,
@@ -702,8 +702,8 @@ CREATE TABLE [SupportTicketDocument] (
     [CreatedOn] datetime2 NOT NULL,
     [UpdatedBy] uniqueidentifier NULL,
     [UpdatedOn] datetime2 NULL,
-    CONSTRAINT [PK_SupportTicketDocument] PRIMARY KEY ([Id]),
-    CONSTRAINT [FK_SupportTicketDocument_SupportTicket_SupportTicketId] FOREIGN KEY ([SupportTicketId]) REFERENCES [SupportTicket] ([Id]) ON DELETE CASCADE
+    CONSTRAINT [PK_SupportTicketDocuments] PRIMARY KEY ([Id]),
+    CONSTRAINT [FK_SupportTicketDocuments_SupportTickets_SupportTicketId] FOREIGN KEY ([SupportTicketId]) REFERENCES [SupportTickets] ([Id]) ON DELETE CASCADE
 );
 GO
 
@@ -1134,7 +1134,7 @@ CREATE INDEX [IX_States_CountryId] ON [States] ([CountryId]);
 GO
 
 
-CREATE INDEX [IX_SupportTicketDocument_SupportTicketId] ON [SupportTicketDocument] ([SupportTicketId]);
+CREATE INDEX [IX_SupportTicketDocuments_SupportTicketId] ON [SupportTicketDocuments] ([SupportTicketId]);
 GO
 
 

@@ -18,7 +18,7 @@ BEGIN
            CONVERT(nvarchar(400), DECRYPTBYKEY(au.LastName)) AS LastName,
            CONVERT(nvarchar(400), DECRYPTBYKEY(au.Email)) AS Email,
            au.Password, au.Status, au.RoleId, ar.RoleName, au.ProfileImagePath,
-           CAST(CASE WHEN EXISTS (SELECT 1 FROM dbo.SupportTicket st WHERE st.ViewByAdmin = 0 AND st.Status <> 2)
+           CAST(CASE WHEN EXISTS (SELECT 1 FROM dbo.SupportTickets st WHERE st.ViewByAdmin = 0 AND st.Status <> 2)
                 THEN 1 ELSE 0 END AS bit) AS IsAnyNewSupportTicket
     FROM dbo.AdminUsers au
     JOIN dbo.AdminRoles ar ON ar.Id = au.RoleId

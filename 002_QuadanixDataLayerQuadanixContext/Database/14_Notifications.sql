@@ -40,7 +40,7 @@ BEGIN
     ORDER BY ISNULL(n.Createddate, n.Senddate) DESC
     OFFSET (@PageNumber - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
 
-    SELECT CAST(CASE WHEN @UserType = 4 AND EXISTS (SELECT 1 FROM dbo.SupportTicket st WHERE st.ViewByAdmin = 0 AND st.Status <> 2)
+    SELECT CAST(CASE WHEN @UserType = 4 AND EXISTS (SELECT 1 FROM dbo.SupportTickets st WHERE st.ViewByAdmin = 0 AND st.Status <> 2)
                 THEN 1 ELSE 0 END AS bit) AS IsAnyNewSupportTicket;
 END
 GO

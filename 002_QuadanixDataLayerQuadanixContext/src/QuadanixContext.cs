@@ -83,6 +83,10 @@ public partial class QuadanixContext : DbContext
 
     public virtual DbSet<State> States { get; set; }
 
+    public virtual DbSet<SupportTicket> SupportTickets { get; set; }
+
+    public virtual DbSet<SupportTicketDocument> SupportTicketDocuments { get; set; }
+
     public virtual DbSet<UserDeviceToken> UserDeviceTokens { get; set; }
 
     public virtual DbSet<ZipCodeTimezone> ZipCodeTimezones { get; set; }
@@ -117,8 +121,6 @@ public partial class QuadanixContext : DbContext
         modelBuilder.Entity<ClientVerificationCode>();
         modelBuilder.Entity<NotificationMessage>();
         modelBuilder.Entity<SubscriptionPlan>();
-        modelBuilder.Entity<SupportTicket>();
-        modelBuilder.Entity<SupportTicketDocument>();
 
         modelBuilder.Entity<State>(entity =>
         {
