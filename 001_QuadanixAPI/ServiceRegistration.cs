@@ -1,3 +1,7 @@
+using Quadanix.Interface.Repository.AdminAgenciesLeadRepository;
+using Quadanix.Interface.Services.AdminAgenciesLeadService;
+using Quadanix.Repository.AdminAgenciesLeadRepository;
+using Quadanix.Service.AdminAgenciesLeadService;
 using Quadanix.Interface.Repository.SupportTicketRepository;
 using Quadanix.Interface.Services.SupportTicketService;
 using Quadanix.Repository.SupportTicketRepository;
@@ -73,6 +77,7 @@ public static class ServiceRegistration
         services.AddScoped<IMeetingRepository, MeetingRepository>();
         services.AddScoped<IClientSubscriptionJobRepository, ClientSubscriptionJobRepository>();
         services.AddScoped<IAdminDashboardRepository, AdminDashboardRepository>();
+        services.AddScoped<IAdminAgenciesLeadRepository, AdminAgenciesLeadRepository>();
         services.AddScoped<IAgencyViewMeetingsRepository, AgencyViewMeetingsRepository>();
         services.AddScoped<IAdminUserRepository, AdminUserRepository>();
         services.AddScoped<IAgencyUserRepository, AgencyUserRepository>();
@@ -86,6 +91,7 @@ public static class ServiceRegistration
         services.AddScoped<IClientSearchRepository, ClientSearchRepository>();
 
         services.AddScoped<IAdminDashboardService, AdminDashboardService>();
+        services.AddScoped<IAdminAgenciesLeadService, AdminAgenciesLeadService>();
         services.AddScoped<IAgencyViewMeetingsService, AgencyViewMeetingsService>();
         services.AddScoped<IAdminUserService, AdminUserService>();
         services.AddScoped<IAgencyUserService, AgencyUserService>();

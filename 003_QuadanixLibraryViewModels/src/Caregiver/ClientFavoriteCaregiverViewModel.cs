@@ -5,5 +5,11 @@ namespace Quadanix.Library.ViewModels.Caregiver
     /// </summary>
     public class ClientFavoriteCaregiverViewModel
     {
+        public Guid CaregiverId { get; set; }
+        public string? UniqueId { get; set; }
+        public string? CaregiverName { get; set; }
+        public string? City { get; set; }
+        public string? ProfilePhotoPath { get; set; }
+        public bool IsFavorite { get; set; }
     }
 }

@@ -5,5 +5,11 @@ namespace Quadanix.Library.ViewModels.Client
     /// </summary>
     public class ClientAgencyListingViewModel
     {
+        public Guid AgencyId { get; set; }
+        public string? AgencyName { get; set; }
+        public string? City { get; set; }
+        public string? Address { get; set; }
+        public string? Phone { get; set; }
+        public int? ApprovalStatus { get; set; }
     }
 }
