@@ -12,7 +12,7 @@ public class ClientProfileTests
 {
     private static ResponseViewModel Body(IActionResult result) => Assert.IsType<ResponseViewModel>(Assert.IsType<ObjectResult>(result).Value);
 
-    private static ClientController SignedInClient(TestApp app, out Guid clientId)
+    internal static ClientController SignedInClient(TestApp app, out Guid clientId)
     {
         clientId = Guid.NewGuid();
         app.Context.Clients.Add(new Client
