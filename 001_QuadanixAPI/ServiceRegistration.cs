@@ -85,6 +85,7 @@ public static class ServiceRegistration
         services.AddScoped<ICaregiverRepository, CaregiverRepository>();
         services.AddScoped<IStripePaymentRepository, StripePaymentRepository>();
         services.AddScoped<IClientRepository, ClientRepository>();
+        services.AddScoped<IClientSubscriptionRepository, ClientSubscriptionRepository>();
         services.AddScoped<ISupportTicketRepository, SupportTicketRepository>();
         services.AddScoped<IAgencyClientRepository, AgencyClientRepository>();
         services.AddScoped<ICaregiverSearchRepository, CaregiverSearchRepository>();
@@ -99,6 +100,7 @@ public static class ServiceRegistration
         services.AddScoped<ICaregiverService, CaregiverService>();
         services.AddScoped<IStripePaymentService, StripePaymentService>();
         services.AddScoped<IClientService, ClientService>();
+        services.AddScoped<IClientSubscription, ClientSubscriptionPlanService>();
         services.AddScoped<ISupportTicketService, SupportTicketService>();
         services.AddScoped<IAgencyClientService, AgencyClientService>();
         services.AddScoped<ICommonService, CommonService>();

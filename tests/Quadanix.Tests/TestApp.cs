@@ -35,6 +35,7 @@ public sealed class TestApp : IDisposable
             ["JwtConfig:SecretKey"] = "a-test-signing-key-of-forty-characters!!",
             ["Varification:Key"] = "test-key",
             ["Varification:IV"] = "test-iv",
+            ["StripeSettings:WebhookSecret"] = "whsec_test",
         }).Build();
         AesEncryption.DefaultKey = "test-key";
         AesEncryption.DefaultIV = "test-iv";

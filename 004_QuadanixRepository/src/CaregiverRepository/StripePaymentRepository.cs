@@ -265,6 +265,8 @@ namespace Quadanix.Repository.CaregiverRepository
                 int statusCode = dt.Rows[0].Field<int>("StatusCode");
                 if (statusCode > 0)
                 {
+                    // Checkr's webhooks send only the candidate; the procedure resolves the caregiver.
+                    req.CaregiverId ??= dt.Rows[0].Field<Guid?>("CaregiverId");
                     string? caregiverName = dt.Rows[0].Field<string?>("FullName");
                     bool? isIndependent = dt.Rows[0].Field<bool>("IsIndependentCaregiver");
                     var IsCheckerVerified = dt.Rows[0].Field<bool>("IsCheckerVerified");

@@ -97,7 +97,7 @@ namespace Quadanix.Repository.ClientSubscriptionJobRepository
         /// </summary>
         /// <param name="subscription"></param>
         /// <returns></returns>
-        private async Task ValidateAndUpdateAsync(ClientPlanDetail subscription)
+        public async Task ValidateAndUpdateAsync(ClientPlanDetail subscription)
         {
             // Any failure for one plan is logged and swallowed, so the remaining plans in the loop
             // are still checked; changes for the failed plan are not saved here.
