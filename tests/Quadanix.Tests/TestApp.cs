@@ -54,6 +54,8 @@ public sealed class TestApp : IDisposable
 
     public QuadanixContext Context => _scope.ServiceProvider.GetRequiredService<QuadanixContext>();
 
+    public IServiceProvider Services => _scope.ServiceProvider;
+
     public T Get<T>() where T : notnull => _scope.ServiceProvider.GetRequiredService<T>();
 
     /// <summary>
