@@ -57,7 +57,6 @@ if (!string.IsNullOrEmpty(firebaseCredential) && File.Exists(firebaseCredential)
 
 var app = builder.Build();
 
-app.UseStaticFiles();
 app.UseAuthentication();
 app.UseAuthorization();
 app.MapControllers();

@@ -20,7 +20,8 @@ namespace Quadanix.Library.Helpers
         {
             _httpClient = httpClient;
             _logger = logger;
-            _httpClient.BaseAddress = new Uri(configuration["Checkr:BaseUrl"] ?? "https://api.checkr.com/v1/");
+            if (Uri.TryCreate(configuration["Checkr:BaseUrl"], UriKind.Absolute, out var baseUrl))
+                _httpClient.BaseAddress = baseUrl;
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic",
                 Convert.ToBase64String(Encoding.UTF8.GetBytes((configuration["Checkr:ApiKey"] ?? string.Empty) + ":")));
         }
