@@ -321,7 +321,7 @@ namespace Quadanix.Repository.ClientRepository
             await _notificationRepository.AddNotification(new NotificationRequest
             {
                 UserId = model.ClientId,
-                Title = CommonResources.AssociatedSuccessfully.Replace("{0}", CommonResources.AgencyText),
+                Title = string.Format(CommonResources.AssociatedSuccessfully, CommonResources.AgencyText),
                 Message = string.Format(CommonResources.AssociatedSuccessfully, CommonResources.AgencyText),
                 NotificationType = (byte)NotificationType.Clients,
                 CreatedBy = model.Createdby,
@@ -405,7 +405,7 @@ namespace Quadanix.Repository.ClientRepository
                     : null;
                 if (error == null)
                 {
-                    var added1 = await AddClient(new AddAgencyClientModel
+                    var addResult = await AddClient(new AddAgencyClientModel
                     {
                         AgencyId = agencyId,
                         CreatedBy = userId,
@@ -424,7 +424,7 @@ namespace Quadanix.Repository.ClientRepository
                         PostalCode = Cell("PostalCode"),
                         PreferredLanguage = Cell("PreferredLanguage")
                     });
-                    error = added1.Status ? null : added1.Message;
+                    error = addResult.Status ? null : addResult.Message;
                 }
 
                 if (error == null)
