@@ -1,4 +1,3 @@
-using Kendo.Mvc.Extensions;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Quadanix.Interface.Repository.AdminAgenciesLeadRepository;
@@ -25,13 +24,6 @@ namespace Quadanix.Repository.AdminAgenciesLeadRepository
                            ?? throw new NullReferenceException("ConnectionString");
         }
 
-        private static (string Filters, string SortOrder) GridQuery(GridRequestFilterModel request)
-        {
-            var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.AdminAgenciesLeads);
-            var sortOrder = gridBinder.SortInfo.Member.HasValue() ? $"{gridBinder.SortInfo.Member} {gridBinder.SortInfo.Direction}" : string.Empty;
-            return (gridBinder.GetFilterDescriptor(), sortOrder);
-        }
-
         private static ResponseViewModel Failed() => new() { Status = false, Code = 500, Message = CommonResources.SomethingWentWrongErrorMsg };
 
         private static ResponseViewModel NotFound() => new() { Status = false, Code = 404, Message = string.Format(CommonResources.NotFound, CommonResources.AgencyText) };
@@ -40,7 +32,7 @@ namespace Quadanix.Repository.AdminAgenciesLeadRepository
         {
             try
             {
-                var (filters, sortOrder) = GridQuery(requestModel);
+                var (filters, sortOrder) = GridQuery.For(requestModel, ModuleType.AdminAgenciesLeads);
                 SqlParameter[] parameters =
                 {
                     new SqlParameter("@PageNumber", requestModel.KendoDataSourceRequest.Page),
@@ -146,7 +138,7 @@ namespace Quadanix.Repository.AdminAgenciesLeadRepository
         {
             try
             {
-                var (filters, sortOrder) = GridQuery(request);
+                var (filters, sortOrder) = GridQuery.For(request, ModuleType.AdminAgenciesLeads);
                 SqlParameter[] parameters =
                 {
                     new SqlParameter("@CustomSearch", request.CustomSearch ?? (object)DBNull.Value),

@@ -1,4 +1,3 @@
-using Kendo.Mvc.Extensions;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.Configuration;
 using Quadanix.Interface.Repository.AgencyRepository;
@@ -26,19 +25,12 @@ namespace Quadanix.Repository.AgencyRepository
                            ?? throw new NullReferenceException("ConnectionString");
         }
 
-        private static (string Filters, string SortOrder) GridQuery(GridRequestFilterWithDatesModel request)
-        {
-            var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.AgencyViewMeetings);
-            var sortOrder = gridBinder.SortInfo.Member.HasValue() ? $"{gridBinder.SortInfo.Member} {gridBinder.SortInfo.Direction}" : string.Empty;
-            return (gridBinder.GetFilterDescriptor(), sortOrder);
-        }
-
         public async Task<ResponseViewModel> GetAllMeetingsListAsync(GridRequestFilterWithDatesModel request, Guid agencyId)
         {
             var response = new ResponseViewModel();
             try
             {
-                var (filters, sortOrder) = GridQuery(request);
+                var (filters, sortOrder) = GridQuery.For(request, ModuleType.AgencyViewMeetings);
                 SqlParameter[] parameters =
                 {
                     new SqlParameter("@CustomSearch", request.CustomSearch ?? (object)DBNull.Value),
@@ -100,7 +92,7 @@ namespace Quadanix.Repository.AgencyRepository
             var response = new ResponseViewModel();
             try
             {
-                var (filters, sortOrder) = GridQuery(request);
+                var (filters, sortOrder) = GridQuery.For(request, ModuleType.AgencyViewMeetings);
                 SqlParameter[] parameters =
                 {
                     new SqlParameter("@CustomSearch", request.CustomSearch ?? (object)DBNull.Value),

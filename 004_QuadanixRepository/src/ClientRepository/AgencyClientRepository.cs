@@ -1,5 +1,4 @@
 using ClosedXML.Excel;
-using Kendo.Mvc.Extensions;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
@@ -40,19 +39,12 @@ namespace Quadanix.Repository.ClientRepository
             _notificationRepository = notificationRepository;
         }
 
-        private static (string Filters, string SortOrder) GridQuery(GridRequestFilterModel request)
-        {
-            var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.AgencyClient);
-            var sortOrder = gridBinder.SortInfo.Member.HasValue() ? $"{gridBinder.SortInfo.Member} {gridBinder.SortInfo.Direction}" : string.Empty;
-            return (gridBinder.GetFilterDescriptor(), sortOrder);
-        }
-
         public async Task<ResponseViewModel> GetAllAgencyClientListAsync(GridRequestFilterWithIdModel request)
         {
             var response = new ResponseViewModel();
             try
             {
-                var (filters, sortOrder) = GridQuery(request);
+                var (filters, sortOrder) = GridQuery.For(request, ModuleType.AgencyClient);
                 SqlParameter[] parameters =
                 {
                     new SqlParameter("@PageNumber", request.KendoDataSourceRequest.Page),
@@ -84,7 +76,7 @@ namespace Quadanix.Repository.ClientRepository
             var response = new ResponseViewModel();
             try
             {
-                var (filters, sortOrder) = GridQuery(request);
+                var (filters, sortOrder) = GridQuery.For(request, ModuleType.AgencyClient);
                 SqlParameter[] parameters =
                 {
                     new SqlParameter("@CustomSearch", request.CustomSearch ?? (object)DBNull.Value),

@@ -1,4 +1,3 @@
-using Kendo.Mvc.Extensions;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
@@ -152,14 +151,13 @@ namespace Quadanix.Repository.SupportTicketRepository
             var response = new ResponseViewModel();
             try
             {
-                var gridBinder = new GridBinder(request.KendoDataSourceRequest, ModuleType.SupportTicket);
-                var sortOrder = gridBinder.SortInfo.Member.HasValue() ? $"{gridBinder.SortInfo.Member} {gridBinder.SortInfo.Direction}" : string.Empty;
+                var (filters, sortOrder) = GridQuery.For(request, ModuleType.SupportTicket);
                 SqlParameter[] parameters =
                 {
                     new SqlParameter("@PageNumber", request.KendoDataSourceRequest.Page),
                     new SqlParameter("@PageSize", request.KendoDataSourceRequest.PageSize),
                     new SqlParameter("@CustomSearch", request.CustomSearch ?? (object)DBNull.Value),
-                    new SqlParameter("@Filters", gridBinder.GetFilterDescriptor()),
+                    new SqlParameter("@Filters", filters),
                     new SqlParameter("@SortOrder", sortOrder),
                 };
                 DataSet dataSet = await DbHelper.GetDataSet("sp_GetAllSupportTicketsForAdmin", CommandType.StoredProcedure, parameters, ConnectionString);
