@@ -13,47 +13,20 @@ CREATE OR ALTER PROCEDURE dbo.sp_GetAgencyAllClientList
 AS
 BEGIN
     SET NOCOUNT ON;
-    OPEN SYMMETRIC KEY QuadanixSymmetricKey DECRYPTION BY CERTIFICATE QuadanixCertificate;
-
-    DECLARE @Order nvarchar(200) = N'CreatedOn DESC';
-    IF (@SortOrder LIKE N'[A-Za-z]% Asc' OR @SortOrder LIKE N'[A-Za-z]% Desc')
-        AND LEFT(@SortOrder, CHARINDEX(N' ', @SortOrder + N' ') - 1) IN (N'UniqueId', N'ClientName', N'Email', N'Phone', N'Status', N'CreatedOn')
-        SET @Order = @SortOrder;
-
-    DECLARE @Where nvarchar(max) = N'ca.AgencyId = @AgencyId AND ca.Status <> 2 AND c.Status <> 2';
-    IF ISNULL(@Filters, N'') <> N'' SET @Where += N' AND (' + @Filters + N')';
-    IF ISNULL(@CustomSearch, N'') <> N'' SET @Where += N' AND (cName.ClientName LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(c.Email)) LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(c.UniqueId)) LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(cd.Phone)) LIKE @Search)';
-
-    DECLARE @Sql nvarchar(max) = N'
-        SELECT * FROM (
-            SELECT c.Id, ca.Id AS ClientAssociatedId, CONVERT(nvarchar(400), DECRYPTBYKEY(c.UniqueId)) AS UniqueId, cName.ClientName,
-                   CONVERT(nvarchar(400), DECRYPTBYKEY(c.Email)) AS Email, CONVERT(nvarchar(400), DECRYPTBYKEY(cd.Phone)) AS Phone, ca.Status, c.InvitationStatus, ca.CreatedOn
-            FROM dbo.ClientAssociatedAgencies ca
-            JOIN dbo.Clients c ON c.Id = ca.ClientId
-            LEFT JOIN dbo.ClientDetails cd ON cd.ClientId = c.Id
-            CROSS APPLY (SELECT CONCAT_WS(N'' '', CONVERT(nvarchar(400), DECRYPTBYKEY(c.FirstName)), NULLIF(CONVERT(nvarchar(400), DECRYPTBYKEY(c.MiddleName)), N''''), CONVERT(nvarchar(400), DECRYPTBYKEY(c.LastName))) AS ClientName) cName
-            WHERE ' + @Where + N') list
-        ORDER BY ' + @Order + N'
-        OFFSET (@PageNumber - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
-        SELECT COUNT(*) FROM dbo.ClientAssociatedAgencies ca
-            JOIN dbo.Clients c ON c.Id = ca.ClientId
-            LEFT JOIN dbo.ClientDetails cd ON cd.ClientId = c.Id
-            CROSS APPLY (SELECT CONCAT_WS(N'' '', CONVERT(nvarchar(400), DECRYPTBYKEY(c.FirstName)), NULLIF(CONVERT(nvarchar(400), DECRYPTBYKEY(c.MiddleName)), N''''), CONVERT(nvarchar(400), DECRYPTBYKEY(c.LastName))) AS ClientName) cName WHERE ' + @Where + N';';
-
-    DECLARE @Search nvarchar(210) = N'%' + @CustomSearch + N'%';
-    EXEC sp_executesql @Sql, N'@AgencyId uniqueidentifier, @Search nvarchar(210), @PageNumber int, @PageSize int',
-        @AgencyId = @AgencyId, @Search = @Search, @PageNumber = @PageNumber, @PageSize = @PageSize;
-
-    CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
+    EXEC dbo.sp_ExportAgencyClientData @CustomSearch = @CustomSearch, @Filters = @Filters, @SortOrder = @SortOrder,
+        @AgencyId = @AgencyId, @PageNumber = @PageNumber, @PageSize = @PageSize;
 END
 GO
 
--- The agency's clients for the Excel export, with the grid's filters and sort.
+-- The agency's clients with the grid's filters and sort: the Excel export, or with @PageNumber
+-- one page and the total.
 CREATE OR ALTER PROCEDURE dbo.sp_ExportAgencyClientData
     @CustomSearch nvarchar(200) = NULL,
     @Filters nvarchar(max) = NULL,
     @SortOrder nvarchar(200) = NULL,
-    @AgencyId uniqueidentifier
+    @AgencyId uniqueidentifier,
+    @PageNumber int = NULL,
+    @PageSize int = NULL
 AS
 BEGIN
     SET NOCOUNT ON;
@@ -68,21 +41,26 @@ BEGIN
     IF ISNULL(@Filters, N'') <> N'' SET @Where += N' AND (' + @Filters + N')';
     IF ISNULL(@CustomSearch, N'') <> N'' SET @Where += N' AND (cName.ClientName LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(c.Email)) LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(c.UniqueId)) LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(cd.Phone)) LIKE @Search)';
 
-    DECLARE @Sql nvarchar(max) = N'
-        SELECT UniqueId AS [Unique Id], ClientName AS [Client Name], Email, Phone, City,
-               CASE Status WHEN 1 THEN N''Active'' ELSE N''Inactive'' END AS [Status], CreatedOn AS [Added On]
-        FROM (
-            SELECT CONVERT(nvarchar(400), DECRYPTBYKEY(c.UniqueId)) AS UniqueId, cName.ClientName, CONVERT(nvarchar(400), DECRYPTBYKEY(c.Email)) AS Email, CONVERT(nvarchar(400), DECRYPTBYKEY(cd.Phone)) AS Phone,
-                   CONVERT(nvarchar(400), DECRYPTBYKEY(cd.City)) AS City, ca.Status, ca.CreatedOn
+    DECLARE @From nvarchar(max) = N'
             FROM dbo.ClientAssociatedAgencies ca
             JOIN dbo.Clients c ON c.Id = ca.ClientId
             LEFT JOIN dbo.ClientDetails cd ON cd.ClientId = c.Id
             CROSS APPLY (SELECT CONCAT_WS(N'' '', CONVERT(nvarchar(400), DECRYPTBYKEY(c.FirstName)), NULLIF(CONVERT(nvarchar(400), DECRYPTBYKEY(c.MiddleName)), N''''), CONVERT(nvarchar(400), DECRYPTBYKEY(c.LastName))) AS ClientName) cName
-            WHERE ' + @Where + N') list
-        ORDER BY ' + @Order + N';';
+            WHERE ' + @Where;
+    DECLARE @Rows nvarchar(max) = N'SELECT c.Id, ca.Id AS ClientAssociatedId, CONVERT(nvarchar(400), DECRYPTBYKEY(c.UniqueId)) AS UniqueId, cName.ClientName,
+                   CONVERT(nvarchar(400), DECRYPTBYKEY(c.Email)) AS Email, CONVERT(nvarchar(400), DECRYPTBYKEY(cd.Phone)) AS Phone,
+                   CONVERT(nvarchar(400), DECRYPTBYKEY(cd.City)) AS City, ca.Status, c.InvitationStatus, ca.CreatedOn' + @From;
+    DECLARE @Sql nvarchar(max) = CASE WHEN @PageNumber IS NULL
+        THEN N'SELECT UniqueId AS [Unique Id], ClientName AS [Client Name], Email, Phone, City,
+               CASE Status WHEN 1 THEN N''Active'' ELSE N''Inactive'' END AS [Status], CreatedOn AS [Added On]
+               FROM (' + @Rows + N') list ORDER BY ' + @Order + N';'
+        ELSE N'SELECT * FROM (' + @Rows + N') list ORDER BY ' + @Order + N'
+               OFFSET (@PageNumber - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+               SELECT COUNT(*)' + @From + N';' END;
 
     DECLARE @Search nvarchar(210) = N'%' + @CustomSearch + N'%';
-    EXEC sp_executesql @Sql, N'@AgencyId uniqueidentifier, @Search nvarchar(210)', @AgencyId = @AgencyId, @Search = @Search;
+    EXEC sp_executesql @Sql, N'@AgencyId uniqueidentifier, @Search nvarchar(210), @PageNumber int, @PageSize int',
+        @AgencyId = @AgencyId, @Search = @Search, @PageNumber = @PageNumber, @PageSize = @PageSize;
 
     CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
 END

@@ -14,49 +14,20 @@ CREATE OR ALTER PROCEDURE dbo.sp_GetAgencyAllCareGiverList
 AS
 BEGIN
     SET NOCOUNT ON;
-    OPEN SYMMETRIC KEY QuadanixSymmetricKey DECRYPTION BY CERTIFICATE QuadanixCertificate;
-
-    DECLARE @Order nvarchar(200) = N'CreatedOn DESC';
-    IF (@SortOrder LIKE N'[A-Za-z]% Asc' OR @SortOrder LIKE N'[A-Za-z]% Desc')
-        AND LEFT(@SortOrder, CHARINDEX(N' ', @SortOrder + N' ') - 1) IN (N'UniqueId', N'CaregiverName', N'Email', N'Phone', N'Status', N'ApprovalStatus', N'TotalPairedClient', N'CreatedOn')
-        SET @Order = @SortOrder;
-
-    DECLARE @Where nvarchar(max) = N'ca.AgencyId = @AgencyId AND ISNULL(ca.Status, 1) <> 2 AND cg.Status <> 2';
-    IF ISNULL(@Filters, N'') <> N'' SET @Where += N' AND (' + @Filters + N')';
-    IF ISNULL(@CustomSearch, N'') <> N'' SET @Where += N' AND (cName.CaregiverName LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(cg.Email)) LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(cg.UniqueId)) LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(cgd.Phone)) LIKE @Search)';
-
-    DECLARE @Sql nvarchar(max) = N'
-        SELECT * FROM (
-            SELECT ca.Id, cg.Id AS CaregiverId, CONVERT(nvarchar(400), DECRYPTBYKEY(cg.UniqueId)) AS UniqueId, cName.CaregiverName,
-                   CONVERT(nvarchar(400), DECRYPTBYKEY(cg.Email)) AS Email, CONVERT(nvarchar(400), DECRYPTBYKEY(cgd.Phone)) AS Phone, ISNULL(ca.Status, 0) AS Status, ca.ApprovalStatus,
-                   ca.StatusReason, ca.ApprovalReason, ca.CreatedOn,
-                   (SELECT COUNT(*) FROM dbo.ClientPairingDetails p WHERE p.CaregiverId = cg.Id AND p.PairingStauts = 1) AS TotalPairedClient
-            FROM dbo.CaregiversAssociatedAgencies ca
-            JOIN dbo.Caregivers cg ON cg.Id = ca.CaregiversId
-            LEFT JOIN dbo.CaregiversDetails cgd ON cgd.CaregiverId = cg.Id
-            CROSS APPLY (SELECT CONCAT_WS(N'' '', CONVERT(nvarchar(400), DECRYPTBYKEY(cg.FirstName)), NULLIF(CONVERT(nvarchar(400), DECRYPTBYKEY(cg.MiddleName)), N''''), CONVERT(nvarchar(400), DECRYPTBYKEY(cg.LastName))) AS CaregiverName) cName
-            WHERE ' + @Where + N') list
-        ORDER BY ' + @Order + N'
-        OFFSET (@PageNumber - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
-        SELECT COUNT(*) FROM dbo.CaregiversAssociatedAgencies ca
-            JOIN dbo.Caregivers cg ON cg.Id = ca.CaregiversId
-            LEFT JOIN dbo.CaregiversDetails cgd ON cgd.CaregiverId = cg.Id
-            CROSS APPLY (SELECT CONCAT_WS(N'' '', CONVERT(nvarchar(400), DECRYPTBYKEY(cg.FirstName)), NULLIF(CONVERT(nvarchar(400), DECRYPTBYKEY(cg.MiddleName)), N''''), CONVERT(nvarchar(400), DECRYPTBYKEY(cg.LastName))) AS CaregiverName) cName WHERE ' + @Where + N';';
-
-    DECLARE @Search nvarchar(210) = N'%' + @CustomSearch + N'%';
-    EXEC sp_executesql @Sql, N'@AgencyId uniqueidentifier, @Search nvarchar(210), @PageNumber int, @PageSize int',
-        @AgencyId = @AgencyId, @Search = @Search, @PageNumber = @PageNumber, @PageSize = @PageSize;
-
-    CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
+    EXEC dbo.sp_ExportAgencyCaregiverData @CustomSearch = @CustomSearch, @Filters = @Filters, @SortOrder = @SortOrder,
+        @AgencyId = @AgencyId, @PageNumber = @PageNumber, @PageSize = @PageSize;
 END
 GO
 
--- The agency's caregivers for the Excel export, with the grid's filters and sort.
+-- The agency's caregivers with the grid's filters and sort: the Excel export, or with
+-- @PageNumber one page and the total.
 CREATE OR ALTER PROCEDURE dbo.sp_ExportAgencyCaregiverData
     @CustomSearch nvarchar(200) = NULL,
     @Filters nvarchar(max) = NULL,
     @SortOrder nvarchar(200) = NULL,
-    @AgencyId uniqueidentifier
+    @AgencyId uniqueidentifier,
+    @PageNumber int = NULL,
+    @PageSize int = NULL
 AS
 BEGIN
     SET NOCOUNT ON;
@@ -71,23 +42,29 @@ BEGIN
     IF ISNULL(@Filters, N'') <> N'' SET @Where += N' AND (' + @Filters + N')';
     IF ISNULL(@CustomSearch, N'') <> N'' SET @Where += N' AND (cName.CaregiverName LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(cg.Email)) LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(cg.UniqueId)) LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(cgd.Phone)) LIKE @Search)';
 
-    DECLARE @Sql nvarchar(max) = N'
-        SELECT UniqueId AS [Unique Id], CaregiverName AS [Caregiver Name], Email, Phone,
-               CASE Status WHEN 1 THEN N''Active'' ELSE N''Inactive'' END AS [Status],
-               CASE ApprovalStatus WHEN 0 THEN N''Pending'' WHEN 1 THEN N''Approved'' WHEN 2 THEN N''Rejected'' WHEN 3 THEN N''Onboarding'' WHEN 4 THEN N''Unlinked'' END AS [Approval],
-               CreatedOn AS [Added On]
-        FROM (
-            SELECT CONVERT(nvarchar(400), DECRYPTBYKEY(cg.UniqueId)) AS UniqueId, cName.CaregiverName, CONVERT(nvarchar(400), DECRYPTBYKEY(cg.Email)) AS Email, CONVERT(nvarchar(400), DECRYPTBYKEY(cgd.Phone)) AS Phone,
-                   ISNULL(ca.Status, 0) AS Status, ca.ApprovalStatus, ca.CreatedOn, 0 AS TotalPairedClient
+    DECLARE @From nvarchar(max) = N'
             FROM dbo.CaregiversAssociatedAgencies ca
             JOIN dbo.Caregivers cg ON cg.Id = ca.CaregiversId
             LEFT JOIN dbo.CaregiversDetails cgd ON cgd.CaregiverId = cg.Id
             CROSS APPLY (SELECT CONCAT_WS(N'' '', CONVERT(nvarchar(400), DECRYPTBYKEY(cg.FirstName)), NULLIF(CONVERT(nvarchar(400), DECRYPTBYKEY(cg.MiddleName)), N''''), CONVERT(nvarchar(400), DECRYPTBYKEY(cg.LastName))) AS CaregiverName) cName
-            WHERE ' + @Where + N') list
-        ORDER BY ' + @Order + N';';
+            WHERE ' + @Where;
+    DECLARE @Rows nvarchar(max) = N'SELECT ca.Id, cg.Id AS CaregiverId, CONVERT(nvarchar(400), DECRYPTBYKEY(cg.UniqueId)) AS UniqueId, cName.CaregiverName,
+                   CONVERT(nvarchar(400), DECRYPTBYKEY(cg.Email)) AS Email, CONVERT(nvarchar(400), DECRYPTBYKEY(cgd.Phone)) AS Phone, ISNULL(ca.Status, 0) AS Status, ca.ApprovalStatus,
+                   ca.StatusReason, ca.ApprovalReason, ca.CreatedOn,
+                   (SELECT COUNT(*) FROM dbo.ClientPairingDetails p WHERE p.CaregiverId = cg.Id AND p.PairingStauts = 1) AS TotalPairedClient' + @From;
+    DECLARE @Sql nvarchar(max) = CASE WHEN @PageNumber IS NULL
+        THEN N'SELECT UniqueId AS [Unique Id], CaregiverName AS [Caregiver Name], Email, Phone,
+               CASE Status WHEN 1 THEN N''Active'' ELSE N''Inactive'' END AS [Status],
+               CASE ApprovalStatus WHEN 0 THEN N''Pending'' WHEN 1 THEN N''Approved'' WHEN 2 THEN N''Rejected'' WHEN 3 THEN N''Onboarding'' WHEN 4 THEN N''Unlinked'' END AS [Approval],
+               CreatedOn AS [Added On]
+               FROM (' + @Rows + N') list ORDER BY ' + @Order + N';'
+        ELSE N'SELECT * FROM (' + @Rows + N') list ORDER BY ' + @Order + N'
+               OFFSET (@PageNumber - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+               SELECT COUNT(*)' + @From + N';' END;
 
     DECLARE @Search nvarchar(210) = N'%' + @CustomSearch + N'%';
-    EXEC sp_executesql @Sql, N'@AgencyId uniqueidentifier, @Search nvarchar(210)', @AgencyId = @AgencyId, @Search = @Search;
+    EXEC sp_executesql @Sql, N'@AgencyId uniqueidentifier, @Search nvarchar(210), @PageNumber int, @PageSize int',
+        @AgencyId = @AgencyId, @Search = @Search, @PageNumber = @PageNumber, @PageSize = @PageSize;
 
     CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
 END
