@@ -2,6 +2,24 @@
 -- lists, the agency's view, and the nightly jobs. MeetingStatus: 0 requested, 1 accepted,
 -- 2 completed, 3 rescheduled, 4 cancelled, 5 declined, 6 live, 7 cancelled by the agency.
 
+-- The result row of a client's answer to a meeting: @ResultCode, the meeting, its caregiver and
+-- both names.
+CREATE OR ALTER PROCEDURE dbo.sp_SelectMeetingParties
+    @MeetingId uniqueidentifier,
+    @ResultCode int
+AS
+BEGIN
+    SET NOCOUNT ON;
+    OPEN SYMMETRIC KEY QuadanixSymmetricKey DECRYPTION BY CERTIFICATE QuadanixCertificate;
+    SELECT @ResultCode AS ResultCode, m.Id AS MeetingId, m.CaregiverId,
+           CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(c.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(c.LastName))) AS ClientName,
+           CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(cg.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(cg.LastName))) AS CaregiverName
+    FROM dbo.Meetings m JOIN dbo.Clients c ON c.Id = m.ClientId JOIN dbo.Caregivers cg ON cg.Id = m.CaregiverId
+    WHERE m.Id = @MeetingId;
+    CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
+END
+GO
+
 -- A client books a meeting with a caregiver. ResultCode: 0 booked (with the meeting, names and,
 -- for agency meetings, the agency and its administrator), 1 start in the past, 2 end not after
 -- start, 3 an open meeting between them exists, 4 the caregiver has a meeting then, 5 the client
@@ -70,13 +88,7 @@ BEGIN
         BEGIN SELECT 3 AS ResultCode; RETURN; END
 
     UPDATE dbo.Meetings SET MeetingStatus = 1, UpdatedBy = @ClientId, UpdatedOn = SYSUTCDATETIME() WHERE Id = @MeetingId;
-    OPEN SYMMETRIC KEY QuadanixSymmetricKey DECRYPTION BY CERTIFICATE QuadanixCertificate;
-        SELECT 4 AS ResultCode, m.Id AS MeetingId, m.CaregiverId,
-               CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(c.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(c.LastName))) AS ClientName,
-               CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(cg.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(cg.LastName))) AS CaregiverName
-        FROM dbo.Meetings m JOIN dbo.Clients c ON c.Id = m.ClientId JOIN dbo.Caregivers cg ON cg.Id = m.CaregiverId
-        WHERE m.Id = @MeetingId;
-        CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
+    EXEC dbo.sp_SelectMeetingParties @MeetingId = @MeetingId, @ResultCode = 4;
 END
 GO
 
@@ -95,13 +107,7 @@ BEGIN
     UPDATE dbo.Meetings SET MeetingStatus = 5, UpdatedBy = @ClientId, UpdatedOn = SYSUTCDATETIME() WHERE Id = @MeetingId;
     IF ISNULL(@DeclineNote, N'') <> N''
         INSERT INTO dbo.MeetingsNotes (Id, MeetingId, Notes, IsCaregiverNotes, IsClientNotes, CreatedOn, CreatedBy) VALUES (NEWID(), @MeetingId, @DeclineNote, 0, 1, SYSUTCDATETIME(), @ClientId);
-    OPEN SYMMETRIC KEY QuadanixSymmetricKey DECRYPTION BY CERTIFICATE QuadanixCertificate;
-        SELECT 2 AS ResultCode, m.Id AS MeetingId, m.CaregiverId,
-               CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(c.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(c.LastName))) AS ClientName,
-               CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(cg.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(cg.LastName))) AS CaregiverName
-        FROM dbo.Meetings m JOIN dbo.Clients c ON c.Id = m.ClientId JOIN dbo.Caregivers cg ON cg.Id = m.CaregiverId
-        WHERE m.Id = @MeetingId;
-        CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
+    EXEC dbo.sp_SelectMeetingParties @MeetingId = @MeetingId, @ResultCode = 2;
 END
 GO
 
@@ -126,13 +132,7 @@ BEGIN
     UPDATE dbo.Meetings SET MeetingStatus = 4, UpdatedBy = @ClientId, UpdatedOn = SYSUTCDATETIME() WHERE Id = @MeetingId;
     IF ISNULL(@CancellationNote, N'') <> N''
         INSERT INTO dbo.MeetingsNotes (Id, MeetingId, Notes, IsCaregiverNotes, IsClientNotes, CreatedOn, CreatedBy) VALUES (NEWID(), @MeetingId, @CancellationNote, 0, 1, SYSUTCDATETIME(), @ClientId);
-    OPEN SYMMETRIC KEY QuadanixSymmetricKey DECRYPTION BY CERTIFICATE QuadanixCertificate;
-        SELECT 2 AS ResultCode, m.Id AS MeetingId, m.CaregiverId,
-               CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(c.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(c.LastName))) AS ClientName,
-               CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(cg.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(cg.LastName))) AS CaregiverName
-        FROM dbo.Meetings m JOIN dbo.Clients c ON c.Id = m.ClientId JOIN dbo.Caregivers cg ON cg.Id = m.CaregiverId
-        WHERE m.Id = @MeetingId;
-        CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
+    EXEC dbo.sp_SelectMeetingParties @MeetingId = @MeetingId, @ResultCode = 2;
 END
 GO
 
@@ -168,13 +168,7 @@ BEGIN
     UPDATE dbo.Meetings
     SET StartDateTime = @StartTime, EndDateTime = @EndTime, MeetingStatus = 3, UpdatedBy = @ClientId, UpdatedOn = SYSUTCDATETIME()
     WHERE Id = @MeetingId;
-    OPEN SYMMETRIC KEY QuadanixSymmetricKey DECRYPTION BY CERTIFICATE QuadanixCertificate;
-        SELECT 8 AS ResultCode, m.Id AS MeetingId, m.CaregiverId,
-               CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(c.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(c.LastName))) AS ClientName,
-               CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(cg.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(cg.LastName))) AS CaregiverName
-        FROM dbo.Meetings m JOIN dbo.Clients c ON c.Id = m.ClientId JOIN dbo.Caregivers cg ON cg.Id = m.CaregiverId
-        WHERE m.Id = @MeetingId;
-        CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
+    EXEC dbo.sp_SelectMeetingParties @MeetingId = @MeetingId, @ResultCode = 8;
 END
 GO
 
@@ -192,13 +186,7 @@ BEGIN
         RETURN;
     END
     INSERT INTO dbo.MeetingsNotes (Id, MeetingId, Notes, IsCaregiverNotes, IsClientNotes, CreatedOn, CreatedBy) VALUES (NEWID(), @MeetingId, @CancellationNote, 0, 1, SYSUTCDATETIME(), @ClientId);
-    OPEN SYMMETRIC KEY QuadanixSymmetricKey DECRYPTION BY CERTIFICATE QuadanixCertificate;
-        SELECT 1 AS ResultCode, m.Id AS MeetingId, m.CaregiverId,
-               CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(c.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(c.LastName))) AS ClientName,
-               CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(cg.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(cg.LastName))) AS CaregiverName
-        FROM dbo.Meetings m JOIN dbo.Clients c ON c.Id = m.ClientId JOIN dbo.Caregivers cg ON cg.Id = m.CaregiverId
-        WHERE m.Id = @MeetingId;
-        CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
+    EXEC dbo.sp_SelectMeetingParties @MeetingId = @MeetingId, @ResultCode = 1;
 END
 GO
 
