@@ -5,7 +5,7 @@ namespace Quadanix.Library.ViewModels.AgencyUser
         public string Email { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }
-        public string Phone { get; set; }
+        public string? Phone { get; set; }
         public int RoleId { get; set; }
     }
 }

@@ -9,6 +9,6 @@ namespace Quadanix.Library.ViewModels.AgencyViewCaregiver
         /// </summary>
         public int ApprovalStatus { get; set; }
 
-        public string ApprovalReason { get; set; }
+        public string? ApprovalReason { get; set; }
     }
 }

@@ -14,7 +14,7 @@ namespace Quadanix.Library.ViewModels.Client
         public string? LastName { get; set; }
         public double? Latitude { get; set; }
         public double? Longitude { get; set; }
-        public string MiddleName { get; set; }
+        public string? MiddleName { get; set; }
         public string? Phone { get; set; }
         public string? PostalCode { get; set; }
         public string? PreferredLanguage { get; set; }

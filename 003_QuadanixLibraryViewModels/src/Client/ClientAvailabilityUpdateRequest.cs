@@ -15,7 +15,7 @@ namespace Quadanix.Library.ViewModels.Client
         /// <summary>
         /// Not initialised, so it is null when omitted from the request body.
         /// </summary>
-        public List<SpecificScheduleList> SpecificLists { get; set; }
+        public List<SpecificScheduleList>? SpecificLists { get; set; }
 
     }
 
@@ -27,7 +27,7 @@ namespace Quadanix.Library.ViewModels.Client
         public int Day { get; set; }
         public TimeOnly StartTime { get; set; }  
         public TimeOnly EndTime { get; set; }
-        public CurrentLocationFilterModel DayDetail { get; set; }
-        public CurrentLocationFilterModel TimeDetail { get; set; }
+        public CurrentLocationFilterModel? DayDetail { get; set; }
+        public CurrentLocationFilterModel? TimeDetail { get; set; }
     }
 }

@@ -40,8 +40,8 @@ namespace Quadanix.Library.ViewModels.Client
         /// <summary>
         /// DayDetail and TimeDetail have no initializer and are null until set.
         /// </summary>
-        public CurrentLocationFilterModel DayDetail { get; set; }
-        public CurrentLocationFilterModel TimeDetail { get; set; }
+        public CurrentLocationFilterModel? DayDetail { get; set; }
+        public CurrentLocationFilterModel? TimeDetail { get; set; }
     }
     public class CurrentLocationFilterModel
     {

@@ -29,8 +29,8 @@ namespace Quadanix.Library.ViewModels.Common
         {
             public int Page { get; set; }
             public int PageSize { get; set; }
-            public List<SortDescriptorModel> Sorts { get; set; }
-            public List<FilterDescriptorModel> Filters { get; set; }
+            public List<SortDescriptorModel>? Sorts { get; set; }
+            public List<FilterDescriptorModel>? Filters { get; set; }
             public string? CustomSearch { get; set; }
         }
 
@@ -51,7 +51,7 @@ namespace Quadanix.Library.ViewModels.Common
             /// of Field.
             /// </summary>
             public int OperatorType { get; set; }
-            public string Value { get; set; } = string.Empty;
+            public string? Value { get; set; } = string.Empty;
         }
 
         /// <summary>

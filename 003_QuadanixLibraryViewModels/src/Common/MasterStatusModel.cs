@@ -15,7 +15,7 @@ namespace Quadanix.Library.ViewModels.Common
         /// </summary>
         public class GetEnumlistRequestModel
         {
-            public List<int> TypeIds { get; set; }
+            public List<int>? TypeIds { get; set; }
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ namespace Quadanix.Library.ViewModels.Meetings
         public Guid CaregiverId { get; set; }
         public DateTime? EndTime { get; set; }
         public bool IsIndependent { get; set; }
-        public string Notes { get; set; }
+        public string? Notes { get; set; }
         public DateTime? StartTime { get; set; }
     }
 }

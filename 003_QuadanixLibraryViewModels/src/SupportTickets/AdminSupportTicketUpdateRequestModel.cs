@@ -3,7 +3,7 @@ namespace Quadanix.Library.ViewModels.SupportTickets
     public class AdminSupportTicketUpdateRequestModel
     {
         public Guid TicketId { get; set; }
-        public string AdminComments { get; set; }
+        public string? AdminComments { get; set; }
         public byte Status { get; set; }
     }
 

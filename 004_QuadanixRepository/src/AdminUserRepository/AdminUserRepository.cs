@@ -345,7 +345,7 @@ namespace Quadanix.Repository.AdminUserRepository
                                 Message = CommonResources.incorrectverificationcode
                             };
                         }
-                        if (AesEncryption.Decrypt(user.Password!, "", "") == resetPasswordModel.Password)
+                        if (user.Password != null && AesEncryption.Decrypt(user.Password, "", "") == resetPasswordModel.Password)
                         {
                             response.Status = false;
                             response.Code = 400;
@@ -357,7 +357,7 @@ namespace Quadanix.Repository.AdminUserRepository
                         user.UpdatedOn = DateTime.UtcNow;
                         _context!.AdminUserVerificationCodes.Remove(userVerificationCode);
                         await _context!.SaveChangesAsync();
-                        response.Message = CommonResources.PasswordChangedSuccessfully;
+                        response.Message = string.Format(CommonResources.PasswordChangedSuccessfully, CommonResources.UserText);
                     }
                     else
                     {

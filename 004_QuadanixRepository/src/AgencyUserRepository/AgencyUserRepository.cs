@@ -689,7 +689,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                             };
                         }
 
-                        if (AesEncryption.Decrypt(user.Password, "", "") == resetPasswordModel.Password)
+                        if (user.Password != null && AesEncryption.Decrypt(user.Password, "", "") == resetPasswordModel.Password)
                         {
                             response.Status = false;
                             response.Code = 400;
@@ -704,7 +704,7 @@ namespace Quadanix.Repository.AgencyUserRepository
 
                         await _context.SaveChangesAsync();
 
-                        response.Message = CommonResources.PasswordChangedSuccessfully;
+                        response.Message = string.Format(CommonResources.PasswordChangedSuccessfully, CommonResources.UserText);
                     }
                     else
                     {
@@ -772,7 +772,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                           user.InvitationStatus = (byte)Enums.InvitationStatus.Accepted;
 
                           response.Code = 200;
-                          response.Message = CommonResources.PasswordSetSuccessfully;
+                          response.Message = string.Format(CommonResources.PasswordSetSuccessfully, CommonResources.UserText);
                       }
 
                       // Save common updates for all cases

@@ -121,7 +121,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                             await _notificationRepository.AddNotification(new NotificationRequest
                             {
                                 NotificationType = 1,
-                                Title = isApproved ? NotificationMessageResources.Associated : NotificationMessageResources.Agencyassociationrejected,
+                                Title = isApproved ? string.Format(NotificationMessageResources.Associated, agencyname) : NotificationMessageResources.Agencyassociationrejected,
                                 Message = string.Format(isApproved ? NotificationMessageResources.NowAssociated : NotificationMessageResources.DeclineAssociation, agencyname),
                                 CreatedBy = UpdatedBy,
                                 UserId = CaregiverId,
@@ -140,7 +140,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                                 },
                                 Notification = new NotificationMsgModel
                                 {
-                                    Title = isApproved ? NotificationMessageResources.Associated : NotificationMessageResources.Agencyassociationrejected,
+                                    Title = isApproved ? string.Format(NotificationMessageResources.Associated, agencyname) : NotificationMessageResources.Agencyassociationrejected,
                                     Body = string.Format(isApproved ? NotificationMessageResources.NowAssociated : NotificationMessageResources.DeclineAssociation, agencyname)
                                 }
                             };
@@ -606,7 +606,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                         await _notificationRepository.AddNotification(new NotificationRequest
                         {
                             NotificationType = 1,
-                            Title = NotificationMessageResources.Associated,
+                            Title = string.Format(NotificationMessageResources.Associated, agencyname),
                             Message = string.Format(NotificationMessageResources.NowAssociated, agencyname),
                             CreatedBy = CreatedBy,
                             UserId = caregiverId,
@@ -623,7 +623,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                             },
                             Notification = new NotificationMsgModel
                             {
-                                Title = NotificationMessageResources.Associated,
+                                Title = string.Format(NotificationMessageResources.Associated, agencyname),
                                 Body = string.Format(NotificationMessageResources.NowAssociated, agencyname)
                             }
                         };

@@ -194,7 +194,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     {
                         response.Status = true;
                         response.Code = 200;
-                        response.Message = CommonResources.PasswordChangedSuccessfully;
+                        response.Message = string.Format(CommonResources.PasswordChangedSuccessfully, CommonResources.CaregiverText);
                     }
                     else if (statusCode == 0)
                     {

@@ -86,7 +86,7 @@ namespace Quadanix.Repository.CaregiverRepository
                             await _notificationRepository.AddNotification(new NotificationRequest()
                             {
                                 NotificationType = (byte)NotificationType.AgencyAssigned,
-                                Title = toggleOn ? NotificationMessageResources.PairedText : NotificationMessageResources.UnPairedText,
+                                Title = string.Format(toggleOn ? NotificationMessageResources.PairedText : NotificationMessageResources.UnPairedText, caregiverName, clientName),
                                 Message = toggleOn
                                 ? string.Format(NotificationMessageResources.Paired, caregiverName)
                                 : string.Format(NotificationMessageResources.UnPaired, caregiverName),
@@ -103,7 +103,7 @@ namespace Quadanix.Repository.CaregiverRepository
                                 await _notificationRepository.AddNotification(new NotificationRequest()
                                 {
                                     NotificationType = (byte)NotificationType.Meetings,
-                                    Title = NotificationMessageResources.PairedText,
+                                    Title = string.Format(NotificationMessageResources.PairedText, caregiverName, clientName),
                                     Message = toggleOn
                                         ? string.Format(NotificationMessageResources.AgencyPaired, clientName, caregiverName)
                                         : string.Format(NotificationMessageResources.AgencyUnpaired, clientName, caregiverName),

@@ -454,7 +454,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
             if (requestModel.MeetingNoteType == (int)MeetingNoteType.Notes)
             {
-                notiTitle = NotificationMessageResources.MeetingNoteAdded;
+                notiTitle = string.Format(NotificationMessageResources.MeetingNoteAdded, caregiverDetail.CaregiverFullName);
                 notiMessage = String.Format(NotificationMessageResources.NoteAdd, caregiverDetail.CaregiverFullName);
             }
             else if (requestModel.MeetingNoteType == (int)MeetingNoteType.RescheduleNote)

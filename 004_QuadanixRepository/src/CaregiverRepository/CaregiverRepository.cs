@@ -462,7 +462,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
                 if (statusCode > 0)
                 {
-                    response.Message = Quadanix.Library.Resources.CommonResources.PasswordChangedSuccessfully;
+                    response.Message = string.Format(Quadanix.Library.Resources.CommonResources.PasswordChangedSuccessfully, Quadanix.Library.Resources.CommonResources.CaregiverText);
                 }
                 else
                 {

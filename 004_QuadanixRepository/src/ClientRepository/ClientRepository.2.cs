@@ -57,7 +57,7 @@ namespace Quadanix.Repository.ClientRepository
                 {
                     response.Status = true;
                     response.Code = 200;
-                    response.Message = CommonResources.PasswordChangedSuccessfully;
+                    response.Message = string.Format(CommonResources.PasswordChangedSuccessfully, CommonResources.ClientText);
                     return response;
                 }
                 else if (resultCode == -2)
@@ -215,12 +215,12 @@ namespace Quadanix.Repository.ClientRepository
                 {
                         new SqlClient.SqlParameter("@Id", model.Id),
                         new SqlClient.SqlParameter("@FirstName", model.FirstName.Trim()),
-                        new SqlClient.SqlParameter("@MiddleName", model.MiddleName.Trim()),
+                        new SqlClient.SqlParameter("@MiddleName", model.MiddleName?.Trim() ?? (object)DBNull.Value),
                         new SqlClient.SqlParameter("@LastName", model.LastName.Trim()),
                         new SqlClient.SqlParameter("@Age", model.Age ?? (object)DBNull.Value),
                         new SqlClient.SqlParameter("@Gender", model.Gender),
-                        new SqlClient.SqlParameter("@Phone", model.Phone.Trim()),
-                        new SqlClient.SqlParameter("@AlternatePhone", model.AlternatePhone.Trim()),
+                        new SqlClient.SqlParameter("@Phone", model.Phone?.Trim() ?? (object)DBNull.Value),
+                        new SqlClient.SqlParameter("@AlternatePhone", model.AlternatePhone?.Trim() ?? (object)DBNull.Value),
                         new SqlClient.SqlParameter("@Address", model.Address?.Trim()),
                         new SqlClient.SqlParameter("@Latitude", model.latitude! ?? (object)DBNull.Value),
                         new SqlClient.SqlParameter("@Longitude", model.longitude! ?? (object)DBNull.Value),

@@ -72,7 +72,7 @@ namespace Quadanix.Repository.ClientRepository
                     // gets a different title and review text for the caregiver.
                     if (requestModel.MeetingNoteType == 1)
                     {
-                        notiTitle = NotificationMessageResources.MeetingNoteAdded;
+                        notiTitle = string.Format(NotificationMessageResources.MeetingNoteAdded, clientName);
                         notiMessage = string.Format(NotificationMessageResources.NoteAdd, clientName);
                     }
                     else if (requestModel.MeetingNoteType == 2)
@@ -268,7 +268,7 @@ namespace Quadanix.Repository.ClientRepository
                             bool isPaired = resultCode == 1;
 
                             // Caregiver notification
-                            string title = isPaired ? NotificationMessageResources.PairedText : NotificationMessageResources.UnPairedText;
+                            string title = string.Format(isPaired ? NotificationMessageResources.PairedText : NotificationMessageResources.UnPairedText, caregiverName, clientName);
                             string message = isPaired
                                 ? string.Format(NotificationMessageResources.Paired, clientName)
                                 : string.Format(NotificationMessageResources.UnPaired, clientName);
@@ -306,7 +306,7 @@ namespace Quadanix.Repository.ClientRepository
                                 var agencyReq = new NotificationRequest
                                 {
                                     NotificationType = 2,
-                                    Title = isPaired ? NotificationMessageResources.PairedText : NotificationMessageResources.UnPairedText,
+                                    Title = title,
                                     Message = agencyMessage,
                                     CreatedBy = clientId,
                                     UserId = agencyAdminId,

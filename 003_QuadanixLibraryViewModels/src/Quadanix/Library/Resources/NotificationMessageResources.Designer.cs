@@ -309,7 +309,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Hi, {0}. Your request to associate with consumer {1} was declined by your provider. You can view more information about this decision in that patient&apos;s profile page.
+        ///   Looks up a localized string similar to Your request to associate with consumer {0} was declined by your provider. You can view more information about this decision in that patient&apos;s profile page.
         /// </summary>
         public static string DeclineAssociation {
             get {
@@ -318,7 +318,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, {1}, your individual meeting request with {2} {3} has been cancelled. If you have any questions or concerns, please let us know.
+        ///   Looks up a localized string similar to Your individual meeting request has been cancelled. If you have any questions or concerns, please let us know.
         /// </summary>
         public static string MeetingCancel {
             get {
@@ -372,7 +372,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Your meeting with {0} {1} has ended at {2}.
+        ///   Looks up a localized string similar to Your meeting has ended.
         /// </summary>
         public static string MeetingForgotCheckout {
             get {
@@ -381,7 +381,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, {1}, {2} has added a note about the meeting. Please log in to see it.
+        ///   Looks up a localized string similar to {0} has added a note about the meeting. Please log in to see it.
         /// </summary>
         public static string MeetingNoteAdded {
             get {
@@ -408,7 +408,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, {1}, your individual meeting request with {2} {3} has been rescheduled. They have offered a new date and time. If you have any questions or concerns, please let us know.
+        ///   Looks up a localized string similar to Your individual meeting request has been rescheduled. They have offered a new date and time. If you have any questions or concerns, please let us know.
         /// </summary>
         public static string MeetingRescheduled {
             get {
@@ -444,7 +444,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, {1}, your individual meeting request with {2} {3} has been cancelled. If you have any questions or concerns about this, please let us know.
+        ///   Looks up a localized string similar to Your individual meeting request has been cancelled. If you have any questions or concerns about this, please let us know.
         /// </summary>
         public static string MultipleMeetingCancel {
             get {
@@ -507,7 +507,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, Your Introduction Meeting has been scheduled. Please log in to view the meeting details and make any necessary preparations.
+        ///   Looks up a localized string similar to Your Introduction Meeting has been scheduled. Please log in to view the meeting details and make any necessary preparations.
         /// </summary>
         public static string NewIntrMeetingScheduled {
             get {
@@ -552,7 +552,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Hi, {0}. It looks like you got busy and forgot to check out on time. Please remember to clock out of each meeting as soon as it ends to help 
+        ///   Looks up a localized string similar to It looks like you got busy and forgot to check out on time. Please remember to clock out of each meeting as soon as it ends to help 
         ///strengthen your job performance.
         /// </summary>
         public static string NotificationCheckOut {
