@@ -1,7 +1,7 @@
 -- Clients: registration, activation, sign-in and password reset. Personal data is stored
 -- encrypted with QuadanixSymmetricKey; passwords arrive already encrypted by the API.
 
--- Adds an inactive, unverified client. Result: 2 registered (with Id), 1 the e-mail is taken.
+-- Adds an inactive, unverified client with an empty details row. Result: 2 registered (with Id), 1 the e-mail is taken.
 CREATE OR ALTER PROCEDURE dbo.sp_ClientRegistration
     @FirstName nvarchar(150),
     @MiddleName nvarchar(150) = NULL,
@@ -27,6 +27,10 @@ BEGIN
             ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), @LastName)),
             ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), @Email)),
             @EncryptedPassword, 0, 0, @Id, SYSUTCDATETIME());
+        INSERT INTO dbo.ClientDetails (Id, ClientId, Phone, AlternatePhone, Age, Address, City, PostalCode, ProfilePhotoPath, Preferredlanguage,
+            PetsDetails, Allergies, SensitiveTriggers, AdditionalDetails, CreatedBy, CreatedOn, Latitude, Longitude, OtherCommunicationNote, IsLookingForCaregvier)
+        VALUES (NEWID(), @Id, ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))),
+            ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), @Id, SYSUTCDATETIME(), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), ISNULL(NULL, N''))), 0);
         SELECT 2 AS Result, @Id AS Id;
     END
 

@@ -335,6 +335,8 @@ public class GridBinder
                         break;
                     case "status": member = "au.Status";
                         break;
+                    case "createdon": member = "au.CreatedOn";
+                        break;
                 }
                 break;
             case ModuleType.AdminAgency:

@@ -594,6 +594,12 @@ namespace Quadanix.Repository.AdminUserRepository
                     response.Code = 404;
                     response.Message = string.Format(CommonResources.NotFound, CommonResources.UserText);
                 }
+                else if (result == -2)
+                {
+                    response.Status = false;
+                    response.Code = 400;
+                    response.Message = CommonResources.InvitationAlreadyAccepted;
+                }
             }
             catch (Exception)
             {

@@ -392,6 +392,11 @@ namespace Quadanix.Repository.AgencyUserRepository
                         response.Code = 400;
                         response.Message = string.Format(CommonResources.NotFound, CommonResources.UserText);
                         break;
+                    case -2:
+                        response.Status = false;
+                        response.Code = 409;
+                        response.Message = string.Format(CommonResources.AlreadyExist, CommonResources.EmailText);
+                        break;
                     default:
                         response.Status = false;
                         response.Code = 500;
@@ -951,6 +956,12 @@ namespace Quadanix.Repository.AgencyUserRepository
                         response.Status = false;
                         response.Code = 404;
                         response.Message = string.Format(CommonResources.NotFound, CommonResources.UserText);
+                    }
+                    else if (result == -2)
+                    {
+                        response.Status = false;
+                        response.Code = 400;
+                        response.Message = CommonResources.InvitationAlreadyAccepted;
                     }
                     else
                     {

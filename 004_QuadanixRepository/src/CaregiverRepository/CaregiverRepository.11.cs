@@ -148,8 +148,8 @@ namespace Quadanix.Repository.CaregiverRepository
 
 
                 if (
-                    profileRow["IsIndependentCaregiver"] == null &&
-                    profileRow["IsAssociatedCaregiver"] == null &&
+                    profileRow["IsIndependentCaregiver"] == DBNull.Value &&
+                    profileRow["IsAssociatedCaregiver"] == DBNull.Value &&
                     !isAgencyLeadCreatedForCurrentCaregiver &&
                     !IsCaregiverAgencyRequested)
                 {
