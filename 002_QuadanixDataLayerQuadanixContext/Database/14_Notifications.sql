@@ -30,7 +30,7 @@ AS
 BEGIN
     SET NOCOUNT ON;
 
-    SELECT COUNT(*) AS TotalCount, SUM(CASE WHEN ISNULL(n.Isread, 0) = 0 THEN 1 ELSE 0 END) AS TotalUnreadCount
+    SELECT COUNT(*) AS TotalCount, ISNULL(SUM(CASE WHEN ISNULL(n.Isread, 0) = 0 THEN 1 ELSE 0 END), 0) AS TotalUnreadCount
     FROM dbo.Notifications n WHERE n.Userid = @UserId;
 
     SELECT n.Id AS NotificationId, n.Title, n.Message, n.ScreenNavigation, n.IsCreatedByMe,

@@ -131,7 +131,7 @@ BEGIN
 END
 GO
 
--- Returns 1 when the client's profile is updated, -1 when there is no such client.
+-- Returns 1 when the client's profile and goals are updated, -1 when there is no such client.
 CREATE OR ALTER PROCEDURE dbo.sp_UpdateAgencyClientProfile
     @Id uniqueidentifier,
     @UpdatedBy uniqueidentifier,
@@ -139,6 +139,7 @@ CREATE OR ALTER PROCEDURE dbo.sp_UpdateAgencyClientProfile
     @MiddleName nvarchar(150) = NULL,
     @LastName nvarchar(150),
     @Email nvarchar(256),
+    @Goals nvarchar(max) = NULL,
     @Phone nvarchar(20) = NULL,
     @AlternatePhone nvarchar(20) = NULL,
     @Age int = NULL,
@@ -172,11 +173,16 @@ BEGIN
         UpdatedBy = @UpdatedBy, UpdatedOn = SYSUTCDATETIME()
     WHERE ClientId = @Id;
     CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
+
+    DELETE FROM dbo.ClientGoal WHERE ClientId = @Id;
+    INSERT INTO dbo.ClientGoal (Id, ClientId, GoalDesription, CreatedOn, CreatedBy)
+    SELECT NEWID(), @Id, LTRIM(RTRIM(g.value)), SYSUTCDATETIME(), @UpdatedBy
+    FROM STRING_SPLIT(ISNULL(@Goals, N''), NCHAR(10)) g WHERE LTRIM(RTRIM(g.value)) <> N'';
     RETURN 1;
 END
 GO
 
--- T0 the client's profile, T1 goals, T2 availability slots.
+-- T0 the client's profile, T1 goals, T2 availability slots, T3 adaptive equipment, T4 responsible parties.
 CREATE OR ALTER PROCEDURE dbo.sp_GetAgencyClientDetailsById
     @ClientId uniqueidentifier
 AS
@@ -204,7 +210,10 @@ BEGIN
     SELECT a.Id, CAST(a.Day AS int) AS Day, CAST(a.StartTime AS time) AS StartTime, CAST(a.EndTime AS time) AS EndTime, a.ProfileType
     FROM dbo.ClientAvailabilities a WHERE a.ClientId = @ClientId ORDER BY a.Day, a.StartTime;
 
+    SELECT e.EquipmentId, e.OtherEquipmentNote FROM dbo.ClientAdaptiveEquipment e WHERE e.ClientId = @ClientId;
+
     CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
+    EXEC dbo.USP_GetClientPartyList @ClientId = @ClientId;
 END
 GO
 

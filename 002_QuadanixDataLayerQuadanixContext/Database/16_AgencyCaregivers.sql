@@ -262,7 +262,7 @@ BEGIN
     OPEN SYMMETRIC KEY QuadanixSymmetricKey DECRYPTION BY CERTIFICATE QuadanixCertificate;
     SELECT TOP 1 cg.Id AS CaregiverId, CONVERT(nvarchar(400), DECRYPTBYKEY(cg.UniqueId)) AS UniqueId,
            CONCAT_WS(N' ', CONVERT(nvarchar(400), DECRYPTBYKEY(cg.FirstName)), CONVERT(nvarchar(400), DECRYPTBYKEY(cg.LastName))) AS CaregiverName, CONVERT(nvarchar(400), DECRYPTBYKEY(cg.Email)) AS Email,
-           CONVERT(nvarchar(400), DECRYPTBYKEY(cgd.ProfilePhotoPath)) AS ProfilePhoto, CAST(0 AS bit) AS IsAssociated
+           CONVERT(nvarchar(400), DECRYPTBYKEY(cgd.ProfilePhotoPath)) AS ProfilePhoto
     FROM dbo.Caregivers cg
     LEFT JOIN dbo.CaregiversDetails cgd ON cgd.CaregiverId = cg.Id
     WHERE cg.Status = 1 AND CONVERT(nvarchar(400), DECRYPTBYKEY(cg.UniqueId)) = @UniqueId;

@@ -138,7 +138,7 @@ BEGIN
                  (s.TimeStartDay IS NOT NULL AND CASE WHEN @IsDayLightSaving = 1 THEN a.DsttimeStartDay ELSE a.TimeStartDay END = s.TimeStartDay
                   AND CASE WHEN @IsDayLightSaving = 1 THEN a.DsttimeStartTime ELSE a.TimeStartTime END < s.TimeEndTime
                   AND CASE WHEN @IsDayLightSaving = 1 THEN a.DsttimeEndTime ELSE a.TimeEndTime END > s.TimeStartTime)
-                 OR (s.TimeStartDay IS NULL AND a.Day = s.SelectedDay AND a.StartTime < s.SelectedEndTime AND a.EndTime > s.SelectedStartTime))));
+                 OR ((s.TimeStartDay IS NULL OR CASE WHEN @IsDayLightSaving = 1 THEN a.DsttimeStartDay ELSE a.TimeStartDay END IS NULL) AND a.Day = s.SelectedDay AND a.StartTime < s.SelectedEndTime AND a.EndTime > s.SelectedStartTime))));
     CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
 
     SELECT *, COUNT(*) OVER () AS TotalRecordCount FROM #Found

@@ -51,7 +51,8 @@ public class AgencyClientTests
         using var app = new TestApp();
         var role = app.AddAgency();
         var other = app.AddAgency();
-        var client = AddClient(app, invitationStatus: 1);
+        ClientProfileTests.SignedInClient(app, out var clientId);
+        var client = app.Context.Clients.Single(c => c.Id == clientId);
         app.SignIn("AgencyUser", Guid.NewGuid(), role.AgencyId);
         var controller = app.Controller<AgencyManageClientController>();
 
@@ -68,6 +69,7 @@ public class AgencyClientTests
 
         Assert.Equal((404, 200, 409, 200), (unknown.Code, added.Code, again.Code, deleted.Code));
         app.Context.ChangeTracker.Clear();
+        Assert.True(app.Context.ClientDetails.Single().IsAssociatedClient);
         Assert.Equal((byte)Status.Delete, app.Context.ClientAssociatedAgencies.Single(a => a.AgencyId == role.AgencyId).Status);
         Assert.Equal((byte)Status.Active, app.Context.ClientAssociatedAgencies.Single(a => a.AgencyId == other.AgencyId).Status);
     }

@@ -10,6 +10,5 @@ namespace Quadanix.Library.ViewModels.AgencyViewCaregiver
         public string? CaregiverName { get; set; }
         public string? Email { get; set; }
         public string? ProfilePhoto { get; set; }
-        public bool IsAssociated { get; set; }
     }
 }

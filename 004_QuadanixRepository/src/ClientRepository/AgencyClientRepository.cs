@@ -133,12 +133,10 @@ namespace Quadanix.Repository.ClientRepository
             try
             {
                 var uniqueCode = await _commonRepository.GenerateUniqueCodeAsync(model.FirstName!.Trim(), model.LastName!.Trim(), _context, (byte)UserType.Client);
-                var goals = string.Join("\n", (model.GoalList ?? new List<ClientGoalModel>()).Select(g => g.GoalDescription).Where(g => !string.IsNullOrWhiteSpace(g)));
                 SqlParameter[] parameters = new[]
                 {
                     new SqlParameter("@AgencyId", model.AgencyId),
                     new SqlParameter("@UniqueId", uniqueCode),
-                    new SqlParameter("@Goals", goals),
                     new SqlParameter("@CreatedBy", model.CreatedBy),
                     new SqlParameter("@FirstName", model.FirstName?.Trim() ?? string.Empty),
                     new SqlParameter("@LastName", model.LastName?.Trim() ?? string.Empty),
@@ -176,10 +174,11 @@ namespace Quadanix.Repository.ClientRepository
         }
 
         /// <summary>
-        /// The optional profile fields, shared by adding and updating a client.
+        /// The goals and the optional profile fields, shared by adding and updating a client.
         /// </summary>
         private static IEnumerable<SqlParameter> ProfileParameters(AgencyClientViewModel model) => new[]
         {
+            new SqlParameter("@Goals", string.Join("\n", (model.GoalList ?? new List<ClientGoalModel>()).Select(g => g.GoalDescription).Where(g => !string.IsNullOrWhiteSpace(g)))),
             new SqlParameter("@MiddleName", model.MiddleName?.Trim() ?? (object)DBNull.Value),
             new SqlParameter("@Phone", model.Phone ?? (object)DBNull.Value),
             new SqlParameter("@AlternatePhone", model.AlternatePhone ?? (object)DBNull.Value),
@@ -251,6 +250,11 @@ namespace Quadanix.Repository.ClientRepository
                 var availability = GlobalCode.ConvertToList<ClientAvailabilityListModel>(dataSet.Tables[2]);
                 details.IndependentAvailabilityList = availability.Where(a => a.ProfileType == (byte)ProfileType.Independent).ToList();
                 details.AssociatedAvailabilityList = availability.Where(a => a.ProfileType == (byte)ProfileType.Associated).ToList();
+                var equipment = dataSet.Tables[3].AsEnumerable().Where(r => r["EquipmentId"] != DBNull.Value).ToList();
+                details.EquipmentId = equipment.Select(r => Convert.ToByte(r["EquipmentId"])).ToList();
+                details.OtherEquipmentNote = equipment.Select(r => r["OtherEquipmentNote"]?.ToString()).FirstOrDefault(note => !string.IsNullOrWhiteSpace(note));
+                details.EquipmentList = string.Join(", ", details.EquipmentId.Select(id => GlobalCode.GetEnumDescription<AdaptiveEquipment>(id)));
+                details.ResponsiblePartyList = GlobalCode.ConvertToList<ClientResponsiblePartyListModel>(dataSet.Tables[4]);
                 response.Data = details;
                 response.Message = string.Format(CommonResources.retrievedsuccessfully, CommonResources.Clientdetails);
             }
@@ -308,6 +312,9 @@ namespace Quadanix.Repository.ClientRepository
                 CreatedBy = model.Createdby,
                 CreatedOn = DateTime.UtcNow
             });
+            var details = await _context.ClientDetails.FirstOrDefaultAsync(d => d.ClientId == model.ClientId);
+            if (details != null)
+                details.IsAssociatedClient = true;
             await _context.SaveChangesAsync();
 
             await _notificationRepository.AddNotification(new NotificationRequest
