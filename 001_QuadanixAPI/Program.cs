@@ -70,7 +70,7 @@ recurringJobs.AddOrUpdate<CancelMeetingJob>("cancel-meetings-mst", job => job.Ex
 recurringJobs.AddOrUpdate<CancelMeetingJob>("cancel-meetings-pst", job => job.ExecutePSTAsync(), Cron.Daily(0, 5), new RecurringJobOptions { TimeZone = TimeZoneInfo.FindSystemTimeZoneById(usZones[3]) });
 foreach (var zone in usZones)
     recurringJobs.AddOrUpdate<AutoCheckoutJob>($"auto-checkout-{zone.Replace(' ', '-').ToLowerInvariant()}", job => job.ExecuteByTimeZone(zone), Cron.Daily(0, 10), new RecurringJobOptions { TimeZone = TimeZoneInfo.FindSystemTimeZoneById(zone) });
-recurringJobs.AddOrUpdate<CheckoutMeetingNotificationJob>("checkout-reminder", job => job.ExecuteCheckoutNotifyAsync(), Cron.Daily(23, 0));
+recurringJobs.AddOrUpdate<CheckoutMeetingNotificationJob>("checkout-reminder", job => job.ExecuteCheckoutNotifyAsync(), Cron.Hourly());
 recurringJobs.AddOrUpdate<SubscriptionValidationJob>("subscription-recheck", job => job.ExecuteSubscriptionAsync(), Cron.Daily(1, 0));
 recurringJobs.AddOrUpdate<SubscriptionValidationJob>("zip-code-coordinates", job => job.UpdateZipCodeCoordinatesFromMapboxAsync(), Cron.Daily(2, 0));
 

@@ -53,8 +53,6 @@ BEGIN
     INSERT INTO dbo.Meetings (Id, ClientId, CaregiverId, AgencyId, MeetingStatus, CreatedOn, CreatedBy, StartDateTime, EndDateTime, Note, IsIndependent)
     VALUES (@MeetingId, @ClientId, @CaregiverId, CASE WHEN @IsCreatedByIndependent = 1 THEN NULL ELSE @AgencyId END, 0,
             SYSUTCDATETIME(), @ClientId, @StartTime, @EndTime, @Notes, @IsCreatedByIndependent);
-    IF ISNULL(@Notes, N'') <> N''
-        INSERT INTO dbo.MeetingsNotes (Id, MeetingId, Notes, IsCaregiverNotes, IsClientNotes, CreatedOn, CreatedBy) VALUES (NEWID(), @MeetingId, @Notes, 0, 1, SYSUTCDATETIME(), @ClientId);
 
     OPEN SYMMETRIC KEY QuadanixSymmetricKey DECRYPTION BY CERTIFICATE QuadanixCertificate;
     SELECT 0 AS ResultCode, @MeetingId AS MeetingId,
@@ -68,7 +66,7 @@ BEGIN
 END
 GO
 
--- The client accepts a caregiver's request. ResultCode: 0 not found, 1 its start has passed,
+-- The client accepts the caregiver's latest proposal. ResultCode: 0 not found, 1 its start has passed,
 -- 2 the client has a meeting then, 3 the caregiver has one, 4 accepted.
 CREATE OR ALTER PROCEDURE dbo.sp_AcceptMeetingByClient
     @MeetingId uniqueidentifier,
@@ -78,7 +76,7 @@ BEGIN
     SET NOCOUNT ON;
     DECLARE @Start datetime2, @End datetime2, @CaregiverId uniqueidentifier;
     SELECT @Start = StartDateTime, @End = EndDateTime, @CaregiverId = CaregiverId
-    FROM dbo.Meetings WHERE Id = @MeetingId AND ClientId = @ClientId AND MeetingStatus IN (0, 3);
+    FROM dbo.Meetings WHERE Id = @MeetingId AND ClientId = @ClientId AND MeetingStatus IN (0, 3) AND ISNULL(UpdatedBy, CreatedBy) <> @ClientId;
 
     IF @CaregiverId IS NULL BEGIN SELECT 0 AS ResultCode; RETURN; END
     IF @Start < SYSUTCDATETIME() BEGIN SELECT 1 AS ResultCode; RETURN; END
@@ -92,7 +90,7 @@ BEGIN
 END
 GO
 
--- The client declines a request. ResultCode: 0 not found, 1 its start has passed, 2 declined.
+-- The client declines the caregiver's latest proposal. ResultCode: 0 not found, 1 its start has passed, 2 declined.
 CREATE OR ALTER PROCEDURE dbo.sp_DeclineMeetingByClient
     @MeetingId uniqueidentifier,
     @ClientId uniqueidentifier,
@@ -100,7 +98,7 @@ CREATE OR ALTER PROCEDURE dbo.sp_DeclineMeetingByClient
 AS
 BEGIN
     SET NOCOUNT ON;
-    DECLARE @Start datetime2 = (SELECT StartDateTime FROM dbo.Meetings WHERE Id = @MeetingId AND ClientId = @ClientId AND MeetingStatus IN (0, 3));
+    DECLARE @Start datetime2 = (SELECT StartDateTime FROM dbo.Meetings WHERE Id = @MeetingId AND ClientId = @ClientId AND MeetingStatus IN (0, 3) AND ISNULL(UpdatedBy, CreatedBy) <> @ClientId);
     IF @Start IS NULL BEGIN SELECT 0 AS ResultCode; RETURN; END
     IF @Start < SYSUTCDATETIME() BEGIN SELECT 1 AS ResultCode; RETURN; END
 
@@ -190,8 +188,8 @@ BEGIN
 END
 GO
 
--- The client's open meeting requests in the window: @MeetingRequestType 1 those the client sent,
--- 2 those received. T0 one page, T1 their notes, T2 whether the client is looking for a
+-- The client's open meeting requests in the window: @MeetingRequestType 1 those whose latest
+-- proposal the client sent, 2 those received. T0 one page, T1 their notes, T2 whether the client is looking for a
 -- caregiver, T3 the total, T4 the dates that have requests.
 CREATE OR ALTER PROCEDURE dbo.sp_GetClientRequestMeetingsList
     @ClientId uniqueidentifier,
@@ -223,7 +221,7 @@ BEGIN
     LEFT JOIN dbo.ClientDetails cd ON cd.ClientId = m.ClientId
     WHERE m.ClientId = @ClientId AND m.MeetingStatus IN (0, 3)
       AND m.StartDateTime >= @StartDateTime AND m.StartDateTime <= @EndDateTime
-      AND ((@MeetingRequestType = 1 AND m.CreatedBy = @ClientId) OR (@MeetingRequestType = 2 AND m.CreatedBy <> @ClientId));
+      AND ((@MeetingRequestType = 1 AND ISNULL(m.UpdatedBy, m.CreatedBy) = @ClientId) OR (@MeetingRequestType = 2 AND ISNULL(m.UpdatedBy, m.CreatedBy) <> @ClientId));
 
     IF ISNULL(@CustomSearch, N'') <> N''
         DELETE FROM #Requests WHERE OtherPartyName NOT LIKE N'%' + @CustomSearch + N'%';
@@ -304,21 +302,29 @@ BEGIN
 END
 GO
 
--- Nightly, per US time zone: meetings in the window that were never held are cancelled with the
--- job's status and note.
+-- Nightly, per US time zone: meetings in the window, of clients in the zone whose UTC offset is
+-- @currentOffset, that were never held are cancelled with the job's status and note.
 CREATE OR ALTER PROCEDURE dbo.sp_AutoCancelExpiredMeetings
     @StartUtc datetime2,
     @EndUtc datetime2,
+    @currentOffset int,
+    @IsDaylight bit,
     @ScheduleJobStatus int,
     @Note nvarchar(max)
 AS
 BEGIN
     SET NOCOUNT ON;
     DECLARE @Cancelled TABLE (MeetingId uniqueidentifier, CreatedBy uniqueidentifier);
-    UPDATE dbo.Meetings
+    OPEN SYMMETRIC KEY QuadanixSymmetricKey DECRYPTION BY CERTIFICATE QuadanixCertificate;
+    UPDATE m
     SET MeetingStatus = 4, ScheduleJobStatus = @ScheduleJobStatus, UpdatedOn = SYSUTCDATETIME()
     OUTPUT inserted.Id, inserted.CreatedBy INTO @Cancelled
-    WHERE StartDateTime >= @StartUtc AND StartDateTime <= @EndUtc AND MeetingStatus IN (0, 1, 3) AND ClockIn IS NULL;
+    FROM dbo.Meetings m
+    JOIN dbo.ClientDetails cd ON cd.ClientId = m.ClientId
+    JOIN dbo.ZipCodeTimezones z ON z.ZipCode = CONVERT(nvarchar(400), DECRYPTBYKEY(cd.PostalCode))
+    WHERE m.StartDateTime >= @StartUtc AND m.StartDateTime <= @EndUtc AND m.MeetingStatus IN (0, 1, 3) AND m.ClockIn IS NULL
+      AND CASE WHEN @IsDaylight = 1 AND z.DstObserved = 1 THEN z.GmtOffsetDst ELSE z.GmtOffset END = @currentOffset;
+    CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
 
     INSERT INTO dbo.MeetingsNotes (Id, MeetingId, Notes, IsCaregiverNotes, IsClientNotes, CreatedOn, CreatedBy)
     SELECT NEWID(), x.MeetingId, @Note, 0, 0, SYSUTCDATETIME(), x.CreatedBy FROM @Cancelled x;
@@ -349,7 +355,7 @@ BEGIN
 END
 GO
 
--- Meetings that started since @CurrentUtc, have ended, and were checked in but never out: their
+-- Meetings that ended in the hour after @CurrentUtc and were checked in but never out: their
 -- caregivers are reminded to check out.
 CREATE OR ALTER PROCEDURE dbo.sp_AutoCheckOutNotifyMeetings
     @CurrentUtc datetime2
@@ -358,7 +364,7 @@ BEGIN
     SET NOCOUNT ON;
     SELECT m.CaregiverId, m.Id AS MeetingId
     FROM dbo.Meetings m
-    WHERE m.StartDateTime >= @CurrentUtc AND m.EndDateTime < SYSUTCDATETIME()
+    WHERE m.EndDateTime > @CurrentUtc AND m.EndDateTime <= DATEADD(HOUR, 1, @CurrentUtc)
       AND m.ClockIn IS NOT NULL AND m.ClockOut IS NULL AND m.MeetingStatus IN (1, 6);
 END
 GO

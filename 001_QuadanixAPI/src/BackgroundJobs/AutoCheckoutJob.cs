@@ -32,7 +32,7 @@ namespace Quadanix.API.BackgroundJobs
 
 
             bool isDST = timezone.IsDaylightSavingTime(TimeZoneInfo.ConvertTimeFromUtc(fromUtc, timezone));
-            var currentDateTimeOffset = (DateTimeOffset)TimeZoneInfo.ConvertTime(fromUtc, timezone);
+            var currentDateTimeOffset = TimeZoneInfo.ConvertTime(new DateTimeOffset(fromUtc), timezone);
             var offsetHours = currentDateTimeOffset.Offset.Hours;
 
 

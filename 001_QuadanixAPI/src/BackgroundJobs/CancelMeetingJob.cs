@@ -22,36 +22,37 @@ namespace Quadanix.API.BackgroundJobs
 
         public async Task ExecuteESTAsync()
         {
-            var currentLocal = DateTime.Now.Date;
-            var previousDayLocal = currentLocal.Date.AddDays(-1);
-            DateTime utcTimezone = TimeZoneInfo.ConvertTimeToUtc(previousDayLocal);
-
-            DateTime UTCFromDate = utcTimezone;
-                 utcTimezone = utcTimezone.AddHours(24).AddSeconds(-1);
-            DateTime UTCToDate = utcTimezone;
-            await _meetingRepository.CancelExpiredMeetingsAsync(UTCFromDate, UTCToDate);
+            await CancelPreviousDayAsync("Eastern Standard Time");
         }
 
         [Queue("low")] // 👈 lower priority queue
         public async Task ExecuteCSTAsync()
         {
-            var (utcFrom, utcTo) = GetPreviousDayUtcRange("Central Standard Time");
-            await _meetingRepository.CancelExpiredMeetingsAsync(utcFrom, utcTo);
+            await CancelPreviousDayAsync("Central Standard Time");
 
         }
 
         [Queue("low")] // 👈 lower priority queue
         public async Task ExecuteMSTAsync()
         {
-            var (utcFrom, utcTo) = GetPreviousDayUtcRange("Mountain Standard Time");
-            await _meetingRepository.CancelExpiredMeetingsAsync(utcFrom, utcTo);
+            await CancelPreviousDayAsync("Mountain Standard Time");
         }
 
         [Queue("low")] // 👈 lower priority queue
         public async Task ExecutePSTAsync()
         {
-            var (utcFrom, utcTo) = GetPreviousDayUtcRange("Pacific Standard Time");
-            await _meetingRepository.CancelExpiredMeetingsAsync(utcFrom, utcTo);
+            await CancelPreviousDayAsync("Pacific Standard Time");
+        }
+
+        /// <summary>
+        /// Cancels the zone's meetings of its previous local day, for clients whose zip code has
+        /// the zone's offset at the start of that day.
+        /// </summary>
+        private async Task CancelPreviousDayAsync(string windowsTimeZoneId)
+        {
+            var (utcFrom, utcTo) = GetPreviousDayUtcRange(windowsTimeZoneId);
+            var timezone = TimeZoneInfo.FindSystemTimeZoneById(windowsTimeZoneId);
+            await _meetingRepository.CancelExpiredMeetingsAsync(utcFrom, utcTo, (int)timezone.GetUtcOffset(utcFrom).TotalHours, timezone.IsDaylightSavingTime(utcFrom));
         }
 
         public static (DateTime utcFrom, DateTime utcTo) GetPreviousDayUtcRange(string windowsTimeZoneId)

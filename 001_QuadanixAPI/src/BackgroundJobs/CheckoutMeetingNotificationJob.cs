@@ -18,8 +18,8 @@ namespace Quadanix.API.BackgroundJobs
         [Queue("low")] // 👈 lower priority queue
         public async Task ExecuteCheckoutNotifyAsync()
         {
-            var currentLocal = DateTime.Now.Date;
-            DateTime utcTimezone = TimeZoneInfo.ConvertTimeToUtc(currentLocal);
+            var now = DateTime.UtcNow;
+            DateTime utcTimezone = now.Date.AddHours(now.Hour - 1);
 
             DateTime UTCFromDate = utcTimezone;
             await _meetingRepository.CheckOutNotifyMeetingsAsync(UTCFromDate);

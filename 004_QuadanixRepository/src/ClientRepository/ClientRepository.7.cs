@@ -281,14 +281,12 @@ namespace Quadanix.Repository.ClientRepository
                         }
                     }
 
-                    // Only independent meetings still open are picked up: anything already
-                    // client-cancelled, marked as a scheduling issue or cancelled for no response
-                    // is left as it is, so running this twice does not touch the same meetings
-                    // again.
+                    // Only independent meetings still open and ahead are picked up: anything
+                    // held, finished, cancelled or declined is left as it is, so running this
+                    // twice does not touch the same meetings again.
                     var meetingList = await _context.Meetings.Where(m => m.ClientId == clientID &&
-                                                     m.MeetingStatus != (byte)MeetingStatus.Cancelled &&
-                                                     m.MeetingStatus != (byte)MeetingStatus.Declined &&
-                                                     m.MeetingStatus != (byte)MeetingStatus.Cancelled && m.IsIndependent == true).ToListAsync();
+                                                     (m.MeetingStatus == (byte)MeetingStatus.Scheduled || m.MeetingStatus == (byte)MeetingStatus.Accepted ||
+                                                     m.MeetingStatus == (byte)MeetingStatus.Rescheduled) && m.StartDateTime > DateTime.UtcNow && m.IsIndependent == true).ToListAsync();
 
                     if (meetingList.Any())
                     {
@@ -300,12 +298,12 @@ namespace Quadanix.Repository.ClientRepository
 
                         foreach (var item in meetingList)
                         {
-                            // Both status fields are set to SchedulingIssue, which also keeps
-                            // these meetings out of the query above on a later run.
+                            // Declined, marked as ended by the client's independent profile, which
+                            // also keeps these meetings out of the query above on a later run.
                             item.MeetingStatus = (byte)MeetingStatus.Declined;
                             item.UpdatedBy = clientID;
                             item.UpdatedOn = now;
-                            item.ScheduleJobStatus = (byte)MeetingStatus.Declined;
+                            item.ScheduleJobStatus = (byte)ScheduleJobStatus.ClientIndependentProfileOff;
 
                             // The note is attributed to the meeting's creator rather than to the
                             // client who switched the mode off, and is flagged as neither

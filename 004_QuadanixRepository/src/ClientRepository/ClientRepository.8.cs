@@ -102,7 +102,7 @@ namespace Quadanix.Repository.ClientRepository
                         Title = NotificationMessageResources.MeetingCancel,
                         Body = string.Format(NotificationMessageResources.MeetingCancelled, clientName)
                     };
-                    await _notificationRepository.SendNotification(caregiverId, fcm, (int)UserType.Caregiver, (int)NotificationType.MeetingCanceled);
+                    await _notificationRepository.SendNotification(caregiverId, fcm, (int)NotificationType.MeetingCanceled, (int)UserType.Caregiver);
 
                     var caregiverAssociatedAgencies = _context.CaregiversAssociatedAgencies
                 .Where(x => x.CaregiversId == caregiverId && x.ApprovalStatus == (int)ApprovalStatus.Approve && x.Status == (int)Status.Active)
@@ -247,7 +247,7 @@ namespace Quadanix.Repository.ClientRepository
                                 Title = NotificationMessageResources.MeetingScheduled,
                                 Body = string.Format(NotificationMessageResources.MeetingShecduled, clientName)
                             };
-                            await _notificationRepository.SendNotification(caregiverId, fcm, (int)UserType.Caregiver, (int)NotificationType.MeetingRescheduled);
+                            await _notificationRepository.SendNotification(caregiverId, fcm, (int)NotificationType.MeetingRescheduled, (int)UserType.Caregiver);
 
                             var caregiverAssociatedAgency = _context.CaregiversAssociatedAgencies
                     .Where(x => x.CaregiversId == caregiverId && x.ApprovalStatus == (int)ApprovalStatus.Approve && x.Status == (int)Status.Active)

@@ -31,14 +31,16 @@ namespace Quadanix.Repository.MeetingRepository
         /// auto-cancel status and note; errors are logged and not rethrown so the scheduled job
         /// keeps running.
         /// </summary>
-        public async Task CancelExpiredMeetingsAsync(DateTime startUtc, DateTime endUtc)
+        public async Task CancelExpiredMeetingsAsync(DateTime startUtc, DateTime endUtc, int offset, bool isDaylight)
         {
             try
             {
                 await _context.Database.ExecuteSqlRawAsync(
-                        "EXEC dbo.sp_AutoCancelExpiredMeetings @StartUtc, @EndUtc, @ScheduleJobStatus,@Note",
+                        "EXEC dbo.sp_AutoCancelExpiredMeetings @StartUtc, @EndUtc, @currentOffset, @IsDaylight, @ScheduleJobStatus,@Note",
                         new SqlParameter("@StartUtc", startUtc),
                         new SqlParameter("@EndUtc", endUtc),
+                        new SqlParameter("@currentOffset", offset),
+                        new SqlParameter("@IsDaylight", isDaylight),
                         new SqlParameter("@ScheduleJobStatus", Enums.ScheduleJobStatus.SystemAutoCancel),
                         new SqlParameter("@Note", Library.Resources.CommonResources.MeetingAutoCancelledMsg)
                     );

@@ -4,7 +4,7 @@ namespace Quadanix.Interface.Repository.MeetingRepository
     public interface IMeetingRepository
     {
         Task AutoCheckoutMeetingsAsync(DateTime startUtc, DateTime endUtc, int offset, bool isDaylight);
-        Task CancelExpiredMeetingsAsync(DateTime startUtc, DateTime endUtc);
+        Task CancelExpiredMeetingsAsync(DateTime startUtc, DateTime endUtc, int offset, bool isDaylight);
         Task CheckOutNotifyMeetingsAsync(DateTime currentUtc);
     }
 }
