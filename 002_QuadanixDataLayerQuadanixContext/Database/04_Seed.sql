@@ -87,7 +87,7 @@ INSERT INTO EnumLabelValues (GroupName, Value, Name) VALUES
 GO
 
 INSERT INTO AdminRoles (RoleName, Description, Status, IsSystemRole, CreatedBy, CreatedOn)
-VALUES (N'Super Admin', N'Full access', 1, 1, '00000000-0000-0000-0000-000000000000', SYSUTCDATETIME());
+VALUES (N'Admin', N'Full access', 1, 1, '00000000-0000-0000-0000-000000000000', SYSUTCDATETIME());
 GO
 
 INSERT INTO AdminMenu (Menuname, Actionname, Controllername, Parentid, MenuOrder, Status, DisplayName, IsCreateHide, IsDeleteHide, IsUpdateHide) VALUES
@@ -97,7 +97,7 @@ INSERT INTO AdminMenu (Menuname, Actionname, Controllername, Parentid, MenuOrder
 GO
 
 INSERT INTO AdminRolePermission (RoleId, MenuId, CanView, CanAdd, CanEdit, CanDelete)
-SELECT r.Id, m.Id, 1, 1, 1, 1 FROM AdminRoles r CROSS JOIN AdminMenu m WHERE r.RoleName = N'Super Admin';
+SELECT r.Id, m.Id, 1, 1, 1, 1 FROM AdminRoles r CROSS JOIN AdminMenu m WHERE r.RoleName = N'Admin';
 GO
 
 INSERT INTO AgencyMenu (Menuname, Actionname, Controllername, Parentid, MenuOrder, Status, DisplayName, IsCreateHide, IsDeleteHide, IsUpdateHide) VALUES
@@ -131,8 +131,8 @@ INSERT INTO AdminUsers (Id, FirstName, LastName, Email, RoleId, Status, Invitati
 SELECT NEWID(),
     ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(150), N'$(AdminFirstName)')),
     ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(150), N'$(AdminLastName)')),
-    ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(50), N'$(AdminEmail)')),
+    ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), N'$(AdminEmail)')),
     r.Id, 1, 0, SYSUTCDATETIME(), '00000000-0000-0000-0000-000000000000', SYSUTCDATETIME()
-FROM AdminRoles r WHERE r.RoleName = N'Super Admin';
+FROM AdminRoles r WHERE r.RoleName = N'Admin';
 CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
 GO

@@ -28,7 +28,7 @@ BEGIN
         SET @AgencyLeadId = NEWID();
         INSERT INTO dbo.AgencyLead (Id, AgencyName, Address, Email, Phone, City, ZipCode, AlternatePhone, LeadStatus, Status, CreatedBy, CreatedOn,
             UserType, CountryId, StateId)
-        VALUES (@AgencyLeadId, ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(varchar(250), @AgencyName)), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), @Address)), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), @Email)),
+        VALUES (@AgencyLeadId, ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(250), @AgencyName)), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), @Address)), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), @Email)),
             ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), @Phone)), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), @City)), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), @ZipCode)), ENCRYPTBYKEY(KEY_GUID('QuadanixSymmetricKey'), CONVERT(nvarchar(400), @AlternatePhone)), 0, 1, @CreatedBy, SYSUTCDATETIME(), @UserType, @CountryId, @StateId);
         SET @Result = 1;
     END
@@ -123,9 +123,9 @@ BEGIN
     DECLARE @Where nvarchar(max) = N'ISNULL(al.Status, 1) <> 2';
     IF ISNULL(@Filters, N'') <> N'' SET @Where += N' AND (' + @Filters + N')';
     IF ISNULL(@CustomSearch, N'') <> N''
-        SET @Where += N' AND (CONVERT(varchar(250), DECRYPTBYKEY(al.AgencyName)) LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(al.Email)) LIKE @Search OR ad.Address LIKE @Search)';
+        SET @Where += N' AND (CONVERT(nvarchar(250), DECRYPTBYKEY(al.AgencyName)) LIKE @Search OR CONVERT(nvarchar(400), DECRYPTBYKEY(al.Email)) LIKE @Search OR ad.Address LIKE @Search)';
 
-    DECLARE @Rows nvarchar(max) = N'SELECT al.Id, CONVERT(varchar(250), DECRYPTBYKEY(al.AgencyName)) AS AgencyName, CONVERT(nvarchar(400), DECRYPTBYKEY(al.Email)) AS Email, CONVERT(nvarchar(400), DECRYPTBYKEY(al.Phone)) AS Phone,
+    DECLARE @Rows nvarchar(max) = N'SELECT al.Id, CONVERT(nvarchar(250), DECRYPTBYKEY(al.AgencyName)) AS AgencyName, CONVERT(nvarchar(400), DECRYPTBYKEY(al.Email)) AS Email, CONVERT(nvarchar(400), DECRYPTBYKEY(al.Phone)) AS Phone,
                    CONVERT(nvarchar(400), DECRYPTBYKEY(al.AlternatePhone)) AS AlternatePhone, ad.Address, CONVERT(nvarchar(400), DECRYPTBYKEY(al.City)) AS City, al.StateId, st.StateName, CONVERT(nvarchar(400), DECRYPTBYKEY(al.ZipCode)) AS ZipCode,
                    al.LeadStatus, CHOOSE(al.LeadStatus + 1, N''New'', N''Not Interested'', N''Created'', N''Pending'') AS StatusText, al.UserType, al.CreatedOn
             FROM dbo.AgencyLead al
@@ -154,7 +154,7 @@ AS
 BEGIN
     SET NOCOUNT ON;
     OPEN SYMMETRIC KEY QuadanixSymmetricKey DECRYPTION BY CERTIFICATE QuadanixCertificate;
-    SELECT al.Id, CONVERT(varchar(250), DECRYPTBYKEY(al.AgencyName)) AS AgencyName, CONVERT(nvarchar(400), DECRYPTBYKEY(al.Email)) AS Email, CONVERT(nvarchar(400), DECRYPTBYKEY(al.Phone)) AS Phone,
+    SELECT al.Id, CONVERT(nvarchar(250), DECRYPTBYKEY(al.AgencyName)) AS AgencyName, CONVERT(nvarchar(400), DECRYPTBYKEY(al.Email)) AS Email, CONVERT(nvarchar(400), DECRYPTBYKEY(al.Phone)) AS Phone,
                    CONVERT(nvarchar(400), DECRYPTBYKEY(al.AlternatePhone)) AS AlternatePhone, ad.Address, CONVERT(nvarchar(400), DECRYPTBYKEY(al.City)) AS City, al.StateId, st.StateName, CONVERT(nvarchar(400), DECRYPTBYKEY(al.ZipCode)) AS ZipCode,
                    al.LeadStatus, CHOOSE(al.LeadStatus + 1, N'New', N'Not Interested', N'Created', N'Pending') AS StatusText, al.UserType, al.CreatedOn
     FROM dbo.AgencyLead al

@@ -359,7 +359,7 @@ public class GridBinder
             case ModuleType.AdminAgenciesLeads:
                 switch (member.ToLower())
                 {
-                    case "agencyname": member = "CONVERT(VARCHAR(250), DECRYPTBYKEY(al.AgencyName))";
+                    case "agencyname": member = "CONVERT(NVARCHAR(250), DECRYPTBYKEY(al.AgencyName))";
                         break;
                     case "address": member = "ad.Address";
                         break;

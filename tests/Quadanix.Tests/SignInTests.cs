@@ -14,7 +14,7 @@ public class SignInTests
 
     private static AdminUser Admin(TestApp app, DateTime expiry)
     {
-        var role = new AdminRole { RoleName = "Super Admin", Status = 1, IsSystemRole = true };
+        var role = new AdminRole { RoleName = "Admin", Status = 1, IsSystemRole = true };
         var admin = new AdminUser { Id = Guid.NewGuid(), Role = role, Status = 1, InvitationExpiryDate = expiry };
         app.Context.AdminUsers.Add(admin);
         app.Context.SaveChanges();

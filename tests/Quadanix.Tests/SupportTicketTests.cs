@@ -38,7 +38,7 @@ public class SupportTicketTests
     }
 
     [Fact]
-    public async Task Admin_resolves_a_ticket_only_with_a_comment_and_reading_it_marks_it_seen()
+    public async Task Admin_resolves_a_ticket_only_with_a_comment_a_later_status_keeps_it_and_reading_marks_it_seen()
     {
         using var app = new TestApp();
         app.SignIn("ClientUser", Guid.NewGuid());
@@ -51,10 +51,12 @@ public class SupportTicketTests
         var read = Body(await admin.GetTicketById(new RequestIdModel { RequestId = ticketId }));
         var resolved = Body(await admin.UpdateStatus(new AdminSupportTicketUpdateRequestModel { TicketId = ticketId, Status = (byte)SupportTicketStatus.Resolved, AdminComments = "Fixed" }));
 
+        var reopened = Body(await admin.UpdateStatus(new AdminSupportTicketUpdateRequestModel { TicketId = ticketId, Status = (byte)SupportTicketStatus.InProgress }));
+
         Assert.IsType<BadRequestObjectResult>(withoutComment);
-        Assert.Equal((200, 200), (read.Code, resolved.Code));
+        Assert.Equal((200, 200, 200), (read.Code, resolved.Code, reopened.Code));
         app.Context.ChangeTracker.Clear();
         var ticket = app.Context.SupportTickets.Single();
-        Assert.Equal(((byte)SupportTicketStatus.Resolved, "Fixed", true), (ticket.TicketStatus, ticket.AdminComment, ticket.ViewByAdmin));
+        Assert.Equal(((byte)SupportTicketStatus.InProgress, "Fixed", true), (ticket.TicketStatus, ticket.AdminComment, ticket.ViewByAdmin));
     }
 }

@@ -62,12 +62,12 @@ public class WebhookController : ControllerBase
 
                     break;
 
-                case "checkout.session.failed":
+                case "checkout.session.async_payment_failed":
                     var paymentFailedSession = stripeEvent.Data.Object as Stripe.Checkout.Session;
 
                     var failedMetadata = paymentFailedSession.Metadata;
 
-                    var failedCaregiverId = failedMetadata["caregiverId"];
+                    var failedCaregiverId = failedMetadata["caregiverid"];
 
                     checkrStatusModel failedCheckrStatus = new checkrStatusModel()
                     {

@@ -21,6 +21,7 @@ namespace Quadanix.Repository.CommonRepository
         private readonly Quadanix.Library.Helpers.EmailHelper _mailHelper;
         private readonly string ConnectionString;
         private readonly int USCountryID;
+        private readonly string? MapboxAccessToken;
         #endregion
         #region Constructor
         public CommonRepository(ILogger<CommonRepository> logger, QuadanixContext context, IConfiguration configuration, IWebHostEnvironment hostEnvironment, Quadanix.Library.Helpers.EmailHelper mailHelper)
@@ -33,6 +34,7 @@ namespace Quadanix.Repository.CommonRepository
             _hostingEnvironment = hostEnvironment;
             _mailHelper = mailHelper;
             USCountryID = configuration.GetValue<int>("USCountryId");
+            MapboxAccessToken = configuration["Mapbox:AccessToken"];
         }
         #endregion
         #region Lookup For Common
@@ -677,7 +679,7 @@ namespace Quadanix.Repository.CommonRepository
             ResponseViewModel response = new ResponseViewModel();
             try
             {
-                string mapboxAccessToken = "YOUR_MAPBOX_ACCESS_TOKEN";
+                string mapboxAccessToken = MapboxAccessToken;
 
                 // Distinct zip codes that haven't been updated
                 var zipCodes = await _context.ZipCodeTimezones

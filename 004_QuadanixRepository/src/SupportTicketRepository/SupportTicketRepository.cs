@@ -1,6 +1,7 @@
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Logging;
 using Quadanix.DataLayer.QuadanixContext;
 using Quadanix.Interface.Repository.NotificationRepository;
 using Quadanix.Interface.Repository.SupportTicketRepository;
@@ -24,13 +25,32 @@ namespace Quadanix.Repository.SupportTicketRepository
         private readonly QuadanixContext _context;
         private readonly string ConnectionString;
         private readonly INotificationRepository _notificationRepository;
+        private readonly ILogger<SupportTicketRepository> _logger;
 
-        public SupportTicketRepository(QuadanixContext context, IConfiguration configuration, INotificationRepository notificationRepository)
+        public SupportTicketRepository(QuadanixContext context, IConfiguration configuration, INotificationRepository notificationRepository, ILogger<SupportTicketRepository> logger)
         {
+            _logger = logger;
             _context = context;
             ConnectionString = configuration.GetConnectionString("DefaultConnection")
                            ?? throw new NullReferenceException("ConnectionString");
             _notificationRepository = notificationRepository;
+        }
+
+        /// <summary>
+        /// Runs a ticket action; a failure is logged and answered with 500, as the other
+        /// repositories answer it.
+        /// </summary>
+        private async Task<ResponseViewModel> Guarded(string action, Func<Task<ResponseViewModel>> run)
+        {
+            try
+            {
+                return await run();
+            }
+            catch (Exception ex)
+            {
+                _logger.LogError(ex, "SupportTicketRepository : {Action}", action);
+                return new ResponseViewModel { Status = false, Code = 500, Message = CommonResources.SomethingWentWrongErrorMsg };
+            }
         }
 
         private static ResponseViewModel NotFound() => new()
@@ -59,7 +79,7 @@ namespace Quadanix.Repository.SupportTicketRepository
             }).ToList();
         }
 
-        public async Task<ResponseViewModel> GetSupportTicketsListForClientAsync(DataSourceRequestModel request, Guid userId)
+        public Task<ResponseViewModel> GetSupportTicketsListForClientAsync(DataSourceRequestModel request, Guid userId) => Guarded(nameof(GetSupportTicketsListForClientAsync), async () =>
         {
             var mine = Tickets.Where(t => t.AddedById == userId);
             if (!string.IsNullOrWhiteSpace(request.CustomSearch))
@@ -70,18 +90,18 @@ namespace Quadanix.Repository.SupportTicketRepository
                 Data = new ClientSupportTicketDataModel { Total = await mine.CountAsync(), Tickets = await ClientTickets(page) },
                 Message = string.Format(CommonResources.retrievedsuccessfully, "Support tickets")
             };
-        }
+        });
 
-        public async Task<ResponseViewModel> GetSupportTicketByIdForClientAsync(Guid ticketId, Guid userId)
+        public Task<ResponseViewModel> GetSupportTicketByIdForClientAsync(Guid ticketId, Guid userId) => Guarded(nameof(GetSupportTicketByIdForClientAsync), async () =>
         {
             var ticket = (await ClientTickets(Tickets.Where(t => t.Id == ticketId && t.AddedById == userId))).FirstOrDefault();
             return ticket == null ? NotFound() : new ResponseViewModel { Data = ticket, Message = string.Format(CommonResources.retrievedsuccessfully, "Support ticket") };
-        }
+        });
 
         /// <summary>
         /// Stores the client's ticket, pending and unseen, and tells every active administrator.
         /// </summary>
-        public async Task<ResponseViewModel> CreateSupportTicketByClientAsync(ClientSupportTicketCreateRequestModel request, Guid userId)
+        public Task<ResponseViewModel> CreateSupportTicketByClientAsync(ClientSupportTicketCreateRequestModel request, Guid userId) => Guarded(nameof(CreateSupportTicketByClientAsync), async () =>
         {
             var ticket = new SupportTicket
             {
@@ -113,9 +133,9 @@ namespace Quadanix.Repository.SupportTicketRepository
                 });
             }
             return new ResponseViewModel { Data = new { TicketId = ticket.Id }, Message = string.Format(CommonResources.AddedSuccessfully, "Support ticket") };
-        }
+        });
 
-        public async Task<ResponseViewModel> EditSupportTicketByClientAsync(ClientSupportTicketDetailViewModel request, Guid userId)
+        public Task<ResponseViewModel> EditSupportTicketByClientAsync(ClientSupportTicketDetailViewModel request, Guid userId) => Guarded(nameof(EditSupportTicketByClientAsync), async () =>
         {
             var ticket = await Tickets.FirstOrDefaultAsync(t => t.Id == request.TicketId && t.AddedById == userId);
             if (ticket == null)
@@ -126,7 +146,7 @@ namespace Quadanix.Repository.SupportTicketRepository
             ticket.UpdatedOn = DateTime.UtcNow;
             await _context.SaveChangesAsync();
             return new ResponseViewModel { Message = string.Format(CommonResources.UpdatedSuccessfully, "Support ticket") };
-        }
+        });
 
         public Task<ResponseViewModel> DeleteSupportTicketByClientAsync(Guid ticketId, Guid userId) =>
             Delete(Tickets.Where(t => t.Id == ticketId && t.AddedById == userId), userId);
@@ -134,7 +154,7 @@ namespace Quadanix.Repository.SupportTicketRepository
         public Task<ResponseViewModel> DeleteAdminSupportTicketAsync(Guid ticketId, Guid userId) =>
             Delete(Tickets.Where(t => t.Id == ticketId), userId);
 
-        private async Task<ResponseViewModel> Delete(IQueryable<SupportTicket> tickets, Guid userId)
+        private Task<ResponseViewModel> Delete(IQueryable<SupportTicket> tickets, Guid userId) => Guarded(nameof(Delete), async () =>
         {
             var ticket = await tickets.FirstOrDefaultAsync();
             if (ticket == null)
@@ -144,7 +164,7 @@ namespace Quadanix.Repository.SupportTicketRepository
             ticket.UpdatedOn = DateTime.UtcNow;
             await _context.SaveChangesAsync();
             return new ResponseViewModel { Message = string.Format(CommonResources.deletedSuccessfully, "Support ticket") };
-        }
+        });
 
         public async Task<ResponseViewModel> GetAllTicketsForAdminAsync(GridRequestFilterModel request)
         {
@@ -180,7 +200,7 @@ namespace Quadanix.Repository.SupportTicketRepository
         /// <summary>
         /// The ticket with its documents; reading it marks it seen by the administrators.
         /// </summary>
-        public async Task<ResponseViewModel> GetAdminTicketByIdAsync(Guid ticketId)
+        public Task<ResponseViewModel> GetAdminTicketByIdAsync(Guid ticketId) => Guarded(nameof(GetAdminTicketByIdAsync), async () =>
         {
             var ticket = await Tickets.FirstOrDefaultAsync(t => t.Id == ticketId);
             if (ticket == null)
@@ -192,18 +212,19 @@ namespace Quadanix.Repository.SupportTicketRepository
                 Data = (await ClientTickets(Tickets.Where(t => t.Id == ticketId))).First(),
                 Message = string.Format(CommonResources.retrievedsuccessfully, "Support ticket")
             };
-        }
+        });
 
         /// <summary>
         /// Resolves or rejects the ticket with the administrator's comment and tells its owner.
         /// </summary>
-        public async Task<ResponseViewModel> UpdateAdminSupportTicketAsync(AdminSupportTicketUpdateRequestModel request, Guid userId)
+        public Task<ResponseViewModel> UpdateAdminSupportTicketAsync(AdminSupportTicketUpdateRequestModel request, Guid userId) => Guarded(nameof(UpdateAdminSupportTicketAsync), async () =>
         {
             var ticket = await Tickets.FirstOrDefaultAsync(t => t.Id == request.TicketId);
             if (ticket == null)
                 return NotFound();
             ticket.TicketStatus = request.Status;
-            ticket.AdminComment = request.AdminComments;
+            if (!string.IsNullOrWhiteSpace(request.AdminComments))
+                ticket.AdminComment = request.AdminComments;
             ticket.ViewByAdmin = true;
             ticket.UpdatedBy = userId;
             ticket.UpdatedOn = DateTime.UtcNow;
@@ -220,9 +241,9 @@ namespace Quadanix.Repository.SupportTicketRepository
                 ScreenNavigation = "support-tickets"
             });
             return new ResponseViewModel { Message = string.Format(CommonResources.StatusUpdatedSuccessfully, "Support ticket") };
-        }
+        });
 
-        public async Task<ResponseViewModel> EditAdminSupportTicketCommentAsync(AdminSupportTicketEditCommentRequestModel request, Guid userId)
+        public Task<ResponseViewModel> EditAdminSupportTicketCommentAsync(AdminSupportTicketEditCommentRequestModel request, Guid userId) => Guarded(nameof(EditAdminSupportTicketCommentAsync), async () =>
         {
             var ticket = await Tickets.FirstOrDefaultAsync(t => t.Id == request.TicketId);
             if (ticket == null)
@@ -232,6 +253,6 @@ namespace Quadanix.Repository.SupportTicketRepository
             ticket.UpdatedOn = DateTime.UtcNow;
             await _context.SaveChangesAsync();
             return new ResponseViewModel { Message = string.Format(CommonResources.UpdatedSuccessfully, "Support ticket") };
-        }
+        });
     }
 }
