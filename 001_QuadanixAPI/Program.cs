@@ -75,10 +75,3 @@ recurringJobs.AddOrUpdate<SubscriptionValidationJob>("subscription-recheck", job
 recurringJobs.AddOrUpdate<SubscriptionValidationJob>("zip-code-coordinates", job => job.UpdateZipCodeCoordinatesFromMapboxAsync(), Cron.Daily(2, 0));
 
 app.Run();
-
-/// <summary>
-/// The program's entry class, visible to tests.
-/// </summary>
-public partial class Program
-{
-}

@@ -8,10 +8,6 @@ namespace Quadanix.DataLayer.QuadanixContext;
 /// </summary>
 public partial class QuadanixContext : DbContext
 {
-    public QuadanixContext()
-    {
-    }
-
     public QuadanixContext(DbContextOptions<QuadanixContext> options)
         : base(options)
     {
@@ -95,12 +91,6 @@ public partial class QuadanixContext : DbContext
     /// Only for a context made with the parameterless constructor: the connection string then comes
     /// from the environment, as ASP.NET Core names it (ConnectionStrings__DefaultConnection).
     /// </summary>
-    protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
-    {
-        if (!optionsBuilder.IsConfigured)
-            optionsBuilder.UseSqlServer(Environment.GetEnvironmentVariable("ConnectionStrings__DefaultConnection"));
-    }
-
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
         modelBuilder.Entity<CaregiverIdResult>().HasNoKey().ToView(null);

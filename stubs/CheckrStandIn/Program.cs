@@ -1,13 +1,16 @@
 // Stand-in for the Checkr background-check API, which cannot be reached from here. It answers the
 // two calls the program makes, creating a candidate and creating an invitation, with ids made per
-// request and the fields the program reads. Point the setting Checkr:BaseUrl at it, e.g.
+// request and the fields the program reads. It keeps the candidates it created and refuses an
+// invitation for any other. Point the setting Checkr:BaseUrl at it, e.g.
 //   dotnet run --project stubs/CheckrStandIn --urls http://127.0.0.1:5055
 // and Checkr:BaseUrl = http://127.0.0.1:5055/v1/. Requests without an API key (Basic-auth user
 // name) are refused, as Checkr refuses them.
+using System.Collections.Concurrent;
 using System.Text;
 using System.Text.Json.Nodes;
 
 var app = WebApplication.Create(args);
+var candidates = new ConcurrentDictionary<string, bool>();
 
 bool HasApiKey(HttpRequest request)
 {
@@ -30,6 +33,7 @@ app.MapPost("/v1/candidates", async (HttpRequest request) =>
     body["object"] = "candidate";
     body["uri"] = $"/v1/candidates/{id}";
     body["created_at"] = Now();
+    candidates[id] = true;
     return Results.Json(body, statusCode: 201);
 });
 
@@ -40,6 +44,8 @@ app.MapPost("/v1/invitations", async (HttpRequest request) =>
     var body = await JsonNode.ParseAsync(request.Body) ?? new JsonObject();
     if (string.IsNullOrEmpty(body["candidate_id"]?.GetValue<string>()))
         return Results.BadRequest(new { error = "candidate_id is required" });
+    if (!candidates.ContainsKey(body["candidate_id"]!.GetValue<string>()))
+        return Results.NotFound(new { error = "Not Found" });
     var id = Guid.NewGuid().ToString("N");
     return Results.Json(new
     {

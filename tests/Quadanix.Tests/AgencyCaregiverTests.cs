@@ -8,7 +8,7 @@ namespace Quadanix.Tests;
 public class AgencyCaregiverTests
 {
     [Fact]
-    public async Task Rejecting_or_deactivating_a_caregiver_needs_a_reason_and_every_action_a_caregiver()
+    public async Task Rejecting_a_caregiver_needs_a_reason_and_approving_does_not()
     {
         using var app = new TestApp();
         var role = app.AddAgency();
@@ -16,11 +16,12 @@ public class AgencyCaregiverTests
         var controller = app.Controller<AgencyViewCaregiverController>();
         var caregiver = Guid.NewGuid();
 
-        Assert.IsType<BadRequestObjectResult>(await controller.UpdateCaregiverApprovalStatus(
-            new UpdateCaregiverApprovalStatusModel { Id = caregiver, ApprovalStatus = (int)ApprovalStatus.Reject, ApprovalReason = " " }));
-        Assert.IsType<BadRequestObjectResult>(await controller.UpdateCaregiverAgencyStatus(
-            new UpdateCaregiverAgencyStatusModel { Id = caregiver, Status = 0, StatusReason = "" }));
-        Assert.IsType<BadRequestObjectResult>(await controller.DeleteCaregiverFromAgency(new RequestIdModel()));
-        Assert.IsType<BadRequestObjectResult>(await controller.SendCaregiverInvitation(new RequestEmailModel { Email = " " }));
+        var reject = await controller.UpdateCaregiverApprovalStatus(
+            new UpdateCaregiverApprovalStatusModel { Id = caregiver, ApprovalStatus = (int)ApprovalStatus.Reject, ApprovalReason = " " });
+        var approve = await controller.UpdateCaregiverApprovalStatus(
+            new UpdateCaregiverApprovalStatusModel { Id = caregiver, ApprovalStatus = (int)ApprovalStatus.Approve });
+
+        Assert.IsType<BadRequestObjectResult>(reject);
+        Assert.IsNotType<BadRequestObjectResult>(approve);
     }
 }

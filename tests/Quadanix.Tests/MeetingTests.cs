@@ -8,7 +8,7 @@ namespace Quadanix.Tests;
 public class MeetingTests
 {
     [Fact]
-    public async Task A_client_cannot_open_another_clients_meeting()
+    public async Task A_client_opens_only_its_own_meeting()
     {
         using var app = new TestApp();
         var owner = new Client { Id = Guid.NewGuid(), UniqueId = [], FirstName = [], MiddleName = [], LastName = [], Email = [], Password = "" };
@@ -17,10 +17,14 @@ public class MeetingTests
         app.Context.Meetings.Add(meeting);
         app.Context.SaveChanges();
         app.SignIn("ClientUser", Guid.NewGuid());
-
-        var result = Assert.IsType<ResponseViewModel>(Assert.IsType<ObjectResult>(
+        var stranger = Assert.IsType<ResponseViewModel>(Assert.IsType<ObjectResult>(
+            await app.Controller<ClientController>().GetMeetingById(new RequestIdModel { RequestId = meeting.Id })).Value);
+        app.SignIn("ClientUser", owner.Id);
+        var own = Assert.IsType<ResponseViewModel>(Assert.IsType<ObjectResult>(
             await app.Controller<ClientController>().GetMeetingById(new RequestIdModel { RequestId = meeting.Id })).Value);
 
-        Assert.Equal(404, result.Code);
+        // The owner's meeting is found; its caregiver's name then needs the database.
+        Assert.Equal(404, stranger.Code);
+        Assert.NotEqual(404, own.Code);
     }
 }

@@ -1,7 +1,9 @@
 using Microsoft.AspNetCore.Mvc;
 using Quadanix.API.Controllers;
 using Quadanix.DataLayer.QuadanixContext;
-using Quadanix.Interface.Repository.NotificationRepository;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Quadanix.Repository.NotificationRepository;
 using Quadanix.Library.ViewModels.Common;
 using Quadanix.Library.ViewModels.Notification;
 
@@ -28,18 +30,44 @@ public class NotificationTests
         Assert.Equal(other, Assert.Single(app.Context.Notifications).Userid);
     }
 
+    /// <summary>
+    /// Keeps the errors the repository logs.
+    /// </summary>
+    private sealed class ErrorLog : ILogger<NotificationRepository>
+    {
+        public List<string> Errors { get; } = new();
+
+        public IDisposable? BeginScope<TState>(TState state) where TState : notnull => null;
+
+        public bool IsEnabled(LogLevel logLevel) => true;
+
+        public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception? exception, Func<TState, Exception?, string> formatter)
+        {
+            if (logLevel == LogLevel.Error)
+                Errors.Add(formatter(state, exception));
+        }
+    }
+
     [Fact]
-    public async Task A_push_without_a_configured_firebase_app_is_logged_and_the_job_goes_on()
+    public async Task A_push_goes_to_each_device_of_the_user_as_that_user_type_and_a_failed_send_does_not_stop_the_rest()
     {
         using var app = new TestApp();
         var user = Guid.NewGuid();
-        app.Context.UserDeviceTokens.Add(new UserDeviceToken { Id = Guid.NewGuid(), Userid = user, Usertype = 2, DeviceId = "d", FcmToken = "token" });
+        app.Context.UserDeviceTokens.AddRange(
+            new UserDeviceToken { Id = Guid.NewGuid(), Userid = user, Usertype = (int)UserType.Caregiver, DeviceId = "phone", FcmToken = "caregiver-phone" },
+            new UserDeviceToken { Id = Guid.NewGuid(), Userid = user, Usertype = (int)UserType.Caregiver, DeviceId = "tablet", FcmToken = "caregiver-tablet" },
+            new UserDeviceToken { Id = Guid.NewGuid(), Userid = user, Usertype = (int)UserType.Client, DeviceId = "phone", FcmToken = "client-phone" });
         app.Context.SaveChanges();
+        var log = new ErrorLog();
+        var repository = ActivatorUtilities.CreateInstance<NotificationRepository>(app.Services, log);
 
-        await app.Get<INotificationRepository>().SendNotification(user, new FcmNotification
+        // No Firebase app is configured here, so every send fails and is logged once per device.
+        await repository.SendNotification(user, new FcmNotification
         {
             Notification = { Title = "t", Body = "b" },
             Data = { ScreenNavigation = "/", MeetingId = "", IsCreatedByMe = "false" }
-        }, 3, 2);
+        }, (int)NotificationType.MeetingCanceled, (int)UserType.Caregiver);
+
+        Assert.Equal(2, log.Errors.Count(e => e.Contains("sendNotificationsKF")));
     }
 }

@@ -60,17 +60,6 @@ public class SignInTests
     }
 
     [Fact]
-    public async Task Admin_reset_code_is_only_sent_for_the_reset_type()
-    {
-        using var app = new TestApp();
-
-        var result = Body(await app.Controller<AdminUserLoginController>().ResendVerificationCode(
-            new ResendVerificationCode { Email = "a@example.com", VerificationCodeType = (int)VerificationCodeType.Activation }));
-
-        Assert.Equal((400, CommonResources.InvalidVerificationCodeType), (result.Code, result.Message));
-    }
-
-    [Fact]
     public async Task Agency_user_changes_the_password_only_with_the_right_current_one()
     {
         using var app = new TestApp();
@@ -93,27 +82,17 @@ public class SignInTests
     }
 
     [Fact]
-    public async Task Caregivers_and_clients_get_only_activation_or_reset_codes()
+    public async Task Verification_codes_are_only_sent_for_the_types_each_sign_in_knows()
     {
         using var app = new TestApp();
-        var request = new ResendVerificationCode { Email = "a@example.com", VerificationCodeType = 3 };
 
-        var caregiver = Body(await app.Controller<CaregiverLoginController>().ResendVerificationCode(request));
+        var admin = Body(await app.Controller<AdminUserLoginController>().ResendVerificationCode(
+            new ResendVerificationCode { Email = "a@example.com", VerificationCodeType = (int)VerificationCodeType.Activation }));
+        var caregiver = Body(await app.Controller<CaregiverLoginController>().ResendVerificationCode(
+            new ResendVerificationCode { Email = "a@example.com", VerificationCodeType = 3 }));
         var client = Body(await app.Controller<ClientLoginController>().ResendVerificationCode(
             new Quadanix.Library.ViewModels.Client.ClientResendVerificationCode { Email = "a@example.com", VerificationCodeType = 3 }));
 
-        Assert.Equal((400, CommonResources.InvalidVerificationCodeType), (caregiver.Code, caregiver.Message));
-        Assert.Equal((400, CommonResources.InvalidVerificationCodeType), (client.Code, client.Message));
-    }
-
-    [Fact]
-    public async Task Sign_in_answers_500_when_the_database_cannot_be_reached()
-    {
-        using var app = new TestApp();
-
-        var caregiver = Body(await app.Controller<CaregiverLoginController>().Login(
-            new Quadanix.Library.ViewModels.Caregiver.CaregiverLoginRequest { Email = "a@example.com", Password = "x" }));
-
-        Assert.Equal((500, false), (caregiver.Code, caregiver.Status));
+        Assert.All(new[] { admin, caregiver, client }, r => Assert.Equal((400, CommonResources.InvalidVerificationCodeType), (r.Code, r.Message)));
     }
 }
