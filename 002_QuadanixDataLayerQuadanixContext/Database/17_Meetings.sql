@@ -303,7 +303,8 @@ END
 GO
 
 -- Nightly, per US time zone: meetings in the window, of clients in the zone whose UTC offset is
--- @currentOffset, that were never held are cancelled with the job's status and note.
+-- @currentOffset, that were never held are cancelled with the job's status and note. A client
+-- whose zip code has no time-zone row is taken by the first job whose window holds the meeting.
 CREATE OR ALTER PROCEDURE dbo.sp_AutoCancelExpiredMeetings
     @StartUtc datetime2,
     @EndUtc datetime2,
@@ -321,9 +322,9 @@ BEGIN
     OUTPUT inserted.Id, inserted.CreatedBy INTO @Cancelled
     FROM dbo.Meetings m
     JOIN dbo.ClientDetails cd ON cd.ClientId = m.ClientId
-    JOIN dbo.ZipCodeTimezones z ON z.ZipCode = CONVERT(nvarchar(400), DECRYPTBYKEY(cd.PostalCode))
+    LEFT JOIN dbo.ZipCodeTimezones z ON z.ZipCode = CONVERT(nvarchar(400), DECRYPTBYKEY(cd.PostalCode))
     WHERE m.StartDateTime >= @StartUtc AND m.StartDateTime <= @EndUtc AND m.MeetingStatus IN (0, 1, 3) AND m.ClockIn IS NULL
-      AND CASE WHEN @IsDaylight = 1 AND z.DstObserved = 1 THEN z.GmtOffsetDst ELSE z.GmtOffset END = @currentOffset;
+      AND (z.ZipCode IS NULL OR CASE WHEN @IsDaylight = 1 AND z.DstObserved = 1 THEN z.GmtOffsetDst ELSE z.GmtOffset END = @currentOffset);
     CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
 
     INSERT INTO dbo.MeetingsNotes (Id, MeetingId, Notes, IsCaregiverNotes, IsClientNotes, CreatedOn, CreatedBy)
@@ -333,6 +334,7 @@ GO
 
 -- Nightly, per time zone: meetings of the window, of clients in the zone whose UTC offset is
 -- @currentOffset, that were checked in and never out are checked out at their end and completed.
+-- A client whose zip code has no time-zone row is taken by the first job whose window holds it.
 CREATE OR ALTER PROCEDURE dbo.sp_AutoCheckoutMeetings
     @StartUtc datetime2,
     @EndUtc datetime2,
@@ -347,10 +349,10 @@ BEGIN
     SET ClockOut = CAST(m.EndDateTime AS time), MeetingStatus = 2, ScheduleJobStatus = @ScheduleJobStatus, UpdatedOn = SYSUTCDATETIME()
     FROM dbo.Meetings m
     JOIN dbo.ClientDetails cd ON cd.ClientId = m.ClientId
-    JOIN dbo.ZipCodeTimezones z ON z.ZipCode = CONVERT(nvarchar(400), DECRYPTBYKEY(cd.PostalCode))
+    LEFT JOIN dbo.ZipCodeTimezones z ON z.ZipCode = CONVERT(nvarchar(400), DECRYPTBYKEY(cd.PostalCode))
     WHERE m.StartDateTime >= @StartUtc AND m.StartDateTime <= @EndUtc
       AND m.ClockIn IS NOT NULL AND m.ClockOut IS NULL AND m.MeetingStatus IN (1, 6)
-      AND CASE WHEN @IsDaylight = 1 AND z.DstObserved = 1 THEN z.GmtOffsetDst ELSE z.GmtOffset END = @currentOffset;
+      AND (z.ZipCode IS NULL OR CASE WHEN @IsDaylight = 1 AND z.DstObserved = 1 THEN z.GmtOffsetDst ELSE z.GmtOffset END = @currentOffset);
     CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
 END
 GO

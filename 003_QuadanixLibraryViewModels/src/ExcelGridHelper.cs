@@ -335,7 +335,7 @@ public class GridBinder
                         break;
                     case "status": member = "au.Status";
                         break;
-                    case "createdon": member = "au.CreatedOn";
+                    case "createdon": member = "cast(au.CreatedOn as date)";
                         break;
                 }
                 break;

@@ -14,9 +14,10 @@ public class GridBinderTests
     {
         var binder = new GridBinder(Request(
             new FilterDescriptor { Member = "FirstName", Operator = FilterOperator.Contains, Value = "an" },
-            new FilterDescriptor { Member = "Status", Operator = FilterOperator.IsEqualTo, Value = 1 }), ModuleType.AgencyUser);
+            new FilterDescriptor { Member = "Status", Operator = FilterOperator.IsEqualTo, Value = 1 },
+            new FilterDescriptor { Member = "CreatedOn", Operator = FilterOperator.IsEqualTo, Value = new DateTime(2026, 1, 2) }), ModuleType.AgencyUser);
 
-        Assert.Equal("CONVERT(nVARCHAR(300), DECRYPTBYKEY(au.FirstName)) LIKE '%an%' AND au.Status = '1'", binder.GetFilterDescriptor());
+        Assert.Equal("CONVERT(nVARCHAR(300), DECRYPTBYKEY(au.FirstName)) LIKE '%an%' AND au.Status = '1' AND cast(au.CreatedOn as date) = '2026-01-02 00:00:00'", binder.GetFilterDescriptor());
         Assert.Equal(2, binder.PageNumber);
         Assert.Equal(20, binder.PageSize);
 

@@ -305,7 +305,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     await _notificationRepository.AddNotification(new NotificationRequest
                     {
                         NotificationType = 2,
-                        Title = NotificationMessageResources.NewAgencyLeadSubmitted,
+                        Title = string.Format(NotificationMessageResources.NewAgencyLeadSubmitted, caregiverName),
                         Message = string.Format(NotificationMessageResources.NewAgencyOnboardingRequest, caregiverName),
                         CreatedBy = userId,
                         UserId = superAdminUserId,

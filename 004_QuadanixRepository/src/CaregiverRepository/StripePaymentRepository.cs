@@ -288,8 +288,8 @@ namespace Quadanix.Repository.CaregiverRepository
                         await _notificationRepository.AddNotification(new NotificationRequest
                         {
                             NotificationType = 1,
-                            Title = NotificationMessageResources.BackgroundCheckInitiated,
-                            Message = NotificationMessageResources.BackgroudScreenProcess,
+                            Title = string.Format(NotificationMessageResources.BackgroundCheckInitiated, caregiverName),
+                            Message = string.Format(NotificationMessageResources.BackgroudScreenProcess, caregiverName),
                             CreatedBy = req.CaregiverId.Value,
                             UserId = req.CaregiverId.Value,
                             IsCreatedByMe = "false",
@@ -307,8 +307,8 @@ namespace Quadanix.Repository.CaregiverRepository
                             },
                             Notification = new NotificationMsgModel
                             {
-                                Title = NotificationMessageResources.BackgroundCheckInitiated,
-                                Body = NotificationMessageResources.BackgroudScreenProcess
+                                Title = string.Format(NotificationMessageResources.BackgroundCheckInitiated, caregiverName),
+                                Body = string.Format(NotificationMessageResources.BackgroudScreenProcess, caregiverName)
                             }
 
                         }, 1, 1);
@@ -327,7 +327,7 @@ namespace Quadanix.Repository.CaregiverRepository
                             await _notificationRepository.AddNotification(new NotificationRequest
                             {
                                 NotificationType = 2,
-                                Title = NotificationMessageResources.CareBackScreen,
+                                Title = string.Format(NotificationMessageResources.CareBackScreen, caregiverName),
                                 Message = string.Format(NotificationMessageResources.BackScreenComplete, caregiverName),
                                 CreatedBy = req.CaregiverId.Value,
                                 UserId = id,
@@ -347,7 +347,7 @@ namespace Quadanix.Repository.CaregiverRepository
                             await _notificationRepository.AddNotification(new NotificationRequest
                             {
                                 NotificationType = 2,
-                                Title = NotificationMessageResources.CaregiverVerified,
+                                Title = string.Format(NotificationMessageResources.CaregiverVerified, caregiverName),
                                 Message = string.Format(NotificationMessageResources.CareVerifiedMsg, caregiverName),
                                 CreatedBy = req.CaregiverId.Value,
                                 UserId = id,

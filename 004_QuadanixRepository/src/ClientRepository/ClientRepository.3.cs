@@ -100,7 +100,7 @@ namespace Quadanix.Repository.ClientRepository
                         await _notificationRepository.AddNotification(new NotificationRequest
                         {
                             NotificationType = (byte)NotificationType.Clients,
-                            Title = NotificationMessageResources.ClientMappedSuccess,
+                            Title = string.Format(NotificationMessageResources.ClientMappedSuccess, clientName),
                             Message = string.Format(NotificationMessageResources.ClientAssociatedYAge, clientName),
                             CreatedBy = request.AgencyId,
                             UserId = user.Id,
@@ -185,7 +185,7 @@ namespace Quadanix.Repository.ClientRepository
                     await _notificationRepository.AddNotification(new NotificationRequest
                     {
                         NotificationType = (byte)NotificationType.Clients,
-                        Title = NotificationMessageResources.NewAgencyLeadSubmitted,
+                        Title = string.Format(NotificationMessageResources.NewAgencyLeadSubmitted, Clientname),
                         Message = string.Format(NotificationMessageResources.NewAgencyOnboardingRequest, Clientname),
                         CreatedBy = userId,
                         UserId = SuperAdminId,

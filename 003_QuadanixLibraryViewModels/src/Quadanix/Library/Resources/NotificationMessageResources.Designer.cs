@@ -56,7 +56,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Hi, {0}. If you have any questions regarding this, please email us.
+        ///   Looks up a localized string similar to Hi. If you have any questions regarding this, please email us.
         /// </summary>
         public static string Agencyassociationrejected {
             get {
