@@ -114,7 +114,7 @@ namespace Quadanix.Repository.CaregiverRepository
 			await _notificationRepository.AddNotification(new NotificationRequest
 			{
 				NotificationType = (byte)NotificationType.Normal,
-				Title = NotificationMessageResources.MeetingReq,
+				Title = String.Format(NotificationMessageResources.MeetingReq, caregiver.CaregiverFullName),
 				Message = String.Format(NotificationMessageResources.MeetingRequest, caregiver.CaregiverFullName),
 				CreatedBy = caregiverId,
 				UserId = meeting.ClientId,
@@ -133,7 +133,7 @@ namespace Quadanix.Repository.CaregiverRepository
 			fcmNotification.Data = notify;
 			NotificationMsgModel notyParam = new NotificationMsgModel();
 
-			notyParam.Title = NotificationMessageResources.MeetingReq;
+			notyParam.Title = String.Format(NotificationMessageResources.MeetingReq, caregiver.CaregiverFullName);
 
 			notyParam.Body = String.Format(NotificationMessageResources.MeetingRequest, caregiver.CaregiverFullName);
 

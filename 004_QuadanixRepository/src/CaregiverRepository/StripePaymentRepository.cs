@@ -360,7 +360,7 @@ namespace Quadanix.Repository.CaregiverRepository
                         {
                             NotificationType = 1,
                             Title = Backgroundcheckapproved,
-                            Message = BackApprovedMsg,
+                            Message = string.Format(BackApprovedMsg, caregiverName),
                             CreatedBy = req.CaregiverId.Value,
                             UserId = req.CaregiverId.Value,
                             IsCreatedByMe = "false",
@@ -379,7 +379,7 @@ namespace Quadanix.Repository.CaregiverRepository
                             Notification = new NotificationMsgModel
                             {
                                 Title = Backgroundcheckapproved,
-                                Body = BackApprovedMsg
+                                Body = string.Format(BackApprovedMsg, caregiverName)
                             }
 
                         }, 1, 1);

@@ -411,7 +411,7 @@ namespace Quadanix.Repository.ClientRepository
                             var notificationRequest = new NotificationRequest
                             {
                                 NotificationType = 1,
-                                Title = NotificationMessageResources.MeetingReq,
+                                Title = string.Format(NotificationMessageResources.MeetingReq, clientname),
                                 Message = string.Format(NotificationMessageResources.MeetingRequest, clientname),
                                 CreatedBy = clientId,
                                 UserId = caregiverId,
@@ -432,7 +432,7 @@ namespace Quadanix.Repository.ClientRepository
                                 },
                                 Notification = new NotificationMsgModel()
                                 {
-                                    Title = NotificationMessageResources.MeetingReq,
+                                    Title = string.Format(NotificationMessageResources.MeetingReq, clientname),
                                     Body = string.Format(NotificationMessageResources.MeetingRequest, clientname),
                                 }
                             };

@@ -191,7 +191,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Hello from Quadanix!&lt;br/&gt; The professional caregiver &lt;Name of Professional Caregiver&gt;, has been verified and has had his/her/their background screening for you to review. &lt;br/&gt;&lt;br/&gt; Below are a few steps from here.&lt;br/&gt;&lt;br/&gt;1) Set up an introductory meeting to learn more about the caregiver (if needed).&lt;br/&gt;&lt;br/&gt;2) Login and send a meeting request to individually meet with the caregiver.&lt;br/&gt;&lt;br/&gt; 3) Once you decide you&apos;d like to move forward with association, logi [rest of string was truncated]&quot;;.
+        ///   Looks up a localized string similar to Hello from Quadanix!&lt;br/&gt; The professional caregiver &lt;Name of Professional Caregiver&gt;, has been verified and has had his/her/their background screening for you to review. &lt;br/&gt;&lt;br/&gt; Below are a few steps from here.&lt;br/&gt;&lt;br/&gt;1) Set up an introductory meeting to learn more about the caregiver (if needed).&lt;br/&gt;&lt;br/&gt;2) Login and send a meeting request to individually meet with the caregiver.
         /// </summary>
         public static string Backgroundcheckapproved {
             get {
@@ -336,7 +336,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, your individual meeting with {1}, {2} {3} is now complete. If you have no interest in moving forward with association, or would like a new match, please finalize your notes/ratings so we can improve the process for you and other agencies. If there&apos;s any issues re: associationg or find the ideal match, please contract us. If you are interested, please log into your portal and associate immediately with the agency, so you are the first association and secure who the caregiver works with the m [rest of string was truncated]&quot;;.
+        ///   Looks up a localized string similar to {0}, your individual meeting with {1}, {2} {3} is now complete. If you have no interest in moving forward with association, or would like a new match, please finalize your notes/ratings so we can improve the process for you and other agencies. If there&apos;s any issues re: associationg or find the ideal match, please contract us.
         /// </summary>
         public static string MeetingComplete {
             get {
@@ -390,7 +390,7 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Your individual meeting request with {0} {1} for {2} at {3} has been rescheduled. They have offered a new date and time. Please log into Quadanix to accept/reject.
+        ///   Looks up a localized string similar to Your individual meeting request with {0} has been rescheduled. They have offered a new date and time. Please log into Quadanix to accept/reject.
         /// </summary>
         public static string MeetingReq {
             get {
