@@ -1,4 +1,7 @@
+using System.Reflection;
+using System.Security.Claims;
 using ClosedXML.Excel;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Quadanix.API.Controllers;
 using Quadanix.DataLayer.QuadanixContext;
@@ -44,5 +47,21 @@ public class CommonTests
         var header = workbook.Worksheet(1).Row(1).CellsUsed().Select(c => c.GetString());
         Assert.Equal(SampleDataHelper.ClientImportColumns, header);
         Assert.Equal(404, other.Code);
+    }
+
+    [Fact]
+    public async Task Only_an_administrator_may_encrypt_or_decrypt_with_the_applications_key()
+    {
+        using var app = new TestApp();
+        var action = typeof(CommonController).GetMethod(nameof(CommonController.EncryptionHelper))!;
+        var policy = await AuthorizationPolicy.CombineAsync(app.Get<IAuthorizationPolicyProvider>(),
+            action.GetCustomAttributes<AuthorizeAttribute>().Concat(typeof(CommonController).GetCustomAttributes<AuthorizeAttribute>()));
+        ClaimsPrincipal User(string role) => new(new ClaimsIdentity(new[] { new Claim(ClaimTypes.Role, role) }, "Bearer"));
+
+        Assert.NotNull(policy);
+        var authorization = app.Get<IAuthorizationService>();
+        Assert.False((await authorization.AuthorizeAsync(new ClaimsPrincipal(new ClaimsIdentity()), policy)).Succeeded);
+        Assert.False((await authorization.AuthorizeAsync(User("ClientUser"), policy)).Succeeded);
+        Assert.True((await authorization.AuthorizeAsync(User("AdminUser"), policy)).Succeeded);
     }
 }

@@ -36,6 +36,7 @@ public sealed class TestApp : IDisposable
             ["Varification:Key"] = "test-key",
             ["Varification:IV"] = "test-iv",
             ["StripeSettings:WebhookSecret"] = "whsec_test",
+            ["Checkr:ApiKey"] = "checkr_test",
         }).Build();
         AesEncryption.DefaultKey = "test-key";
         AesEncryption.DefaultIV = "test-iv";

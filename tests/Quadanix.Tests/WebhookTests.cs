@@ -28,7 +28,7 @@ public class WebhookTests
         public Task<ResponseViewModel> CreateCheckrinvitation(Guid caregiverId) => Task.FromResult(new ResponseViewModel());
     }
 
-    private static WebhookController Receiving(TestApp app, string body, string? stripeSignature = null, IStripePaymentService? service = null)
+    private static WebhookController Receiving(TestApp app, string body, string? stripeSignature = null, IStripePaymentService? service = null, string? checkrSignature = null)
     {
         var controller = service == null
             ? app.Controller<WebhookController>()
@@ -37,6 +37,8 @@ public class WebhookTests
         controller.HttpContext.Request.Body = new MemoryStream(Encoding.UTF8.GetBytes(body));
         if (stripeSignature != null)
             controller.HttpContext.Request.Headers["Stripe-Signature"] = stripeSignature;
+        if (checkrSignature != null)
+            controller.HttpContext.Request.Headers["X-Checkr-Signature"] = checkrSignature;
         return controller;
     }
 
@@ -70,14 +72,20 @@ public class WebhookTests
     }
 
     [Fact]
-    public async Task A_submitted_Checkr_form_is_stored_for_the_candidate()
+    public async Task A_submitted_Checkr_form_is_stored_for_the_candidate_only_when_signed_with_the_API_key()
     {
         using var app = new TestApp();
         var body = "{\"type\":\"invitation.completed\",\"data\":{\"object\":{\"id\":\"inv_1\",\"candidate_id\":\"cand_1\",\"report_id\":\"rep_1\",\"status\":\"completed\"}}}";
         var recorder = new StatusRecorder();
+        var signature = Convert.ToHexString(HMACSHA256.HashData(Encoding.UTF8.GetBytes("checkr_test"), Encoding.UTF8.GetBytes(body))).ToLowerInvariant();
 
-        await Receiving(app, body, service: recorder).HandleCheckrWebhook();
+        var unsigned = await Receiving(app, body, service: recorder).HandleCheckrWebhook();
+        var forged = await Receiving(app, body, service: recorder, checkrSignature: new string('0', 64)).HandleCheckrWebhook();
+        Assert.Empty(recorder.Statuses);
+        await Receiving(app, body, service: recorder, checkrSignature: signature).HandleCheckrWebhook();
 
+        Assert.IsType<BadRequestObjectResult>(unsigned);
+        Assert.IsType<BadRequestObjectResult>(forged);
         var status = Assert.Single(recorder.Statuses);
         Assert.Equal(("cand_1", "rep_1", (int)CheckrStatus.FormSubmitted), (status.CandidateId, status.ReferenceId, status.CheckrStatus));
     }

@@ -54,9 +54,7 @@ namespace Quadanix.API.Controllers
             {
                 _logger.LogError("AdminUserLoginController : Login : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
-                // If the service throws, the still-empty response is returned with 404 rather than
-                // the 400 model-state error body the other endpoints send on an exception.
-                return StatusCode(404, response);
+                return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }
             // The HTTP status mirrors the Code the service puts in the body, so a failed sign-in
             // reaches the client with whatever status the service chose.

@@ -40,7 +40,7 @@ namespace Quadanix.API.Controllers
             {
                 _logger.LogError("AgencyUserLoginController : Login : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
-                return StatusCode(404, response);
+                return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }
             return StatusCode(response.Code, response);
         }

@@ -130,6 +130,7 @@ namespace Quadanix.API.Controllers
             catch (Exception ex)
             {
                 _logger.LogError("AgencyViewMeetingsController : ExportMeetingData : " + ex.Message);
+                ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }
         }

@@ -243,9 +243,7 @@ namespace Quadanix.API.Controllers
             {
                 _logger.LogError("ClientController : ClientAgencyRegistration : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
-                // A failure here answers 404 with the unfilled response, not 400 or 500. Callers
-                // that branch on status should expect 404 for any thrown error.
-                return StatusCode(404, response);
+                return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }
             return StatusCode(response.Code, response);
         }

@@ -4,6 +4,7 @@ using Quadanix.Library.Attributes;
 using Quadanix.Library.Enumeration;
 using Quadanix.Library.Helpers;
 using Quadanix.Library.ViewModels.Common;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.HttpResults;
 using Microsoft.AspNetCore.Mvc;
@@ -295,6 +296,7 @@ namespace Quadanix.API.Controllers
         }
 
         [HttpPost("EncryptionHelper")]
+        [Authorize(Roles = "AdminUser")]
         [Produces("application/json")]
         [NoEncryption]
         public async Task<IActionResult> EncryptionHelper([NoEncryption] string data, [NoEncryption] bool Encrypt)
@@ -377,6 +379,7 @@ namespace Quadanix.API.Controllers
             catch (Exception ex)
             {
                 _logger.LogError("CommonController : SampleFileforImport : " + ex.Message);
+                ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }
         }

@@ -5,6 +5,8 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Stripe;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json;
 
 namespace Quadanix.API.Controllers;
@@ -98,6 +100,16 @@ public class WebhookController : ControllerBase
     public async Task<IActionResult> HandleCheckrWebhook()
     {
         string json = await new StreamReader(HttpContext.Request.Body).ReadToEndAsync();
+
+        // Checkr signs each event with the HMAC-SHA256 of the body under the account's API key;
+        // without a key no event is taken.
+        var apiKey = _configuration["Checkr:ApiKey"];
+        if (string.IsNullOrEmpty(apiKey) || !CryptographicOperations.FixedTimeEquals(
+                Encoding.ASCII.GetBytes(Convert.ToHexStringLower(HMACSHA256.HashData(Encoding.UTF8.GetBytes(apiKey), Encoding.UTF8.GetBytes(json)))),
+                Encoding.ASCII.GetBytes(Request.Headers["X-Checkr-Signature"].ToString())))
+        {
+            return BadRequest("Webhook Error: invalid signature");
+        }
 
         try
         {
@@ -193,7 +205,7 @@ public class WebhookController : ControllerBase
                             checkrStatusModel Reportcompletedmodel = new()
                             {
                                 CandidateId = candidateIdReportcompleted,
-                                ReferenceId = Reportcompleted.report_id,
+                                ReferenceId = Reportcompleted.id,
                                 CheckrStatus = (int)CheckrStatus.VerificationFailed,
                                 ParentCheckrStatus = (int)CheckrParentStatus.CheckrInvitation,
 
@@ -235,7 +247,7 @@ public class WebhookController : ControllerBase
         {
             // Log errors for debugging
             _logger.LogError(ex, "Error handling Checkr webhook");
-            return Ok($"Webhook Error: {ex.Message}");
+            return StatusCode(500, $"Webhook Error: {ex.Message}");
         }
         return Ok();
     }
