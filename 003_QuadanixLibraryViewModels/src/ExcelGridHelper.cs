@@ -125,23 +125,23 @@ public class GridBinder
             if (member == FilterOperator.StartsWith)
             {
                 // StartsWith, EndsWith and Contains place % after, before or around the value.
-                filterCondition = string.Format(filterCondition, columnName, "LIKE", $@"'{columnValue.ToString()?.Replace("'","''")}%'");
+                filterCondition = string.Format(filterCondition, columnName, "LIKE", $@"'{columnValue?.ToString()?.Replace("'","''")}%'");
             }
             else if (member == FilterOperator.EndsWith)
             {
-                filterCondition = string.Format(filterCondition, columnName, "LIKE", @"'%" + columnValue.ToString()?.Replace("'", "''") + @"'");
+                filterCondition = string.Format(filterCondition, columnName, "LIKE", @"'%" + columnValue?.ToString()?.Replace("'", "''") + @"'");
             }
             else if (member == FilterOperator.Contains)
             {
-                filterCondition = string.Format(filterCondition, columnName, "LIKE", @"'%" + columnValue.ToString()?.Replace("'", "''") + @"%'");
+                filterCondition = string.Format(filterCondition, columnName, "LIKE", @"'%" + columnValue?.ToString()?.Replace("'", "''") + @"%'");
             }
             else if (member == FilterOperator.DoesNotContain)
             {
-                filterCondition = string.Format(filterCondition, columnName, "NOT LIKE", @"'%" + columnValue.ToString()?.Replace("'", "''") + @"%'");
+                filterCondition = string.Format(filterCondition, columnName, "NOT LIKE", @"'%" + columnValue?.ToString()?.Replace("'", "''") + @"%'");
             }
             else if (member == FilterOperator.IsEqualTo)
             {
-                filterCondition = string.Format(filterCondition, columnName, "=", $"'{columnValue.ToString()?.Replace("'", "''")}'");
+                filterCondition = string.Format(filterCondition, columnName, "=", $"'{columnValue?.ToString()?.Replace("'", "''")}'");
             }
             else if (member == FilterOperator.IsNotEqualTo)
             {

@@ -31,9 +31,10 @@ public class GridBinderTests
     {
         var binder = new GridBinder(Request(
             new FilterDescriptor { Member = "Email); DROP TABLE x;--", Operator = FilterOperator.IsEqualTo, Value = "a" },
-            new FilterDescriptor { Member = "RoleName", Operator = FilterOperator.StartsWith, Value = "O'Neil" }), ModuleType.AdminUser);
+            new FilterDescriptor { Member = "RoleName", Operator = FilterOperator.StartsWith, Value = "O'Neil" },
+            new FilterDescriptor { Member = "RoleName", Operator = FilterOperator.IsEqualTo, Value = null }), ModuleType.AdminUser);
 
-        Assert.Equal("ar.RoleName LIKE 'O''Neil%'", binder.GetFilterDescriptor());
+        Assert.Equal("ar.RoleName LIKE 'O''Neil%' AND ar.RoleName = ''", binder.GetFilterDescriptor());
     }
 
     [Fact]

@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Mvc.ModelBinding.Validation;
 using Microsoft.AspNetCore.Routing;
 using Quadanix.Library.Resources;
 using Quadanix.Library.ViewModels.AgencyUser;
+using Quadanix.Library.ViewModels.Caregiver;
 using Quadanix.Library.ViewModels.Client;
 
 namespace Quadanix.Tests;
@@ -28,6 +29,16 @@ public class RequestValidationTests
         Assert.Empty(Errors(app, new CaregiverSearchFilterModel { AvailabilityList = new() { new AvailabilityListModel { Day = 1 } } }));
         Assert.Empty(Errors(app, new AddAgencyUserViewModel { Email = "a@example.com", FirstName = "A", LastName = "B", RoleId = 1 }));
         Assert.Equal(new[] { "FirstName", "LastName" }, Errors(app, new UpdateAgencyUserViewModel { Email = "a@example.com", RoleId = 1 }).OrderBy(k => k));
+    }
+
+    [Fact]
+    public void An_agency_e_mail_whose_top_level_domain_is_longer_than_four_letters_is_valid()
+    {
+        using var app = new TestApp();
+
+        Assert.DoesNotContain("Email", Errors(app, new ClientAgencyRegistrationRequest { Email = "care@acme.agency" }));
+        Assert.DoesNotContain("Email", Errors(app, new CaregiverAgencyRegistrationRequest { Email = "care@acme.agency" }));
+        Assert.Contains("Email", Errors(app, new ClientAgencyRegistrationRequest { Email = "care@acme" }));
     }
 
     [Fact]

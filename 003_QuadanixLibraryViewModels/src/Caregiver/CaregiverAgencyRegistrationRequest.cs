@@ -15,12 +15,12 @@ namespace Quadanix.Library.ViewModels.Caregiver
 
         /// <summary>
         /// The email must pass the length cap, the pattern, and the EmailAddress check all
-        /// together. The pattern allows a top-level domain of 2 to 4 letters or a 1 to 3 digit
+        /// together. The pattern allows a top-level domain of 2 or more letters or a 1 to 3 digit
         /// bracketed IP tail.
         /// </summary>
         [Required(AllowEmptyStrings = false, ErrorMessage = "Email is required.")]
         [MaxLength(50)]
-        [RegularExpression("^([a-zA-Z0-9_\\-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([a-zA-Z0-9\\-]+\\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\\]?)$", ErrorMessage = "Please enter valid email address.")]
+        [RegularExpression("^([a-zA-Z0-9_\\-\\.]+)@((\\[[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([a-zA-Z0-9\\-]+\\.)+))([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$", ErrorMessage = "Please enter valid email address.")]
         [EmailAddress]
         public string Email { get; set; }
 

@@ -28,7 +28,7 @@ namespace Quadanix.Library.ViewModels.Client
         [MaxLength(50)]
         [RegularExpression(@"^([a-zA-Z0-9_\-\.]+)@((\[[0-9]{1,3}" +
             @"\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([a-zA-Z0-9\-]+\.)+))" +
-            @"([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$", ErrorMessage = "Please enter valid email address.")]
+            @"([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$", ErrorMessage = "Please enter valid email address.")]
         [EmailAddress]
         public string Email { get; set; }
         [Required(AllowEmptyStrings = false, ErrorMessage = "ContactNumber is required.")]
