@@ -338,9 +338,10 @@ BEGIN
 END
 GO
 
--- The clients the caregiver is paired with.
+-- The clients the caregiver is paired with, for an agency the caregiver is linked to.
 CREATE OR ALTER PROCEDURE dbo.GetClientListByPairedWithCaregvier
-    @CaregiverId uniqueidentifier
+    @CaregiverId uniqueidentifier,
+    @AgencyId uniqueidentifier
 AS
 BEGIN
     SET NOCOUNT ON;
@@ -349,7 +350,9 @@ BEGIN
            CONVERT(nvarchar(400), DECRYPTBYKEY(c.Email)) AS Email, CONVERT(nvarchar(400), DECRYPTBYKEY(c.UniqueId)) AS UniqueId
     FROM dbo.ClientPairingDetails p
     JOIN dbo.Clients c ON c.Id = p.ClientId
-    WHERE p.CaregiverId = @CaregiverId AND p.PairingStauts = 1 AND c.Status <> 2;
+    WHERE p.CaregiverId = @CaregiverId AND p.PairingStauts = 1 AND c.Status <> 2
+      AND EXISTS (SELECT 1 FROM dbo.CaregiversAssociatedAgencies ca
+                  WHERE ca.CaregiversId = @CaregiverId AND ca.AgencyId = @AgencyId AND ISNULL(ca.Status, 1) <> 2);
     CLOSE SYMMETRIC KEY QuadanixSymmetricKey;
 END
 GO

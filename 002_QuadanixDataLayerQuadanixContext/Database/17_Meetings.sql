@@ -213,7 +213,7 @@ BEGIN
            (SELECT STRING_AGG(CHOOSE(a.Day, N'Monday', N'Tuesday', N'Wednesday', N'Thursday', N'Friday', N'Saturday', N'Sunday'), N',')
             FROM dbo.CaregiversAvailabilities a WHERE a.CaregiverId = m.CaregiverId AND a.ProfileType = CASE WHEN m.IsIndependent = 1 THEN 1 ELSE 2 END) AS DaysName,
            ISNULL(CASE WHEN m.IsIndependent = 1 THEN cgd.IndependentScheduleType ELSE cgd.AssociatedScheduleType END, 0) AS ScheduleType,
-           ISNULL(CASE WHEN m.IsIndependent = 1 THEN cgd.IndependentHoursAvailablePerWeek ELSE cgd.AssociatedHoursAvailablePerWeek END, 0) AS AvailableHours
+           CASE WHEN m.IsIndependent = 1 THEN cgd.IndependentHoursAvailablePerWeek ELSE cgd.AssociatedHoursAvailablePerWeek END AS AvailableHours
     INTO #Requests
     FROM dbo.Meetings m
     JOIN dbo.Caregivers cg ON cg.Id = m.CaregiverId

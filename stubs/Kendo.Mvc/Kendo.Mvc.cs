@@ -76,13 +76,4 @@ namespace Kendo.Mvc.Extensions
     {
         public static bool HasValue(this string value) => !string.IsNullOrEmpty(value);
     }
-
-    public static class EnumerableExtensions
-    {
-        public static void Each<T>(this IEnumerable<T> items, Action<T> action)
-        {
-            foreach (var item in items)
-                action(item);
-        }
-    }
 }

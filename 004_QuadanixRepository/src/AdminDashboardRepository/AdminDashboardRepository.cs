@@ -82,6 +82,7 @@ namespace Quadanix.Repository.AdminDashboardRepository
             }
             catch (Exception ex)
             {
+                _logger.LogError(ex, "Error in GetAdminDashboardDataAsync");
                 response.Status = false;
                 response.Code = 500;
                 response.Message = CommonResources.SomethingWentWrongErrorMsg;

@@ -137,6 +137,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
             }
             catch (Exception ex)
             {
+                _logger.LogError(ex, "Error in GetAllCaregiverListAsync");
                 response.Status = false;
                 response.Code = 500;
                 response.Message = CommonResources.SomethingWentWrongErrorMsg;
@@ -232,7 +233,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
                             // Each client gets both a stored notification and a push message. The
                             // second result set may list the same ClientId more than once, and the
                             // code does not deduplicate it.
-                            ds.Tables[1].AsEnumerable().Each(async x =>
+                            foreach (var x in ds.Tables[1].AsEnumerable())
                             {
                                 // Field<Guid> expects ClientId to be non-null in every row.
                                 Guid ClientId = x.Field<Guid>("ClientId");
@@ -248,15 +249,15 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
                                     ModuleId = null
                                 });
 
-                                FcmNotification notification = new FcmNotification();
-                                NotificationParameters data = new NotificationParameters()
+                                FcmNotification clientNotification = new FcmNotification();
+                                NotificationParameters clientData = new NotificationParameters()
                                 {
                                     ScreenNavigation = null,
                                     MeetingId = null,
                                     IsCreatedByMe = "false"
                                 };
-                                notification.Data = data;
-                                notification.Notification = new NotificationMsgModel
+                                clientNotification.Data = clientData;
+                                clientNotification.Notification = new NotificationMsgModel
                                 {
                                     Title = NotificationMessageResources.MeetingCancel,
                                     Body = NotificationMessageResources.MultipleMeetingCancel,
@@ -264,9 +265,9 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
 
                                 // The push message is sent under the Client profile type, so it
                                 // goes to the client's devices.
-                                await _notificationRepository.SendNotification(ClientId, notification, (int)NotificationType.Meetings, (int)UserType.Client);
+                                await _notificationRepository.SendNotification(ClientId, clientNotification, (int)NotificationType.Meetings, (int)UserType.Client);
 
-                            });// send notification to client 
+                            }// send notification to client 
 
 
 

@@ -98,6 +98,7 @@ namespace Quadanix.Repository.AgencyManageRoleRepository
             }
             catch (Exception ex)
             {
+                _logger.LogError(ex, "Error in GetAllAgencyRoleAsync");
                 response.Status = false;
                 response.Code = 500;
                 response.Message = CommonResources.SomethingWentWrongErrorMsg;

@@ -71,8 +71,9 @@ namespace Quadanix.Repository.AgencyRepository
                     response.Message = string.Format(CommonResources.NotFound, CommonResources.AgencyDashboardData);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _logger.LogError(ex, "Error in GetAgencyDashboardDataAsync");
                 response.Status = false;
                 response.Code = 500;
                 response.Message = CommonResources.SomethingWentWrongErrorMsg;

@@ -130,6 +130,7 @@ namespace Quadanix.Repository.AgencyUserRepository
             }
             catch (Exception ex)
             {
+                _logger.LogError(ex, "Error in Login");
                 response.Status = false;
                 response.Code = 500;
                 response.Message = CommonResources.CommonException;

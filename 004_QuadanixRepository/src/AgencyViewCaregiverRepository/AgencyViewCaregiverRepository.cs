@@ -200,7 +200,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                     if (resultCode == 0 && model.Status == 0 && dataSet.Tables.Count > 1 && dataSet.Tables[1].Rows.Count > 0)
                     {
                         Guid CaregiverId = dataSet.Tables[0].Rows[0].Field<Guid>("CaregiverId");
-                        dataSet.Tables[1].AsEnumerable().Each(async x =>
+                        foreach (var x in dataSet.Tables[1].AsEnumerable())
                         {
                             Guid ClientId = x.Field<Guid>("ClientId");
                             string clientName = x.Field<string>("ClientName");
@@ -216,7 +216,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                                 IsCreatedByMe = "false"
                             });
 
-                            var notificationData = new FcmNotification()
+                            var clientNotificationData = new FcmNotification()
                             {
                                 Data = new NotificationParameters
                                 {
@@ -230,8 +230,8 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                                     Body = NotificationMessageResources.MultipleMeetingCancel
                                 }
                             };
-                            await _notificationRepository.SendNotification(ClientId, notificationData, 1, 2);
-                        });
+                            await _notificationRepository.SendNotification(ClientId, clientNotificationData, 1, 2);
+                        }
 
                         await _notificationRepository.AddNotification(new NotificationRequest
                         {
@@ -321,7 +321,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                     if (result == 0 && dataSet.Tables.Count > 1 && dataSet.Tables[1].Rows.Count > 0)
                     {
                         Guid CaregiverId = dataSet.Tables[0].Rows[0].Field<Guid>("CaregiverId");
-                        dataSet.Tables[1].AsEnumerable().Each(async x =>
+                        foreach (var x in dataSet.Tables[1].AsEnumerable())
                         {
                             Guid ClientId = x.Field<Guid>("ClientId");
 
@@ -336,7 +336,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                                 IsCreatedByMe = "false"
                             });
 
-                            var notificationData = new FcmNotification()
+                            var clientNotificationData = new FcmNotification()
                             {
                                 Data = new NotificationParameters
                                 {
@@ -350,8 +350,8 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
                                     Body = NotificationMessageResources.MultipleMeetingCancel
                                 }
                             };
-                            await _notificationRepository.SendNotification(ClientId, notificationData, 1, 2);
-                        });
+                            await _notificationRepository.SendNotification(ClientId, clientNotificationData, 1, 2);
+                        }
                         await _notificationRepository.AddNotification(new NotificationRequest
                         {
                             NotificationType = 1,
@@ -856,6 +856,7 @@ namespace Quadanix.Repository.AgencyViewCaregiverRepository
             {
                 SqlParameter[] parameters = {
                     new SqlParameter("@CaregiverId",caregiverId),
+                    new SqlParameter("@AgencyId",AgencyId),
                 };
                 DataSet dataSet = await DbHelper.GetDataSet("GetClientListByPairedWithCaregvier", CommandType.StoredProcedure, parameters, ConnectionString);
                 if (dataSet != null && dataSet.Tables.Count > 0)

@@ -14,8 +14,9 @@ namespace Quadanix.Repository.CaregiverRepository
     {
         /// <summary>
         /// Records a check-in or check-out for a meeting that belongs to this caregiver. It returns
-        /// 404 if the meeting is not found, 410 if it has expired, 400 if check-in is too early,
-        /// 500 on an exception, and 200 on success.
+        /// 404 if the meeting is not found, 410 if it has expired, 400 if check-in is too early or
+        /// check-out comes without a check-in or a second time, 500 on an exception, and 200 on
+        /// success.
         /// </summary>
         public async Task<ResponseViewModel> ClockAsync(Guid meetingId, Guid caregiverId, bool isCheckIn)
         {
@@ -65,6 +66,14 @@ namespace Quadanix.Repository.CaregiverRepository
                 }
                 else
                 {
+                    // Check-out needs a check-in and happens once.
+                    if (meeting.ClockIn == null || meeting.ClockOut != null)
+                    {
+                        responseViewModel.Status = false;
+                        responseViewModel.Code = 400;
+                        responseViewModel.Message = CommonResources.CareGiverAlreadyCheckOutMessage;
+                        return responseViewModel;
+                    }
                     meeting.ClockOut = currentTime;
                     meeting.MeetingStatus = 2;
                     // The caregiver's name fills both the client's stored notification and the

@@ -160,7 +160,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     userDetails.IsAssociationPending = false;
                 }
 
-                if (profileRow["IsCheckerVerified"] == null || !Convert.ToBoolean(profileRow["IsCheckerVerified"]))
+                if (profileRow["IsCheckerVerified"] == DBNull.Value || !Convert.ToBoolean(profileRow["IsCheckerVerified"]))
                 {
                     userDetails.IsCheckerVerified = false;
                 }
@@ -182,7 +182,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
                 bool IsAssociateWithAnyAgency = Convert.ToInt32(result.Tables[5].Rows[0]["IsAssociatedwithAnyAgency"]) > 0;
 
-                bool IsCheckerVerified = Convert.ToBoolean(profileRow["IsCheckerVerified"]);
+                bool IsCheckerVerified = profileRow["IsCheckerVerified"] != DBNull.Value && Convert.ToBoolean(profileRow["IsCheckerVerified"]);
 
                 if (IsAssociateWithAnyAgency || IsCheckerVerified)
                 {

@@ -65,34 +65,41 @@ namespace Quadanix.Repository.CaregiverRepository
             {
                 // When DayDetail or TimeDetail is null, all four of its columns in both frames are
                 // DBNull. TimeOnly.AddHours wraps around midnight, so 23:30 plus one hour becomes
-                // 00:30, but the StartDay and EndDay bytes are copied unchanged.
+                // 00:30, and the StartDay and EndDay bytes move to the next or previous day with it.
                 tvpCaregiverAvailabilityList.Rows.Add(
                     item.Day,
                     item.StartTime.ToTimeSpan(),
                     item.EndTime.ToTimeSpan(),
-                    item.DayDetail?.StartDay ?? (object)DBNull.Value,
-                    item.DayDetail?.EndDay ?? (object)DBNull.Value,
+                    item.DayDetail == null ? DBNull.Value : ShiftedDay(item.DayDetail.StartDay, item.DayDetail.StartDayDateTime, IsDayLightSaving ? 1 : 0),
+                    item.DayDetail == null ? DBNull.Value : ShiftedDay(item.DayDetail.EndDay, item.DayDetail.EndDayDateTime, IsDayLightSaving ? 1 : 0),
                     item.DayDetail == null ? DBNull.Value : (!IsDayLightSaving ? item.DayDetail.StartDayDateTime.ToTimeOnly().ToTimeSpan() : item.DayDetail.StartDayDateTime.ToTimeOnly().AddHours(1).ToTimeSpan()),
                     item.DayDetail == null ? DBNull.Value : (!IsDayLightSaving ? item.DayDetail.EndDayDateTime.ToTimeOnly().ToTimeSpan() : item.DayDetail.EndDayDateTime.ToTimeOnly().AddHours(1).ToTimeSpan()),
 
-                    item.TimeDetail?.StartDay ?? (object)DBNull.Value,
-                    item.TimeDetail?.EndDay ?? (object)DBNull.Value,
+                    item.TimeDetail == null ? DBNull.Value : ShiftedDay(item.TimeDetail.StartDay, item.TimeDetail.StartDayDateTime, IsDayLightSaving ? 1 : 0),
+                    item.TimeDetail == null ? DBNull.Value : ShiftedDay(item.TimeDetail.EndDay, item.TimeDetail.EndDayDateTime, IsDayLightSaving ? 1 : 0),
                     item.TimeDetail == null ? DBNull.Value : (!IsDayLightSaving ? item.TimeDetail.StartDayDateTime.ToTimeOnly().ToTimeSpan() : item.TimeDetail.StartDayDateTime.ToTimeOnly().AddHours(1).ToTimeSpan()),
                     item.TimeDetail == null ? DBNull.Value : (!IsDayLightSaving ? item.TimeDetail.EndDayDateTime.ToTimeOnly().ToTimeSpan() : item.TimeDetail.EndDayDateTime.ToTimeOnly().AddHours(1).ToTimeSpan()),
 
-                    item.DayDetail?.StartDay ?? (object)DBNull.Value,
-                    item.DayDetail?.EndDay ?? (object)DBNull.Value,
+                    item.DayDetail == null ? DBNull.Value : ShiftedDay(item.DayDetail.StartDay, item.DayDetail.StartDayDateTime, IsDayLightSaving ? 0 : -1),
+                    item.DayDetail == null ? DBNull.Value : ShiftedDay(item.DayDetail.EndDay, item.DayDetail.EndDayDateTime, IsDayLightSaving ? 0 : -1),
                     item.DayDetail == null ? DBNull.Value : (!IsDayLightSaving ? item.DayDetail.StartDayDateTime.ToTimeOnly().AddHours(-1).ToTimeSpan() : item.DayDetail.StartDayDateTime.ToTimeOnly().ToTimeSpan()),
                     item.DayDetail == null ? DBNull.Value : (!IsDayLightSaving ? item.DayDetail.EndDayDateTime.ToTimeOnly().AddHours(-1).ToTimeSpan() : item.DayDetail.EndDayDateTime.ToTimeOnly().ToTimeSpan()),
 
-                    item.TimeDetail?.StartDay ?? (object)DBNull.Value,
-                    item.TimeDetail?.EndDay ?? (object)DBNull.Value,
+                    item.TimeDetail == null ? DBNull.Value : ShiftedDay(item.TimeDetail.StartDay, item.TimeDetail.StartDayDateTime, IsDayLightSaving ? 0 : -1),
+                    item.TimeDetail == null ? DBNull.Value : ShiftedDay(item.TimeDetail.EndDay, item.TimeDetail.EndDayDateTime, IsDayLightSaving ? 0 : -1),
                     item.TimeDetail == null ? DBNull.Value : (!IsDayLightSaving ? item.TimeDetail.StartDayDateTime.ToTimeOnly().AddHours(-1).ToTimeSpan() : item.TimeDetail.StartDayDateTime.ToTimeOnly().ToTimeSpan()),
                     item.TimeDetail == null ? DBNull.Value : (!IsDayLightSaving ? item.TimeDetail.EndDayDateTime.ToTimeOnly().AddHours(-1).ToTimeSpan() : item.TimeDetail.EndDayDateTime.ToTimeOnly().ToTimeSpan())
                 );
             }
 
             return tvpCaregiverAvailabilityList;
+
+            // Days run from 1 (Monday) to 7 (Sunday); an hour's shift past midnight moves the day.
+            static object ShiftedDay(byte day, DateTime time, int hours)
+            {
+                TimeOnly.FromDateTime(time).AddHours(hours, out int wrappedDays);
+                return wrappedDays == 0 ? day : (byte)((day - 1 + wrappedDays + 7) % 7 + 1);
+            }
         }
 
         /// <summary>

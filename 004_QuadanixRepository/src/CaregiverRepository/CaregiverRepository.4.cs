@@ -102,7 +102,7 @@ namespace Quadanix.Repository.CaregiverRepository
                                 // only the message changes with toggleOn.
                                 await _notificationRepository.AddNotification(new NotificationRequest()
                                 {
-                                    NotificationType = (byte)NotificationType.Meetings,
+                                    NotificationType = (byte)NotificationType.AgencyAssigned,
                                     Title = string.Format(NotificationMessageResources.PairedText, caregiverName, clientName),
                                     Message = toggleOn
                                         ? string.Format(NotificationMessageResources.AgencyPaired, clientName, caregiverName)

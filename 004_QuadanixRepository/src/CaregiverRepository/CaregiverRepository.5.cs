@@ -273,7 +273,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 }
                 else
                 {
-                    if (currentMeetingSchedule is not null && currentMeetingSchedule.CheckOut is null)
+                    if (currentMeetingSchedule is not null && currentMeetingSchedule.CheckIn is not null && currentMeetingSchedule.CheckOut is null)
                     {
                         currentMeetingSchedule.MeetingStatus = (byte)MeetingStatus.Completed;
                         currentMeetingSchedule.CheckOut = DateTime.UtcNow;
@@ -510,7 +510,7 @@ namespace Quadanix.Repository.CaregiverRepository
         {
             ResponseViewModel response = new();
 
-            var meeting = await _context.Meetings.FindAsync(request.MeetingId);
+            var meeting = await _context.Meetings.FirstOrDefaultAsync(m => m.Id == request.MeetingId && m.CaregiverId == caregiverId);
 
             if (meeting == null)
             {
@@ -565,6 +565,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 Title = NotificationMessageResources.MeetingRescheduledCaregiver,
                 Message = string.Format(NotificationMessageResources.MeetingRescheduledBodyMsg, caregiverDetail.CaregiverFullName),
                 CreatedBy = caregiverId,
+                UserId = meeting.ClientId,
                 ScreenNavigation = "client_meeting_details_view",
                 IsCreatedByMe = "false",
                 ModuleId = meeting.Id

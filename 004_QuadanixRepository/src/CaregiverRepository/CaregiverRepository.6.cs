@@ -114,8 +114,8 @@ namespace Quadanix.Repository.CaregiverRepository
 			await _notificationRepository.AddNotification(new NotificationRequest
 			{
 				NotificationType = (byte)NotificationType.Normal,
-				Title = String.Format(NotificationMessageResources.MeetingReq, caregiver.CaregiverFullName),
-				Message = String.Format(NotificationMessageResources.MeetingRequest, caregiver.CaregiverFullName),
+				Title = NotificationMessageResources.MeetingAccepted,
+				Message = String.Format(NotificationMessageResources.MeetingAccept, caregiver.CaregiverFullName),
 				CreatedBy = caregiverId,
 				UserId = meeting.ClientId,
 				ScreenNavigation = "client_meeting_details_view",
@@ -133,9 +133,9 @@ namespace Quadanix.Repository.CaregiverRepository
 			fcmNotification.Data = notify;
 			NotificationMsgModel notyParam = new NotificationMsgModel();
 
-			notyParam.Title = String.Format(NotificationMessageResources.MeetingReq, caregiver.CaregiverFullName);
+			notyParam.Title = NotificationMessageResources.MeetingAccepted;
 
-			notyParam.Body = String.Format(NotificationMessageResources.MeetingRequest, caregiver.CaregiverFullName);
+			notyParam.Body = String.Format(NotificationMessageResources.MeetingAccept, caregiver.CaregiverFullName);
 
 			fcmNotification.Notification = notyParam;
 

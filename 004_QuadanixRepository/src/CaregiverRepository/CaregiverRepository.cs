@@ -523,7 +523,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 };
                 DataSet ds = await DbHelper.GetDataSet("sp_GetCaregiverProfileDetailsById", CommandType.StoredProcedure, parameters, ConnectionString);
                 var userdetails = new CaregiverProfileViewModel();
-                if (ds != null && ds.Tables.Count > 0)
+                if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
                     userdetails = GlobalCode.ConvertToList<CaregiverProfileViewModel>(ds.Tables[0]).FirstOrDefault();
 

@@ -500,7 +500,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 var req2 = new CreateInvitationRequest
                 {
                     candidate_id = caregiverdetails.CheckerCandidateId,
-                    package = checkerpackage.CheckrPackageName ?? "kare_package",
+                    package = checkerpackage?.CheckrPackageName ?? "kare_package",
                     work_locations = workLocations
                 };
 
@@ -515,7 +515,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     // The status procedure runs on its own connection before SaveChangesAsync. A
                     // status row can therefore exist even if the later save of the invitation ID
                     // fails.
-                    await this.AddCaregiverCheckrStatus(new checkrStatusModel
+                    response = await this.AddCaregiverCheckrStatus(new checkrStatusModel
                     {
                         CaregiverId = caregiverId,
                         ReferenceId = response1.id,
@@ -524,6 +524,12 @@ namespace Quadanix.Repository.CaregiverRepository
                         InvitationExpiryDate = Convert.ToDateTime(response1.expires_at)
                     });
 
+                }
+                else
+                {
+                    response.Status = false;
+                    response.Code = 500;
+                    response.Message = "Getting error while create checkr invitation";
                 }
 
               
@@ -582,7 +588,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 var req2 = new CreateInvitationRequest
                 {
                     candidate_id = caregiverdetails.CheckerCandidateId,
-                    package = checkerpackage.CheckrPackageName ?? "kare_package",
+                    package = checkerpackage?.CheckrPackageName ?? "kare_package",
                     work_locations = workLocations
                 };
 
@@ -593,7 +599,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     caregiverdetails.CheckerInvitationId = response1.id;
                     caregiverdetails.CheckerInvitationExpiryDate = Convert.ToDateTime(response1.expires_at);
 
-                    await this.AddCaregiverCheckrStatus(new checkrStatusModel
+                    response = await this.AddCaregiverCheckrStatus(new checkrStatusModel
                     {
                         CaregiverId = caregiverdetails.CaregiverId,
                         ReferenceId = response1.id,
@@ -604,6 +610,12 @@ namespace Quadanix.Repository.CaregiverRepository
                     // The details are saved only when the invitation succeeds, and only after the
                     // status procedure has already run.
                     await _context.SaveChangesAsync();
+                }
+                else
+                {
+                    response.Status = false;
+                    response.Code = 500;
+                    response.Message = "Getting error while create checkr invitation";
                 }
 
 

@@ -162,9 +162,8 @@ namespace Quadanix.Repository.ClientRepository
                     {
                         // Every row of the second result table names one caregiver with a meeting
                         // that was cancelled. Each caregiver gets a stored notification and then a
-                        // push message. The lambda is async, so the awaits inside it do not hold
-                        // back the code that follows this call.
-                        result.Tables[1].AsEnumerable().Each(async x =>
+                        // push message, one caregiver after another.
+                        foreach (var x in result.Tables[1].AsEnumerable())
                         {
                             var caregiverid = x.Field<Guid>("CaregiverId");
                             await _notificationRepository.AddNotification(new NotificationRequest
@@ -192,7 +191,7 @@ namespace Quadanix.Repository.ClientRepository
                                 }
                             };
                             await _notificationRepository.SendNotification(caregiverid, fcmStaffNotification, 1, 1);
-                        });
+                        }
 
                         // The client notification is sent once, after the caregiver loop. It is
                         // addressed to model.Id, the same id that was passed to the procedure as

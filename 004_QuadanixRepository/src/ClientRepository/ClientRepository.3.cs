@@ -80,32 +80,34 @@ namespace Quadanix.Repository.ClientRepository
                         Guid newId = Guid.Parse(dataSet.Tables[0].Rows[0]["NewAssociateId"].ToString());
                         string clientName = dataSet.Tables[0].Rows[0]["ClientName"].ToString();
 
-                        // Looks up the agency's active admin to receive both notifications. If no
-                        // such user exists, user is null and user.Id throws; the catch then
-                        // returns a 500 even though the association is already saved.
+                        // Looks up the agency's active admin to receive both notifications; with no
+                        // such user the link stays saved and nobody is notified.
                         var user = await _context.AgencyUsers.FirstOrDefaultAsync(au => au.AgencyId == request.AgencyId && au.IsAgencyAdmin == true && au.Status == (byte)Status.Active);
-                        await _notificationRepository.AddNotification(new NotificationRequest
+                        if (user != null)
                         {
-                            NotificationType = (byte)NotificationType.Clients,
-                            Title = string.Format(NotificationMessageResources.NewAssociationRequest, CommonResources.ClientText),
-                            Message = string.Format(NotificationMessageResources.AssociatedAgencyRequest, clientName),
-                            CreatedBy = request.AgencyId,
-                            UserId = user.Id,
-                            ScreenNavigation = "/clients"
-                        });
+                            await _notificationRepository.AddNotification(new NotificationRequest
+                            {
+                                NotificationType = (byte)NotificationType.Clients,
+                                Title = string.Format(NotificationMessageResources.NewAssociationRequest, CommonResources.ClientText),
+                                Message = string.Format(NotificationMessageResources.AssociatedAgencyRequest, clientName),
+                                CreatedBy = request.AgencyId,
+                                UserId = user.Id,
+                                ScreenNavigation = "/clients"
+                            });
 
-                        // The second notification goes to the same admin as the first; both are
-                        // written after the database change, so a failure here cannot roll back
-                        // the link.
-                        await _notificationRepository.AddNotification(new NotificationRequest
-                        {
-                            NotificationType = (byte)NotificationType.Clients,
-                            Title = string.Format(NotificationMessageResources.ClientMappedSuccess, clientName),
-                            Message = string.Format(NotificationMessageResources.ClientAssociatedYAge, clientName),
-                            CreatedBy = request.AgencyId,
-                            UserId = user.Id,
-                            ScreenNavigation = "/clients"
-                        });
+                            // The second notification goes to the same admin as the first; both are
+                            // written after the database change, so a failure here cannot roll back
+                            // the link.
+                            await _notificationRepository.AddNotification(new NotificationRequest
+                            {
+                                NotificationType = (byte)NotificationType.Clients,
+                                Title = string.Format(NotificationMessageResources.ClientMappedSuccess, clientName),
+                                Message = string.Format(NotificationMessageResources.ClientAssociatedYAge, clientName),
+                                CreatedBy = request.AgencyId,
+                                UserId = user.Id,
+                                ScreenNavigation = "/clients"
+                            });
+                        }
 
                         response.Data = new { Id = newId };
                         response.Status = true;

@@ -342,7 +342,7 @@ namespace Quadanix.Repository.ClientRepository
                     DaysName = row["DaysName"]?.ToString(),
                     CaregiverId = Guid.Parse(row["CaregiverId"]?.ToString()),
                     ScheduleType = Convert.ToByte(row["ScheduleType"]?.ToString()),
-                    AvailableHours = (int?)Convert.ToInt16(row["AvailableHours"]?.ToString()),
+                    AvailableHours = row["AvailableHours"] == DBNull.Value ? null : Convert.ToInt16(row["AvailableHours"]),
                 }).ToList();
                 var notes = notesDt.AsEnumerable().ToList();
                 foreach (var meeting in result)

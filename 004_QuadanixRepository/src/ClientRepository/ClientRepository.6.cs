@@ -411,8 +411,8 @@ namespace Quadanix.Repository.ClientRepository
                             var notificationRequest = new NotificationRequest
                             {
                                 NotificationType = 1,
-                                Title = string.Format(NotificationMessageResources.MeetingReq, clientname),
-                                Message = string.Format(NotificationMessageResources.MeetingRequest, clientname),
+                                Title = NotificationMessageResources.MeetingAccepted,
+                                Message = string.Format(NotificationMessageResources.MeetingAccept, clientname),
                                 CreatedBy = clientId,
                                 UserId = caregiverId,
                                 ScreenNavigation = "caregiver_meeting_details_view",
@@ -432,8 +432,8 @@ namespace Quadanix.Repository.ClientRepository
                                 },
                                 Notification = new NotificationMsgModel()
                                 {
-                                    Title = string.Format(NotificationMessageResources.MeetingReq, clientname),
-                                    Body = string.Format(NotificationMessageResources.MeetingRequest, clientname),
+                                    Title = NotificationMessageResources.MeetingAccepted,
+                                    Body = string.Format(NotificationMessageResources.MeetingAccept, clientname),
                                 }
                             };
                             await _notificationRepository.SendNotification(caregiverId, fcmModal, 1, 1);
@@ -483,8 +483,6 @@ namespace Quadanix.Repository.ClientRepository
 
                 DataSet meetingDetails = await DbHelper.GetDataSet("sp_DeclineMeetingByClient", CommandType.StoredProcedure, sqlParameters, ConnectionString);
 
-                // When no row comes back this method has no else branch, so it returns a response
-                // still at its default values rather than a 500.
                 if (meetingDetails.Tables.Count > 0 && meetingDetails.Tables[0].Rows.Count > 0)
                 {
                     var row = meetingDetails.Tables[0].Rows[0];
@@ -552,6 +550,12 @@ namespace Quadanix.Repository.ClientRepository
                             response.Status = false;
                             return response;
                     }
+                }
+                else
+                {
+                    response.Code = 500;
+                    response.Message = CommonResources.CommonException;
+                    response.Status = false;
                 }
             }
             catch (Exception ex)

@@ -156,7 +156,7 @@ namespace Quadanix.Repository.ClientRepository
         {
             try
             {
-                var meeting = await _context.Meetings.Where(x => x.Id == request.MeetingId).FirstOrDefaultAsync();
+                var meeting = await _context.Meetings.Where(x => x.Id == request.MeetingId && x.ClientId == clientId).FirstOrDefaultAsync();
                 if (meeting != null)
                 {
                     SqlParameter[] parameters = {

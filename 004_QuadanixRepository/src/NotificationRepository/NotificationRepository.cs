@@ -282,8 +282,8 @@ namespace Quadanix.Repository.NotificationRepository
                 // blocked for the database round trip.
                 DbHelper.ExecuteNonQuery("sp_InsertNotification", CommandType.StoredProcedure, param, ConnectionString);
 
-                // The cast throws if the procedure returns no value, and that exception is only
-                // logged.
+                // The cast throws if the procedure returns no value, and that exception is
+                // logged and answered as a failure.
                 var result = (int)returnValue.Value;
 
                 // On success only the message is set, so Status and Code keep the defaults of a
@@ -301,7 +301,10 @@ namespace Quadanix.Repository.NotificationRepository
             }
             catch (Exception ex)
             {
-                _logger.LogError("Error in AddNotification: ", ex);
+                _logger.LogError(ex, "Error in AddNotification");
+                response.Status = false;
+                response.Code = 500;
+                response.Message = Library.Resources.CommonResources.SomethingWentWrongErrorMsg;
             }
             return response;
         }
@@ -333,7 +336,7 @@ namespace Quadanix.Repository.NotificationRepository
             }
             catch (Exception ex)
             {
-                _logger.LogError("Error in Send PUSH Notification: ", ex);
+                _logger.LogError(ex, "Error in Send PUSH Notification");
             }
         }
 
@@ -390,7 +393,7 @@ namespace Quadanix.Repository.NotificationRepository
             }
             catch (Exception ex)
             {
-                _logger.LogError("Error in PUSH sendNotificationsKF: ", ex.Message.ToString());
+                _logger.LogError(ex, "Error in PUSH sendNotificationsKF");
             }
         }
         #endregion

@@ -217,8 +217,9 @@ namespace Quadanix.Repository.SearchRepository
                 }
                 output = null;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _logger.LogError(ex, "Error in SearchCaregiversAsync");
                 response.Status = false;
                 response.Code = 500;
                 response.Message = CommonResources.SomethingWentWrongErrorMsg;

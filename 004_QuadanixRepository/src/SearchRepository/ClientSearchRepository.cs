@@ -100,8 +100,9 @@ namespace Quadanix.Repository.SearchRepository
                 responseViewModel.Code = 200;
                 responseViewModel.Message = string.Format(CommonResources.retrievedsuccessfully, CommonResources.Caregiversearchcriteria);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _logger.LogError(ex, "Error in GetCaregiverSearchCriteriaAsync");
                 // Any exception becomes a generic 500 message, so callers never see exception
                 // details.
                 responseViewModel.Status = false;
@@ -214,8 +215,9 @@ namespace Quadanix.Repository.SearchRepository
                 }
                 clientSearch = null;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _logger.LogError(ex, "Error in SearchClientsAsync");
                 // Failures in building parameters, in the procedure or in mapping all end here as
                 // a generic 500.
                 responseViewModel.Status = false;

@@ -318,6 +318,24 @@ namespace Quadanix.Library.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to {0} has accepted your individual meeting request. If you have any questions or concerns, please let us know.
+        /// </summary>
+        public static string MeetingAccept {
+            get {
+                return ResourceManager.GetString("MeetingAccept", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your meeting has been accepted.
+        /// </summary>
+        public static string MeetingAccepted {
+            get {
+                return ResourceManager.GetString("MeetingAccepted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Your individual meeting request has been cancelled. If you have any questions or concerns, please let us know.
         /// </summary>
         public static string MeetingCancel {
