@@ -4,7 +4,6 @@ using Quadanix.DataLayer.QuadanixContext;
 using Quadanix.Interface.Repository.CaregiverRepository;
 using Quadanix.Interface.Repository.ClientRepository;
 using Quadanix.Library.ViewModels.Meetings;
-using Quadanix.Repository.CaregiverRepository;
 using Quadanix.Repository.ClientRepository;
 using Quadanix.Library.ViewModels.Common;
 
