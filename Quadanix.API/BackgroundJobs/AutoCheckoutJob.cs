@@ -15,7 +15,7 @@ namespace Quadanix.API.BackgroundJobs
             _meetingRepository = meetingRepository;
         }
 
-        [Queue("low")] // 👈 lower priority queue
+        [Queue("low")] // lower priority queue
         public async Task ExecuteByTimeZone(string timeZoneId)
         {
             var nowLocal = DateTime.Now;

@@ -18,27 +18,27 @@ namespace Quadanix.API.BackgroundJobs
 
 
 
-        [Queue("low")] // 👈 lower priority queue
+        [Queue("low")] // lower priority queue
 
         public async Task ExecuteESTAsync()
         {
             await CancelPreviousDayAsync("Eastern Standard Time");
         }
 
-        [Queue("low")] // 👈 lower priority queue
+        [Queue("low")] // lower priority queue
         public async Task ExecuteCSTAsync()
         {
             await CancelPreviousDayAsync("Central Standard Time");
 
         }
 
-        [Queue("low")] // 👈 lower priority queue
+        [Queue("low")] // lower priority queue
         public async Task ExecuteMSTAsync()
         {
             await CancelPreviousDayAsync("Mountain Standard Time");
         }
 
-        [Queue("low")] // 👈 lower priority queue
+        [Queue("low")] // lower priority queue
         public async Task ExecutePSTAsync()
         {
             await CancelPreviousDayAsync("Pacific Standard Time");

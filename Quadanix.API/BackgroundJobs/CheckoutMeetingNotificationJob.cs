@@ -15,14 +15,12 @@ namespace Quadanix.API.BackgroundJobs
             _meetingRepository = meetingRepository;
         }
 
-        [Queue("low")] // 👈 lower priority queue
+        [Queue("low")] // lower priority queue
         public async Task ExecuteCheckoutNotifyAsync()
         {
             var now = DateTime.UtcNow;
-            DateTime utcTimezone = now.Date.AddHours(now.Hour - 1);
-
-            DateTime UTCFromDate = utcTimezone;
-            await _meetingRepository.CheckOutNotifyMeetingsAsync(UTCFromDate);
+            DateTime utcFromDate = now.Date.AddHours(now.Hour - 1);
+            await _meetingRepository.CheckOutNotifyMeetingsAsync(utcFromDate);
         }
 
 

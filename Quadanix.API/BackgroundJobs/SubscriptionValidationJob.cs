@@ -19,13 +19,13 @@ public class SubscriptionValidationJob
             _commonRepository = commonRepository;
         }
 
-        [Queue("low")] // 👈 lower priority queue
+        [Queue("low")] // lower priority queue
         public async Task ExecuteSubscriptionAsync()
         {
             await _subscriptionJobRepository.AutoCheckSubscriptionPlanAsync();
         }
 
-        [Queue("low")] // 👈 lower priority queue
+        [Queue("low")] // lower priority queue
         public async Task UpdateZipCodeCoordinatesFromMapboxAsync()
         {
             await _commonRepository.UpdateZipCodeCoordinatesFromMapboxAsync();

@@ -103,7 +103,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("UserController : ResendVerificationCode : " + ex.Message);
+                _logger.LogError("AdminUserLoginController : ResendVerificationCode : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }

@@ -75,10 +75,8 @@ namespace Quadanix.API.Controllers
             }
             try
             {
-                ResponseViewModel finalresponse;
                 var response = await _agencyClientService.UpdateAgencyClientStatusAsync(requestModel, UserClaims.UserId, UserClaims.AgencyId);
-                finalresponse = response;
-                return StatusCode(finalresponse.Code, finalresponse);
+                return StatusCode(response.Code, response);
             }
             catch (Exception ex)
             {
@@ -101,17 +99,15 @@ namespace Quadanix.API.Controllers
             }
             try
             {
-                var resquest = new UpdateClientAssociatedStatuswithReasonModel
+                var request = new UpdateClientAssociatedStatuswithReasonModel
                 {
                     ClientId = requestModel.ClientId,
                     ClientAssociatedId = requestModel.ClientAssociatedId,
                     Status = (int)Status.Delete,
                     Reason = string.Empty
                 };
-                ResponseViewModel finalresponse;
-                var response = await _agencyClientService.UpdateAgencyClientStatusAsync(resquest, UserClaims.UserId, UserClaims.AgencyId);
-                finalresponse = response;
-                return StatusCode(finalresponse.Code, finalresponse);
+                var response = await _agencyClientService.UpdateAgencyClientStatusAsync(request, UserClaims.UserId, UserClaims.AgencyId);
+                return StatusCode(response.Code, response);
             }
             catch (Exception ex)
             {
@@ -157,10 +153,8 @@ namespace Quadanix.API.Controllers
                     Latitude = model.Latitude,
                     Longitude = model.Longitude
                 };
-                ResponseViewModel finalresponse;
                 var response = await _agencyClientService.AddClient(addClientViewModel);
-                finalresponse = response;
-                return StatusCode(finalresponse.Code, finalresponse);
+                return StatusCode(response.Code, response);
             }
             catch (Exception ex)
             {
@@ -183,10 +177,8 @@ namespace Quadanix.API.Controllers
             }
             try
             {
-                ResponseViewModel finalresponse;
                 var response = await _agencyClientService.GetClientDetailsByIdAsync(requestModel.RequestId);
-                finalresponse = response;
-                return StatusCode(finalresponse.Code, finalresponse);
+                return StatusCode(response.Code, response);
             }
             catch (Exception ex)
             {
@@ -209,10 +201,8 @@ namespace Quadanix.API.Controllers
             }
             try
             {
-                ResponseViewModel finalresponse;
                 var response = await _agencyClientService.GetClientUniqueIdList(requestModel.UniqueId.Trim());
-                finalresponse = response;
-                return StatusCode(finalresponse.Code, finalresponse);
+                return StatusCode(response.Code, response);
             }
             catch (Exception ex)
             {
@@ -237,7 +227,6 @@ namespace Quadanix.API.Controllers
             }
             try
             {
-                ResponseViewModel finalresponse;
                 AddClientAssociateWithAgencyModel viewModel = new AddClientAssociateWithAgencyModel
                 {
                     ClientId = requestModel.RequestId,
@@ -245,8 +234,7 @@ namespace Quadanix.API.Controllers
                     AgencyId = UserClaims.AgencyId
                 };
                 var response = await _agencyClientService.AddClientAssociationWithAgency(viewModel);
-                finalresponse = response;
-                return StatusCode(finalresponse.Code, finalresponse);
+                return StatusCode(response.Code, response);
             }
             catch (Exception ex)
             {
@@ -276,10 +264,8 @@ namespace Quadanix.API.Controllers
                     AgencyId = UserClaims.AgencyId,
                     Createdby = UserClaims.UserId
                 };
-                ResponseViewModel finalresponse;
                 var response = await _agencyClientService.SendClientInvitationAsync(viewModel);
-                finalresponse = response;
-                return StatusCode(finalresponse.Code, finalresponse);
+                return StatusCode(response.Code, response);
             }
             catch (Exception ex)
             {
@@ -305,7 +291,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("ClientController : UpdateClientProfile : " + ex.Message);
+                _logger.LogError("AgencyManageClientController : UpdateClientProfile : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }
@@ -356,10 +342,8 @@ namespace Quadanix.API.Controllers
         {
             try
             {
-                ResponseViewModel finalresponse;
                 var response = await _agencyClientService.ImportClientDataAsync(request, UserClaims.UserId, UserClaims.AgencyId);
-                finalresponse = response;
-                return StatusCode(finalresponse.Code, finalresponse);
+                return StatusCode(response.Code, response);
             }
             catch (Exception ex)
             {

@@ -12,13 +12,9 @@ namespace Quadanix.API.Controllers
 
         public UserClaimModel UserClaims { get; set; } = new();
 
-        /// <summary>
-        /// The injected IBaseClass must be a BaseClass instance; any other implementation makes
-        /// this cast throw InvalidCastException.
-        /// </summary>
         public BaseController(IBaseClass baseClass)
         {
-            BaseClass = (BaseClass)baseClass;
+            BaseClass = baseClass;
             // Claims are read once, in the constructor, so UserClaims reflects the request this
             // controller instance was created for.
             LoadClaims(BaseClass.HttpContextAccessor);

@@ -115,7 +115,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("CaregiverLoginControler : CaregiverActivation : " + ex.Message);
+                _logger.LogError("CaregiverLoginController : CaregiverActivation : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }
@@ -167,7 +167,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("CaregiverLoginControler : ResendVerificationCode : " + ex.Message);
+                _logger.LogError("CaregiverLoginController : ResendVerificationCode : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }
@@ -200,7 +200,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("CaregiverLoginControler : ResetPassword : " + ex.Message);
+                _logger.LogError("CaregiverLoginController : ResetPassword : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }
@@ -226,7 +226,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("CaregiverController : SearchCaregiverAgencyList : " + ex.Message);
+                _logger.LogError("CaregiverLoginController : SearchCaregiverAgencyList : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }

@@ -1136,7 +1136,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("CaregiverController : LookingForCaregiverUpdateStatus : " + ex.Message);
+                _logger.LogError("ClientController : LookingForCaregiverUpdateStatus : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }

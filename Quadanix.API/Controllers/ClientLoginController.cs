@@ -116,7 +116,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("ClientLoginControler : ClientActivation : " + ex.Message);
+                _logger.LogError("ClientLoginController : ClientActivation : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
 
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
@@ -169,7 +169,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("ClientLoginControler : ResendVerificationCode : " + ex.Message);
+                _logger.LogError("ClientLoginController : ResendVerificationCode : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
 
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
@@ -205,7 +205,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("ClientLoginControler : ResetPassword : " + ex.Message);
+                _logger.LogError("ClientLoginController : ResetPassword : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
 
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
@@ -309,7 +309,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("AgencyUserLoginController : ResendClientInvitationMail : " + ex.Message);
+                _logger.LogError("ClientLoginController : ResendClientInvitationMail : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
 
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));

@@ -50,7 +50,7 @@ namespace Quadanix.API.Controllers
             {
                 // The caregiver ID comes from the signed-in user's claims, not from the request,
                 // so a caller cannot supply another user's ID to this call.
-                response = await _clientSearchService.GetCaregiverSearchCriteriaAsync((Guid)UserClaims.UserId);
+                response = await _clientSearchService.GetCaregiverSearchCriteriaAsync(UserClaims.UserId);
 
                 return StatusCode(response.Code, response);
             }
@@ -82,7 +82,7 @@ namespace Quadanix.API.Controllers
             {
                 // The filter model is passed to the service as bound, with no TryValidateModel
                 // call here. The caller's ID from the claims goes with it.
-                response = await _clientSearchService.SearchClientsAsync(request, (Guid)UserClaims.UserId);
+                response = await _clientSearchService.SearchClientsAsync(request, UserClaims.UserId);
 
                 return StatusCode(response.Code, response);
             }

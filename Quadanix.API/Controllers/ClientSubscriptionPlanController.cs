@@ -59,11 +59,11 @@ namespace Quadanix.API.Controllers
                 // Apple handler. Any other value gets a 400 here, without calling the service.
                 if (request.DeviceType == 1)
                 {
-                    response = await _clientSubscriptionService.AndroidSubscriptionPlan(request, (Guid)UserClaims.UserId);
+                    response = await _clientSubscriptionService.AndroidSubscriptionPlan(request, UserClaims.UserId);
                 }
                 else if (request.DeviceType == 2)
                 {
-                    response = await _clientSubscriptionService.GetAppleSubscriptionAsync(request, (Guid)UserClaims.UserId);
+                    response = await _clientSubscriptionService.GetAppleSubscriptionAsync(request, UserClaims.UserId);
                 }
                 else
                 {
@@ -106,7 +106,7 @@ namespace Quadanix.API.Controllers
             {
                 // The purchase details in the request are looked up together with the caller's ID
                 // from the claims, not with an ID taken from the body.
-                response = await _clientSubscriptionService.GetClientSubscriptionDetail(request, (Guid)UserClaims.UserId);
+                response = await _clientSubscriptionService.GetClientSubscriptionDetail(request, UserClaims.UserId);
 
                 return StatusCode(response.Code, response);
             }
@@ -136,7 +136,7 @@ namespace Quadanix.API.Controllers
             {
                 // The status is looked up for the signed-in user only, and no other user's status
                 // can be requested.
-                response = await _clientSubscriptionService.GetUserSubscriptionPlanStatusAsync((Guid)UserClaims.UserId);
+                response = await _clientSubscriptionService.GetUserSubscriptionPlanStatusAsync(UserClaims.UserId);
 
                 return StatusCode(response.Code, response);
             }

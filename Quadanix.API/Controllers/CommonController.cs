@@ -48,7 +48,7 @@ namespace Quadanix.API.Controllers
 
                 if (requestModel.TypeIds?.Count() > 0)
                 {
-                    if (requestModel.TypeIds.Any(x => x == 0))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.StatusList))
                     {
                         //Common Status Enum
                         StatusListForAdmin.StatusList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.Status>().ToList()
@@ -59,7 +59,7 @@ namespace Quadanix.API.Controllers
                            }).ToList();
                     }
 
-                    if (requestModel.TypeIds.Any(x => x == 17))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.SubscriptionStatusList))
                     {
                         //Subscription Status Enum
                         StatusListForAdmin.SubscriptionStatusList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.SubscriptionStatus>().ToList()
@@ -70,7 +70,7 @@ namespace Quadanix.API.Controllers
                            }).ToList();
                     }
 
-                    if (requestModel.TypeIds.Any(x => x == 18))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.CheckrStatusForAdminList))
                     {
                         //Checkr Status Enum
                         StatusListForAdmin.CheckrStatusForAdminList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.CheckrStatusForAdmin>().ToList()
@@ -81,7 +81,7 @@ namespace Quadanix.API.Controllers
                            }).ToList();
                     }
 
-                    if (requestModel.TypeIds.Any(x => x == 1))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.AdminRoleList))
                     {
                         //Admin Role Type
                         ResponseViewModel Adminr = await _commonService.GetAdminRoleListForDropdown();
@@ -93,7 +93,7 @@ namespace Quadanix.API.Controllers
                         StatusListForAdmin.AdminRoleList = adminRoleList;
                     }
 
-                    if (requestModel.TypeIds.Any(x => x == 8))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.CountryList))
                     {
                         //Country
                         ResponseViewModel counrtyList = await _commonService.GetCountryListForDropdown(); ;
@@ -105,7 +105,7 @@ namespace Quadanix.API.Controllers
                         StatusListForAdmin.CountryList = countryList;
                     }
 
-                    if (requestModel.TypeIds.Any(x => x == 2) && UserClaims.AgencyId != Guid.Empty)
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.AgencyRoleList) && UserClaims.AgencyId != Guid.Empty)
                     {
                         //Agency Role Type
                         ResponseViewModel roleListForDropdown = await _commonService.GetAgencyRoleListForDropdown(UserClaims.AgencyId);
@@ -118,7 +118,7 @@ namespace Quadanix.API.Controllers
                     }
 
 
-                    if (requestModel.TypeIds.Any(x => x == 3))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.GenderList))
                     {
                         //Gender Enum
                         StatusListForAdmin.GenderList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.Gender>().ToList()
@@ -129,10 +129,10 @@ namespace Quadanix.API.Controllers
                         }).ToList();
                     }
 
-                    if (requestModel.TypeIds.Any(x => x == 4))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.AgencyLeadList))
                     {
-                        //Agency Lead Status Enum, excluding value 2
-                        StatusListForAdmin.AgencyLeadStausList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.AgencyLeadStatus>().Where(x => x.Value != 2).ToList()
+                        //Agency Lead Status Enum, excluding Created
+                        StatusListForAdmin.AgencyLeadStausList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.AgencyLeadStatus>().Where(x => x.Value != (int)AgencyLeadStatus.Created).ToList()
                         .Select(s => new MasterStatusModel.NameIdModel()
                         {
                             Id = s.Value,
@@ -141,10 +141,10 @@ namespace Quadanix.API.Controllers
 
                     }
 
-                    if (requestModel.TypeIds.Any(x => x == 5))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.ApprovalStatusList))
                     {
-                        //Approval Status Enum, excluding Agency (Messages only)
-                        StatusListForAdmin.ApprovalStatusList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.ApprovalStatus>().Where(x => x.Value != 4).ToList()
+                        //Approval Status Enum, excluding Unlink
+                        StatusListForAdmin.ApprovalStatusList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.ApprovalStatus>().Where(x => x.Value != (int)ApprovalStatus.Unlink).ToList()
                         .Select(s => new MasterStatusModel.NameIdModel()
                         {
                             Id = s.Value,
@@ -153,7 +153,7 @@ namespace Quadanix.API.Controllers
 
                     }
 
-                    if (requestModel.TypeIds.Any(x => x == 6))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.MeetingStatusList))
                     {
                         //Meeting Status Enum
                         StatusListForAdmin.MeetingStatusList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.MeetingStatus>().ToList()
@@ -164,7 +164,7 @@ namespace Quadanix.API.Controllers
                         }).ToList();
                     }
 
-                    if (requestModel.TypeIds.Any(x => x == 7))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.AgeGroupList))
                     {
                         //Age Group Enum
                         StatusListForAdmin.AgeGroupList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.AgeGroup>().OrderBy(x => x.Value).ToList()
@@ -174,7 +174,7 @@ namespace Quadanix.API.Controllers
                             Name = s.Text
                         }).ToList();
                     }
-                    if (requestModel.TypeIds.Any(x => x == 9))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.CaregiverDocTypeList))
                     {
                         //CaregiverDocumentType Enum
                         StatusListForAdmin.CaregiverDocTypeList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.CaregiverDocumentType>().ToList()
@@ -184,7 +184,7 @@ namespace Quadanix.API.Controllers
                                Name = s.Text
                            }).ToList();
                     }
-                    if (requestModel.TypeIds.Any(x => x == 10))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.CommunicationStyleList))
                     {
                         //Communication Style
                         StatusListForAdmin.CommunicationStyleList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.CommunicationStyle>().ToList()
@@ -195,7 +195,7 @@ namespace Quadanix.API.Controllers
                            }).ToList();
                     }
 
-                    if (requestModel.TypeIds.Any(x => x == 11))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.AdaptiveEquipmentList))
                     {
                         //AdaptiveEquipment
                         StatusListForAdmin.AdaptiveEquipmentList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.AdaptiveEquipment>().ToList()
@@ -205,7 +205,7 @@ namespace Quadanix.API.Controllers
                                Name = GlobalCode.GetEnumDescription<Quadanix.Library.Enumeration.Enums.AdaptiveEquipment>(s.Value)
                            }).ToList();
                     }
-                    if (requestModel.TypeIds.Any(x => x == 12))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.MeetingRequestTypeList))
                     {
                         //MeetingRequestType
                         StatusListForAdmin.MeetingRequestTypeList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.MeetingRequestType>().ToList()
@@ -216,7 +216,7 @@ namespace Quadanix.API.Controllers
                            }).ToList();
                     }
 
-                    if (requestModel.TypeIds.Any(x => x == 13))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.SupportTicketStatusList))
                     {
                         //SupportTicketStatus
                         StatusListForAdmin.SupportTicketStatusList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.SupportTicketStatus>().ToList()
@@ -227,17 +227,17 @@ namespace Quadanix.API.Controllers
                            }).ToList();
                     }
 
-                    if (requestModel.TypeIds.Any(x => x == 14))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.CaregiverApprovalStatusList))
                     {
                         //Caregiver Approval status
-                        StatusListForAdmin.CaregiverApprovalStatusList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.ApprovalStatus>().Where(x => x.Value != 4).ToList()
+                        StatusListForAdmin.CaregiverApprovalStatusList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.ApprovalStatus>().Where(x => x.Value != (int)ApprovalStatus.Unlink).ToList()
                         .Select(s => new MasterStatusModel.NameIdModel()
                         {
                             Id = s.Value,
                             Name = s.Text
                         }).ToList();
                     }
-                    if (requestModel.TypeIds.Any(x => x == 15))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.UserTypeList))
                     {
                         //UserType
                         StatusListForAdmin.UserTypeList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.UserType>().ToList()
@@ -247,7 +247,7 @@ namespace Quadanix.API.Controllers
                                Name = s.Text
                            }).ToList();
                     }
-                    if (requestModel.TypeIds.Any(x => x == 16))
+                    if (requestModel.TypeIds.Any(x => x == (int)MasterListType.ProfileTypeList))
                     {
                         //ProfileTypeList
                         StatusListForAdmin.ProfileTypeList = GlobalCode.GetEnumList<Quadanix.Library.Enumeration.Enums.ProfileType>().ToList()
@@ -306,19 +306,19 @@ namespace Quadanix.API.Controllers
             {
                 if (Encrypt)
                 {
-                    var test = AesEncryption.DoubleEncryption(data);
-                    response = StatusCode(200, test);
+                    var result = AesEncryption.DoubleEncryption(data);
+                    response = StatusCode(200, result);
                 }
                 else
                 {
-                    var test = AesEncryption.DoubleDecryption<string>(data);
-                    response = StatusCode(200, test);
+                    var result = AesEncryption.DoubleDecryption<string>(data);
+                    response = StatusCode(200, result);
                 }
                 return response;
             }
             catch (Exception ex)
             {
-                _logger.LogError("UserController : EncryptionHelper : " + ex.Message);
+                _logger.LogError("CommonController : EncryptionHelper : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return StatusCode(404, "");
             }
@@ -359,11 +359,11 @@ namespace Quadanix.API.Controllers
 
                 var data = await _commonService.SampleFileforImportDataAsync(request, UserClaims.AgencyId);
                 string fileName = string.Empty;
-                if (request.RequestId == 2)
+                if (request.RequestId == (int)UserType.Client)
                 {
                     fileName = "SampleClientData.xlsx";
                 }
-                else if (request.RequestId == 1)
+                else if (request.RequestId == (int)UserType.Caregiver)
                 {
                     fileName = "SampleCaregiverData.xlsx";
                 }

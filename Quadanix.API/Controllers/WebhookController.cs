@@ -35,7 +35,7 @@ public class WebhookController : ControllerBase
 
         try
         {
-            // Step 1: Validate the webhook event
+            // Validate the webhook event
             var stripeEvent = EventUtility.ConstructEvent(
                 json,
                 Request.Headers["Stripe-Signature"],
@@ -152,15 +152,15 @@ public class WebhookController : ControllerBase
                         var invitationExpired = payload.data.@object;
                         if (invitationExpired.status == "expired")
                         {
-                        string candidateIdIUpdated = invitationExpired.candidate_id;
-                        checkrStatusModel checkrStatusModelIUpdated = new()
+                        string candidateIdIExpired = invitationExpired.candidate_id;
+                        checkrStatusModel checkrStatusModelIExpired = new()
                         {
-                            CandidateId = candidateIdIUpdated,
+                            CandidateId = candidateIdIExpired,
                             ReferenceId = invitationExpired.report_id,
                             CheckrStatus = (int)CheckrStatus.InvitationExpired,
                             ParentCheckrStatus = (int)CheckrParentStatus.UnderReview
                         };
-                        await _stripePaymentService.AddCaregiverCheckrStatus(checkrStatusModelIUpdated);
+                        await _stripePaymentService.AddCaregiverCheckrStatus(checkrStatusModelIExpired);
                         }
                         break;
 
@@ -169,7 +169,7 @@ public class WebhookController : ControllerBase
                         if (Reportupdated.status == "pending")
                         {
                             string candidateIdReportupdated = Reportupdated.candidate_id;
-                            checkrStatusModel ReportupdatedmodelIUpdated = new()
+                            checkrStatusModel Reportupdatedmodel = new()
                             {
                                 CandidateId = candidateIdReportupdated,
                                 ReferenceId = Reportupdated.id,
@@ -177,7 +177,7 @@ public class WebhookController : ControllerBase
                                 ParentCheckrStatus = (int)CheckrParentStatus.CheckrInvitation,
                                 ExpectedDate = Reportupdated.estimated_completion_time
                             };
-                            await _stripePaymentService.AddCaregiverCheckrStatus(ReportupdatedmodelIUpdated);
+                            await _stripePaymentService.AddCaregiverCheckrStatus(Reportupdatedmodel);
                         }
                         
                         break;
