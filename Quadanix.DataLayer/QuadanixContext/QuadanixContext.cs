@@ -88,8 +88,8 @@ public partial class QuadanixContext : DbContext
     public virtual DbSet<ZipCodeTimezone> ZipCodeTimezones { get; set; }
 
     /// <summary>
-    /// Only for a context made with the parameterless constructor: the connection string then comes
-    /// from the environment, as ASP.NET Core names it (ConnectionStrings__DefaultConnection).
+    /// Keys and relations that EF Core cannot infer from the names, and the tables that only the
+    /// stored procedures use.
     /// </summary>
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
