@@ -109,7 +109,7 @@ public class GridBinder
                 return string.Empty;
 
             string filterCondition = "{0} {1} {2}";
-            var member = ((FilterDescriptor)filterDescriptor).Operator;
+            var filterOperator = ((FilterDescriptor)filterDescriptor).Operator;
             var columnName = GetActualFilterMember(((FilterDescriptor)filterDescriptor).Member);
             var columnValue = ((FilterDescriptor)filterDescriptor).Value;
 
@@ -122,71 +122,71 @@ public class GridBinder
 
             // Each branch fills "{column} {operator} {value}". String values are wrapped in single
             // quotes with inner quotes doubled, so it's becomes 'it''s'.
-            if (member == FilterOperator.StartsWith)
+            if (filterOperator == FilterOperator.StartsWith)
             {
                 // StartsWith, EndsWith and Contains place % after, before or around the value.
                 filterCondition = string.Format(filterCondition, columnName, "LIKE", $@"'{columnValue?.ToString()?.Replace("'","''")}%'");
             }
-            else if (member == FilterOperator.EndsWith)
+            else if (filterOperator == FilterOperator.EndsWith)
             {
                 filterCondition = string.Format(filterCondition, columnName, "LIKE", @"'%" + columnValue?.ToString()?.Replace("'", "''") + @"'");
             }
-            else if (member == FilterOperator.Contains)
+            else if (filterOperator == FilterOperator.Contains)
             {
                 filterCondition = string.Format(filterCondition, columnName, "LIKE", @"'%" + columnValue?.ToString()?.Replace("'", "''") + @"%'");
             }
-            else if (member == FilterOperator.DoesNotContain)
+            else if (filterOperator == FilterOperator.DoesNotContain)
             {
                 filterCondition = string.Format(filterCondition, columnName, "NOT LIKE", @"'%" + columnValue?.ToString()?.Replace("'", "''") + @"%'");
             }
-            else if (member == FilterOperator.IsEqualTo)
+            else if (filterOperator == FilterOperator.IsEqualTo)
             {
                 filterCondition = string.Format(filterCondition, columnName, "=", $"'{columnValue?.ToString()?.Replace("'", "''")}'");
             }
-            else if (member == FilterOperator.IsNotEqualTo)
+            else if (filterOperator == FilterOperator.IsNotEqualTo)
             {
                 filterCondition = string.Format(filterCondition, columnName, "<>", $"'{columnValue?.ToString()?.Replace("'", "''")}'");
             }
-            else if (member == FilterOperator.IsGreaterThan)
+            else if (filterOperator == FilterOperator.IsGreaterThan)
             {
                 filterCondition = string.Format(filterCondition, columnName, ">", $"'{columnValue?.ToString()?.Replace("'", "''")}'");
             }
-            else if (member == FilterOperator.IsGreaterThanOrEqualTo)
+            else if (filterOperator == FilterOperator.IsGreaterThanOrEqualTo)
             {
                 filterCondition = string.Format(filterCondition, columnName, ">=", $"'{columnValue?.ToString()?.Replace("'", "''")}'");
             }
-            else if (member == FilterOperator.IsLessThan)
+            else if (filterOperator == FilterOperator.IsLessThan)
             {
                 filterCondition = string.Format(filterCondition, columnName, "<", $"'{columnValue?.ToString()?.Replace("'", "''")}'");
             }
-            else if (member == FilterOperator.IsLessThanOrEqualTo)
+            else if (filterOperator == FilterOperator.IsLessThanOrEqualTo)
             {
                 filterCondition = string.Format(filterCondition, columnName, "<=", $"'{columnValue?.ToString()?.Replace("'", "''")}'");
             }
-            else if (member == FilterOperator.IsNullOrEmpty)
+            else if (filterOperator == FilterOperator.IsNullOrEmpty)
             {
                 // ISNULL folds NULL into '' so one comparison matches both null and empty. The
                 // first slot is left blank, giving " ISNULL(col, '')  = ''".
                 filterCondition = string.Format(filterCondition, @"", "ISNULL(" + columnName + ", '')", " = ''");
             }
-            else if (member == FilterOperator.IsNotNullOrEmpty)
+            else if (filterOperator == FilterOperator.IsNotNullOrEmpty)
             {
                 filterCondition = string.Format(filterCondition, @"", "ISNULL(" + columnName + ", '')", " != ''");
             }
-            else if (member == FilterOperator.IsNotNull)
+            else if (filterOperator == FilterOperator.IsNotNull)
             {
                 // The null checks take no value, so the third slot is empty.
                 filterCondition = string.Format(filterCondition, columnName, "IS NOT NULL", "");
             }
-            else if (member == FilterOperator.IsNull)
+            else if (filterOperator == FilterOperator.IsNull)
             {
                 filterCondition = string.Format(filterCondition, columnName, "IS NULL", "");
             }
-            else if (member == FilterOperator.IsNotEmpty)
+            else if (filterOperator == FilterOperator.IsNotEmpty)
             {
                 filterCondition = string.Format(filterCondition, columnName, "<>", @"''");
             }
-            else if (member == FilterOperator.IsEmpty)
+            else if (filterOperator == FilterOperator.IsEmpty)
             {
                 filterCondition = string.Format(filterCondition, columnName, "=", @"''");
             }
