@@ -161,7 +161,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
                 // This must be read before the procedure runs. It records whether the caregiver
                 // was inactive (status 0) beforehand, which is how a reactivation is told apart
                 // from setting status 1 on an active caregiver.
-                var oldcaregiver = await _context.Caregivers.AnyAsync(c => c.Id == model.Id && c.Status == 0);
+                var oldcaregiver = await _context.Caregivers.AnyAsync(c => c.Id == model.Id && c.Status == (byte)Status.Inactive);
 
                 SqlParameter[] parameters =
                 {
@@ -185,7 +185,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
                     int result = ds.Tables[0].Rows[0].Field<int>("ReturnCode");
                     // The agency admin gets a reactivation notice only when the status goes from 0
                     // to 1. Setting status 1 on a caregiver who was already active sends nothing.
-                    if (result == 1 && oldcaregiver && model.Status == 1)
+                    if (result == 1 && oldcaregiver && model.Status == (int)Status.Active)
                     {
                         Guid AgencyAdminId = ds.Tables[0].Rows[0].Field<Guid?>("AgencyAdminId") ?? Guid.Empty;
                         string CareGiverName = ds.Tables[0].Rows[0].Field<string>("CaregvierName") ?? string.Empty;
@@ -208,7 +208,7 @@ namespace Quadanix.Repository.AdminManageCaregiverRepository
                     // On deactivation, the agency admin is told first. Then, if the second result
                     // set lists clients, each of those clients and the caregiver are told that
                     // meetings were cancelled.
-                    if (result == 1 && model.Status == 0)
+                    if (result == 1 && model.Status == (int)Status.Inactive)
                     {
                         Guid AgencyAdminId = ds.Tables[0].Rows[0].Field<Guid?>("AgencyAdminId") ?? Guid.Empty;
                         string CareGiverName = ds.Tables[0].Rows[0].Field<string>("CaregvierName") ?? string.Empty;

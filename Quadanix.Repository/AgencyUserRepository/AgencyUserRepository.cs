@@ -93,7 +93,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                             return response;
                         }
 
-                        if (user.Status == 2)
+                        if (user.Status == (byte)Status.Delete)
                         {
                             response.Status = false;
                             response.Message = string.Format(CommonResources.NotFound, "Account");
@@ -101,7 +101,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                             return response;
                         }
 
-                        if (user.Status == 0)
+                        if (user.Status == (byte)Status.Inactive)
                         {
                             response.Status = false;
                             response.Message = CommonResources.AccessDenied;
@@ -235,12 +235,12 @@ namespace Quadanix.Repository.AgencyUserRepository
             var response = new ResponseViewModel();
             try
             {
-                var val = new SqlParameter[]
+                var parameters = new SqlParameter[]
                 {
                     new SqlParameter("@Id", id)
                 };
 
-                var data = await DbHelper.GetDataSet("sp_GetAgencyUserById", CommandType.StoredProcedure, val, ConnectionString);
+                var data = await DbHelper.GetDataSet("sp_GetAgencyUserById", CommandType.StoredProcedure, parameters, ConnectionString);
                 if (data != null && data.Tables.Count > 0 && data.Tables[0].Rows.Count > 0)
                 {
                     var perkData = GlobalCode.ConvertToList<AgencyUserViewModel>(data.Tables[0]).FirstOrDefault();
@@ -272,7 +272,7 @@ namespace Quadanix.Repository.AgencyUserRepository
             var response = new ResponseViewModel();
             try
             {
-                var val = new SqlParameter[]
+                var parameters = new SqlParameter[]
                 {
                     new SqlParameter("@FirstName", model.FirstName),
                     new SqlParameter("@LastName", model.LastName),
@@ -283,7 +283,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                     new SqlParameter("@AgencyId", model.AgencyId)
                 };
 
-                var data = DbHelper.GetDataTable("sp_InsertAgencyUser", CommandType.StoredProcedure, val, ConnectionString);
+                var data = DbHelper.GetDataTable("sp_InsertAgencyUser", CommandType.StoredProcedure, parameters, ConnectionString);
                 if (data == null || data.Rows.Count == 0)
                 {
                     response.Status = false;
@@ -363,7 +363,7 @@ namespace Quadanix.Repository.AgencyUserRepository
             };
             try
             {
-                var val = new SqlParameter[]
+                var parameters = new SqlParameter[]
                 {
                     new SqlParameter("@Id", model.Id),
                     new SqlParameter("@FirstName", model.FirstName),
@@ -375,7 +375,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                     returnCodeParam
                 };
 
-                DbHelper.ExecuteScalar("sp_UpdateAgencyUser", CommandType.StoredProcedure, val, ConnectionString);
+                DbHelper.ExecuteScalar("sp_UpdateAgencyUser", CommandType.StoredProcedure, parameters, ConnectionString);
 
                 int result = (int)returnCodeParam.Value;
 
@@ -810,12 +810,12 @@ namespace Quadanix.Repository.AgencyUserRepository
             var response = new ResponseViewModel();
             try
             {
-                var val = new SqlParameter[]
+                var parameters = new SqlParameter[]
                 {
                     new SqlParameter("@Id", userId)
                 };
 
-                var data = await DbHelper.GetDataSet("sp_GetAgencyUserById", CommandType.StoredProcedure, val, ConnectionString);
+                var data = await DbHelper.GetDataSet("sp_GetAgencyUserById", CommandType.StoredProcedure, parameters, ConnectionString);
                 if (data != null && data.Tables.Count > 0 && data.Tables[0].Rows.Count > 0)
                 {
                     var UserData = GlobalCode.ConvertToList<AgencyUserProfileViewModel>(data.Tables[0]).FirstOrDefault();

@@ -18,7 +18,6 @@ using Quadanix.Library.ViewModels.Common.CommonSettingsModel;
 using Quadanix.Library.ViewModels.Notification;
 using Quadanix.Library.Enumeration;
 using Quadanix.Library.ViewModels.Common;
-using String = System.String;
 
 namespace Quadanix.Repository.AgencyViewCaregiverRepository
 {

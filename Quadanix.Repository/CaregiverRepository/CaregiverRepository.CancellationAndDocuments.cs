@@ -86,12 +86,12 @@ namespace Quadanix.Repository.CaregiverRepository
             };
             await _notificationRepository.SendNotification(meeting.ClientId, notification, (byte)NotificationType.ScreenRelated, (byte)UserType.Client);
 
-            var caregvierAgencyId = _context.CaregiversAssociatedAgencies.Where(x => x.CaregiversId == caregiverId && x.ApprovalStatus == 1 && x.Status == 1).Select(x => x.AgencyId).FirstOrDefault();
-            var cid = _context.ClientAssociatedAgencies.Where(x => x.ClientId == meeting.ClientId && x.ApprovalStatus == 1 && x.Status == 1).Select(x => x.AgencyId).FirstOrDefault();
-            if (caregvierAgencyId == cid)
+            var caregiverAgencyId = _context.CaregiversAssociatedAgencies.Where(x => x.CaregiversId == caregiverId && x.ApprovalStatus == (byte)ApprovalStatus.Approve && x.Status == (byte)Status.Active).Select(x => x.AgencyId).FirstOrDefault();
+            var clientAgencyId = _context.ClientAssociatedAgencies.Where(x => x.ClientId == meeting.ClientId && x.ApprovalStatus == (byte)ApprovalStatus.Approve && x.Status == (byte)Status.Active).Select(x => x.AgencyId).FirstOrDefault();
+            if (caregiverAgencyId == clientAgencyId)
             {
-                var agencyRole = await _context.AgencyRoles.Where(x => x.RoleName.ToLower() == "admin" && x.Status == 1 && x.AgencyId == caregvierAgencyId).Select(x => x.Id).FirstOrDefaultAsync();
-                var userId = await _context.AgencyUsers.Where(x => x.AgencyId == caregvierAgencyId && x.IsAgencyAdmin == true && x.RoleId == agencyRole).Select(x => x.Id).FirstOrDefaultAsync();
+                var agencyRole = await _context.AgencyRoles.Where(x => x.RoleName.ToLower() == "admin" && x.Status == (byte)Status.Active && x.AgencyId == caregiverAgencyId).Select(x => x.Id).FirstOrDefaultAsync();
+                var userId = await _context.AgencyUsers.Where(x => x.AgencyId == caregiverAgencyId && x.IsAgencyAdmin == true && x.RoleId == agencyRole).Select(x => x.Id).FirstOrDefaultAsync();
                 var client = await _commonRepository.GetClientAsync(meeting.ClientId);
                 await _notificationRepository.AddNotification(new NotificationRequest()
                 {

@@ -133,29 +133,29 @@ namespace Quadanix.Repository.CaregiverRepository
                     });
 
                     //If meeting've come through agency pool - based on approval-process, need to inform agency admin also
-                    var caregvierAgencyId = _context.CaregiversAssociatedAgencies
-                        .Where(x => x.CaregiversId == caregiverId && x.ApprovalStatus == 1 && x.Status == 1)
+                    var caregiverAgencyId = _context.CaregiversAssociatedAgencies
+                        .Where(x => x.CaregiversId == caregiverId && x.ApprovalStatus == (byte)ApprovalStatus.Approve && x.Status == (byte)Status.Active)
                         .Select(x => x.AgencyId).FirstOrDefault();
 
                     // FirstOrDefault takes one active, approved agency for each side. Only those
                     // two are compared.
                     var clientAgencyId = _context.ClientAssociatedAgencies
-                      .Where(x => x.ClientId == meeting.ClientId && x.ApprovalStatus == 1 && x.Status == 1)
+                      .Where(x => x.ClientId == meeting.ClientId && x.ApprovalStatus == (byte)ApprovalStatus.Approve && x.Status == (byte)Status.Active)
                         .Select(x => x.AgencyId).FirstOrDefault();
 
                     // The null check stops a caregiver and a client with no active, approved
                     // agency from matching each other as null. Only a shared agency notifies its
                     // admin.
-                    if (caregvierAgencyId != null && caregvierAgencyId == clientAgencyId)
+                    if (caregiverAgencyId != null && caregiverAgencyId == clientAgencyId)
                     {
                         // The admin role is matched by name, ignoring case, and must be active and
                         // belong to this agency.
                         var agencyRole = await _context.AgencyRoles
-                            .Where(x => x.RoleName.ToLower() == "admin" && x.Status == 1 && x.AgencyId == caregvierAgencyId)
+                            .Where(x => x.RoleName.ToLower() == "admin" && x.Status == (byte)Status.Active && x.AgencyId == caregiverAgencyId)
                             .Select(x => x.Id).FirstOrDefaultAsync();
 
                         var agencyAdminUserId = await _context.AgencyUsers
-                            .Where(x => x.AgencyId == caregvierAgencyId && x.IsAgencyAdmin == true && x.RoleId == agencyRole)
+                            .Where(x => x.AgencyId == caregiverAgencyId && x.IsAgencyAdmin == true && x.RoleId == agencyRole)
                             .Select(x => x.Id).FirstOrDefaultAsync();
 
                         await _notificationRepository.AddNotification(new NotificationRequest()

@@ -1,5 +1,4 @@
 using System.Data;
-using CaregiverRequest = Quadanix.Library.ViewModels.Caregiver.CaregiverLoginRequest;
 using Quadanix.Interface.Repository.CaregiverRepository;
 using Quadanix.Library.Enumeration;
 using Quadanix.Library.Models;
@@ -22,7 +21,7 @@ namespace Quadanix.Repository.CaregiverRepository
     public partial class CaregiverRepository : ICaregiverRepository
     {
 
-        public async Task<ResponseViewModel> Login(CaregiverRequest request)
+        public async Task<ResponseViewModel> Login(CaregiverLoginRequest request)
         {
             var response = new ResponseViewModel();
             try

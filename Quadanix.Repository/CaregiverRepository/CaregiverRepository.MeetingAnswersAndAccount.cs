@@ -66,7 +66,7 @@ namespace Quadanix.Repository.CaregiverRepository
             var conflict = await _context.Meetings.AnyAsync(m =>
             m.Id != meetingId &&
             m.CaregiverId == caregiverId &&
-            m.MeetingStatus == 1 &&
+            m.MeetingStatus == (byte)MeetingStatus.Accepted &&
             m.StartDateTime < meeting.EndDateTime &&
             m.EndDateTime > meeting.StartDateTime
             );
@@ -85,7 +85,7 @@ namespace Quadanix.Repository.CaregiverRepository
             var clientConflict = await _context.Meetings.AnyAsync(m =>
             m.Id != meetingId &&
             m.ClientId == meeting.ClientId &&
-            m.MeetingStatus == 1 &&
+            m.MeetingStatus == (byte)MeetingStatus.Accepted &&
             m.StartDateTime < meeting.EndDateTime &&
             m.EndDateTime > meeting.StartDateTime
             );

@@ -355,10 +355,10 @@ namespace Quadanix.Repository.CaregiverRepository
 
                 var meetingSchedules = await _context.MeetingSchedulesData.Where(m => m.MeetingId == meetingId).ToListAsync();
 
-                foreach (var obj in meetingSchedules)
+                foreach (var schedule in meetingSchedules)
                 {
-                    obj.MeetingStatus = meetingDetail.MeetingStatus;
-                    _context.Update(obj);
+                    schedule.MeetingStatus = meetingDetail.MeetingStatus;
+                    _context.Update(schedule);
                 }
 
                 await _context.SaveChangesAsync();

@@ -230,7 +230,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     string lname = result.Rows[0].Field<string>("LastName");
                     string email = result.Rows[0].Field<string>("Email");
 
-                    CaregiverViewModel obj = new CaregiverViewModel()
+                    CaregiverViewModel caregiver = new CaregiverViewModel()
                     {
                         Id = id,
                         UniqueId = uniqueId,
@@ -239,7 +239,7 @@ namespace Quadanix.Repository.CaregiverRepository
                         Email = email,
                     };
 
-                    response.Data = obj;
+                    response.Data = caregiver;
                     response.Message = Quadanix.Library.Resources.CommonResources.UserActivated;
                 }
                 else

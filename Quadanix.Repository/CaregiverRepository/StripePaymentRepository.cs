@@ -86,7 +86,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 {
                     // A status-8 row anywhere in the caregiver's history blocks a new payment
                     // link, whatever rows were added after it.
-                    if (pendingCheckr.Any(x => x.Status == 8))
+                    if (pendingCheckr.Any(x => x.Status == (byte)CheckrStatus.ReviewCompleted))
                     {
                         response.Message = CommonResources.AlreadyCheckrVerified;
                         response.Code = 400;
@@ -96,7 +96,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
                     // A status-2 row stops the caregiver from being billed again and returns the
                     // already-paid message.
-                    if (pendingCheckr.Any(x => x.Status == 2))
+                    if (pendingCheckr.Any(x => x.Status == (byte)CheckrStatus.PaymentCompleted))
                     {
                         response.Message = CommonResources.AlreadyPaymentCompleted;
                         response.Code = 400;
@@ -111,7 +111,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
                     // Only the first package with status 1 is used. If more than one matches,
                     // which one is chosen depends on database order.
-                    var checkrPackageDetails = _context.CheckrPackageDetails.FirstOrDefault(p => p.Status == 1);
+                    var checkrPackageDetails = _context.CheckrPackageDetails.FirstOrDefault(p => p.Status == (byte)Status.Active);
 
                     if(checkrPackageDetails == null) {
 
@@ -283,7 +283,7 @@ namespace Quadanix.Repository.CaregiverRepository
                         HasAppAccess = true;
 
                     }
-                    if (req.CheckrStatus == 5) // Background check initiated
+                    if (req.CheckrStatus == (int)CheckrStatus.AwaitingForSubmission)
                     {
                         await _notificationRepository.AddNotification(new NotificationRequest
                         {
@@ -313,15 +313,15 @@ namespace Quadanix.Repository.CaregiverRepository
 
                         }, 1, 1);
                     }
-                    else if (req.CheckrStatus == 6) // Consider
+                    else if (req.CheckrStatus == (int)CheckrStatus.FormSubmitted)
                     {
                         // The admin role is looked up by a case-insensitive name, an active status
                         // and the system-role flag. If no role matches, FirstOrDefaultAsync
                         // returns 0, and no admin user is expected to have that role ID.
-                        int roleID = await _context.AdminRoles.Where(r => r.RoleName.ToLower() == "admin" && r.Status == 1 && r.IsSystemRole == true).Select(r => r.Id).FirstOrDefaultAsync();
+                        int roleID = await _context.AdminRoles.Where(r => r.RoleName.ToLower() == "admin" && r.Status == (byte)Status.Active && r.IsSystemRole == true).Select(r => r.Id).FirstOrDefaultAsync();
                         // Every active admin gets a separate notification row. Admins receive only
                         // stored notifications and no push message.
-                        List<Guid> AminUserIds = await _context.AdminUsers.Where(u => u.RoleId == roleID && u.Status == 1).Select(r => r.Id).ToListAsync();
+                        List<Guid> AminUserIds = await _context.AdminUsers.Where(u => u.RoleId == roleID && u.Status == (byte)Status.Active).Select(r => r.Id).ToListAsync();
                         foreach (Guid id in AminUserIds)
                         {
                             await _notificationRepository.AddNotification(new NotificationRequest
@@ -336,12 +336,12 @@ namespace Quadanix.Repository.CaregiverRepository
                             });
                         }
                     }
-                    else if (req.CheckrStatus == 8) // Cleared
+                    else if (req.CheckrStatus == (int)CheckrStatus.ReviewCompleted)
                     {
                         // On clearance, admins are notified first, and then the caregiver gets
                         // both a stored notification and a push message.
-                        var roleID = await _context.AdminRoles.Where(r => r.RoleName.ToLower() == "admin" && r.Status == 1 && r.IsSystemRole == true).Select(r => r.Id).FirstOrDefaultAsync();
-                        List<Guid> AminUserIds = await _context.AdminUsers.Where(u => u.RoleId == roleID && u.Status == 1).Select(r => r.Id).ToListAsync();
+                        var roleID = await _context.AdminRoles.Where(r => r.RoleName.ToLower() == "admin" && r.Status == (byte)Status.Active && r.IsSystemRole == true).Select(r => r.Id).FirstOrDefaultAsync();
+                        List<Guid> AminUserIds = await _context.AdminUsers.Where(u => u.RoleId == roleID && u.Status == (byte)Status.Active).Select(r => r.Id).ToListAsync();
                         foreach (Guid id in AminUserIds)
                         {
                             await _notificationRepository.AddNotification(new NotificationRequest
@@ -384,12 +384,12 @@ namespace Quadanix.Repository.CaregiverRepository
 
                         }, 1, 1);
                     }
-                    else if (req.CheckrStatus == 9) // Failed
+                    else if (req.CheckrStatus == (int)CheckrStatus.VerificationFailed)
                     {
                         // On a failed check, only admins are notified, and the caregiver gets
                         // nothing from this method.
-                        var roleID = await _context.AdminRoles.Where(r => r.RoleName.ToLower() == "admin" && r.Status == 1 && r.IsSystemRole == true).Select(r => r.Id).FirstOrDefaultAsync();
-                        List<Guid> AminUserIds = await _context.AdminUsers.Where(u => u.RoleId == roleID && u.Status == 1).Select(r => r.Id).ToListAsync();
+                        var roleID = await _context.AdminRoles.Where(r => r.RoleName.ToLower() == "admin" && r.Status == (byte)Status.Active && r.IsSystemRole == true).Select(r => r.Id).FirstOrDefaultAsync();
+                        List<Guid> AminUserIds = await _context.AdminUsers.Where(u => u.RoleId == roleID && u.Status == (byte)Status.Active).Select(r => r.Id).ToListAsync();
                         foreach (Guid id in AminUserIds)
                         {
                             await _notificationRepository.AddNotification(new NotificationRequest
@@ -481,7 +481,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
                 }
 
-                var checkerpackage = _context.CheckrPackageDetails.FirstOrDefault(p => p.Status == 1);
+                var checkerpackage = _context.CheckrPackageDetails.FirstOrDefault(p => p.Status == (byte)Status.Active);
 
                 // The work location uses the state and country codes. A missing lookup row gives
                 // an empty code instead of throwing an error.
@@ -572,7 +572,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     return response;
                 }
 
-                var checkerpackage = _context.CheckrPackageDetails.FirstOrDefault(p => p.Status == 1);
+                var checkerpackage = _context.CheckrPackageDetails.FirstOrDefault(p => p.Status == (byte)Status.Active);
 
 
                 var state = caregiverdetails == null ? string.Empty : _context.States.FirstOrDefault(x => x.StateId == caregiverdetails.StateId)?.StateCode ?? string.Empty;

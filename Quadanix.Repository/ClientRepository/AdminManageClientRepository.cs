@@ -133,12 +133,12 @@ namespace Quadanix.Repository.ClientRepository
                 // The first row of the first table must have an int "ReturnCode" column. A value
                 // of 1 means success and -1 means the client was not found. Any other value falls
                 // to the default case and gives a 500.
-                int flag = result.Tables[0].Rows[0].Field<int>("ReturnCode");
+                int returnCode = result.Tables[0].Rows[0].Field<int>("ReturnCode");
 
                 // Notifications are sent only when the procedure reports success and the new
                 // status is 0. A status of 2 is a delete, and other values are ordinary status
                 // changes; none of them notify anyone.
-                if (flag == 1 && model.Status ==0)
+                if (returnCode == 1 && model.Status == (int)Status.Inactive)
                 {
                     // If the procedure returns a null AgencyAdminId, Guid.Empty becomes the
                     // notification recipient. A null client name becomes an empty string in the
@@ -224,7 +224,7 @@ namespace Quadanix.Repository.ClientRepository
                     }
                 }
 
-                switch (flag)
+                switch (returnCode)
                 {
                     // A missing client returns code 400 here, while the not-found message is
                     // reused. This is different from the 404 that the list endpoint uses.

@@ -58,7 +58,7 @@ namespace Quadanix.Repository.ClientRepository
                 }
 
                 // Handle Flexible schedule type
-                if (request.ScheduleType == 2) // Flexible
+                if (request.ScheduleType == (byte)ScheduleType.Hours) // Flexible
                 {
                     // This throw, like the one for slots, is caught below and returned as a 500,
                     // not a 400. The staged deletions are never saved.
@@ -68,21 +68,21 @@ namespace Quadanix.Repository.ClientRepository
                     }
 
                     // Update ClientDetails based on profile type
-                    if (request.ProfileType == 1) // Independent
+                    if (request.ProfileType == (byte)ProfileType.Independent)
                     {
                         // A ProfileType other than 1 or 2 leaves both column sets untouched, while
                         // the availability rows for that type are still replaced.
                         client.IndependentScheduleType = request.ScheduleType;
                         client.IndependentHoursAvailablePerWeek = request.TotalHoursPerWeek;
                     }
-                    else if (request.ProfileType == 2) // Associate
+                    else if (request.ProfileType == (byte)ProfileType.Associated)
                     {
                         client.AssociatedScheduleType = request.ScheduleType;
                         client.AssociatedHoursAvailablePerWeek = request.TotalHoursPerWeek;
                     }
                 }
                 // Handle Specific schedule type
-                else if (request.ScheduleType == 1) // Specific
+                else if (request.ScheduleType == (byte)ScheduleType.Days) // Specific
                 {
                     if (request.SpecificLists == null || !request.SpecificLists.Any())
                     {
@@ -90,14 +90,14 @@ namespace Quadanix.Repository.ClientRepository
                     }
 
                     // Update ClientDetails based on profile type
-                    if (request.ProfileType == 1) // Independent
+                    if (request.ProfileType == (byte)ProfileType.Independent)
                     {
                         client.IndependentScheduleType = request.ScheduleType;
                         // Specific schedules zero the weekly total, so the hours field cannot
                         // contradict the slot rows.
                         client.IndependentHoursAvailablePerWeek = 0;
                     }
-                    else if (request.ProfileType == 2) // Associate
+                    else if (request.ProfileType == (byte)ProfileType.Associated)
                     {
                         client.AssociatedScheduleType = request.ScheduleType;
                         client.AssociatedHoursAvailablePerWeek = 0;

@@ -149,7 +149,7 @@ namespace Quadanix.Repository.ClientRepository
                 var page = request.Page <= 0 ? 1 : request.Page;
                 var pageSize = request.PageSize <= 0 ? 10 : request.PageSize;
 
-                var completedMeetingCaregiver = await _context.Meetings.Where(m => m.ClientId == clientId && m.MeetingStatus == 2).Select(m => m.CaregiverId).Distinct().ToListAsync();
+                var completedMeetingCaregiver = await _context.Meetings.Where(m => m.ClientId == clientId && m.MeetingStatus == (byte)MeetingStatus.Completed).Select(m => m.CaregiverId).Distinct().ToListAsync();
 
                 var pairingDetails = await _context.ClientPairingDetails.Where(p => p.ClientId == clientId).ToListAsync();
 

@@ -12,7 +12,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using SqlClient = Microsoft.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using Quadanix.Library.ViewModels.Common.MasterStatusModel;
 namespace Quadanix.Repository.ClientRepository
 {
@@ -25,9 +25,9 @@ namespace Quadanix.Repository.ClientRepository
             {
                 var parameters = new[]
                 {
-                    new SqlClient.SqlParameter("@Email", resetPasswordModel.Email),
-                    new SqlClient.SqlParameter("@EncryptedPassword", AesEncryption.Encrypt(resetPasswordModel.Password)),
-                    new SqlClient.SqlParameter("@VerificationCode", (object?)resetPasswordModel.VerificationCode ?? DBNull.Value)
+                    new SqlParameter("@Email", resetPasswordModel.Email),
+                    new SqlParameter("@EncryptedPassword", AesEncryption.Encrypt(resetPasswordModel.Password)),
+                    new SqlParameter("@VerificationCode", (object?)resetPasswordModel.VerificationCode ?? DBNull.Value)
                 };
 
                 var ds = await DbHelper.GetDataSet("sp_ResetClientPassword", CommandType.StoredProcedure, parameters, ConnectionString);
@@ -91,8 +91,8 @@ namespace Quadanix.Repository.ClientRepository
             {
                 var parameters = new[]
                 {
-            new SqlClient.SqlParameter("@ClientId", userId),
-            new SqlClient.SqlParameter("@USCountryId", _configuration.GetValue<int>("USCountryId"))
+            new SqlParameter("@ClientId", userId),
+            new SqlParameter("@USCountryId", _configuration.GetValue<int>("USCountryId"))
         };
 
                 var ds = await DbHelper.GetDataSet("sp_GetClientProfileById", CommandType.StoredProcedure, parameters, ConnectionString);
@@ -182,7 +182,7 @@ namespace Quadanix.Repository.ClientRepository
             var response = new ResponseViewModel();
             try
             {
-                var retParam = new SqlClient.SqlParameter
+                var retParam = new SqlParameter
                 {
                     SqlDbType = System.Data.SqlDbType.Int,
                     Direction = System.Data.ParameterDirection.ReturnValue
@@ -213,32 +213,32 @@ namespace Quadanix.Repository.ClientRepository
 
                 var parameters = new[]
                 {
-                        new SqlClient.SqlParameter("@Id", model.Id),
-                        new SqlClient.SqlParameter("@FirstName", model.FirstName.Trim()),
-                        new SqlClient.SqlParameter("@MiddleName", model.MiddleName?.Trim() ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@LastName", model.LastName.Trim()),
-                        new SqlClient.SqlParameter("@Age", model.Age ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@Gender", model.Gender),
-                        new SqlClient.SqlParameter("@Phone", model.Phone?.Trim() ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@AlternatePhone", model.AlternatePhone?.Trim() ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@Address", model.Address?.Trim()),
-                        new SqlClient.SqlParameter("@Latitude", model.latitude! ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@Longitude", model.longitude! ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@PostalCode", model.PostalCode?.Trim()),
-                        new SqlClient.SqlParameter("@City", model.City?.Trim()),
-                        new SqlClient.SqlParameter("@StateId", model.StateId),
-                        new SqlClient.SqlParameter("@CountryId", model.CountryId),
-                        new SqlClient.SqlParameter("@Preferredlanguage", model.Preferredlanguage?.Trim() ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@PetsDetails", model.PetsDetails?.Trim() ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@CommunicationStyle", model.CommunicationStyle ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@OtherCommunicationNote", model.OtherCommunicationNote ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@EquipmentIds", equipmentIds ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@EquipmentOtherNote", model.OtherEquipmentNote ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@Allergies", model.Allergies ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@SensitiveTriggers", model.SensitiveTriggers ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@AdditionalDetails", model.AdditionalDetails ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@DefineGoals", goalsString ?? (object)DBNull.Value),
-                        new SqlClient.SqlParameter("@UpdatedBy", userId),
+                        new SqlParameter("@Id", model.Id),
+                        new SqlParameter("@FirstName", model.FirstName.Trim()),
+                        new SqlParameter("@MiddleName", model.MiddleName?.Trim() ?? (object)DBNull.Value),
+                        new SqlParameter("@LastName", model.LastName.Trim()),
+                        new SqlParameter("@Age", model.Age ?? (object)DBNull.Value),
+                        new SqlParameter("@Gender", model.Gender),
+                        new SqlParameter("@Phone", model.Phone?.Trim() ?? (object)DBNull.Value),
+                        new SqlParameter("@AlternatePhone", model.AlternatePhone?.Trim() ?? (object)DBNull.Value),
+                        new SqlParameter("@Address", model.Address?.Trim()),
+                        new SqlParameter("@Latitude", model.latitude! ?? (object)DBNull.Value),
+                        new SqlParameter("@Longitude", model.longitude! ?? (object)DBNull.Value),
+                        new SqlParameter("@PostalCode", model.PostalCode?.Trim()),
+                        new SqlParameter("@City", model.City?.Trim()),
+                        new SqlParameter("@StateId", model.StateId),
+                        new SqlParameter("@CountryId", model.CountryId),
+                        new SqlParameter("@Preferredlanguage", model.Preferredlanguage?.Trim() ?? (object)DBNull.Value),
+                        new SqlParameter("@PetsDetails", model.PetsDetails?.Trim() ?? (object)DBNull.Value),
+                        new SqlParameter("@CommunicationStyle", model.CommunicationStyle ?? (object)DBNull.Value),
+                        new SqlParameter("@OtherCommunicationNote", model.OtherCommunicationNote ?? (object)DBNull.Value),
+                        new SqlParameter("@EquipmentIds", equipmentIds ?? (object)DBNull.Value),
+                        new SqlParameter("@EquipmentOtherNote", model.OtherEquipmentNote ?? (object)DBNull.Value),
+                        new SqlParameter("@Allergies", model.Allergies ?? (object)DBNull.Value),
+                        new SqlParameter("@SensitiveTriggers", model.SensitiveTriggers ?? (object)DBNull.Value),
+                        new SqlParameter("@AdditionalDetails", model.AdditionalDetails ?? (object)DBNull.Value),
+                        new SqlParameter("@DefineGoals", goalsString ?? (object)DBNull.Value),
+                        new SqlParameter("@UpdatedBy", userId),
                         retParam
                     };
 
@@ -285,8 +285,8 @@ namespace Quadanix.Repository.ClientRepository
             {
                 var parameters = new[]
                 {
-                    new SqlClient.SqlParameter("@ClientId", userId),
-                    new SqlClient.SqlParameter("@ImageName", imageName)
+                    new SqlParameter("@ClientId", userId),
+                    new SqlParameter("@ImageName", imageName)
                 };
 
                 var ds = await DbHelper.GetDataSet("sp_UpdateClientProfileImage", CommandType.StoredProcedure, parameters, ConnectionString);
@@ -385,29 +385,29 @@ namespace Quadanix.Repository.ClientRepository
             var response = new ResponseViewModel();
             try
             {
-                var resultParam = new SqlClient.SqlParameter("@Result", System.Data.SqlDbType.Int)
+                var resultParam = new SqlParameter("@Result", System.Data.SqlDbType.Int)
                 {
                     Direction = System.Data.ParameterDirection.Output
                 };
 
-                var agencyIdParam = new SqlClient.SqlParameter("@AgencyId", System.Data.SqlDbType.UniqueIdentifier)
+                var agencyIdParam = new SqlParameter("@AgencyId", System.Data.SqlDbType.UniqueIdentifier)
                 {
                     Direction = System.Data.ParameterDirection.Output
                 };
 
-                var agencyNameParam = new SqlClient.SqlParameter("@AgencyName", System.Data.SqlDbType.NVarChar, 300)
+                var agencyNameParam = new SqlParameter("@AgencyName", System.Data.SqlDbType.NVarChar, 300)
                 {
                     Direction = System.Data.ParameterDirection.Output
                 };
-                var cityParam = new SqlClient.SqlParameter("@City", System.Data.SqlDbType.NVarChar, 100)
+                var cityParam = new SqlParameter("@City", System.Data.SqlDbType.NVarChar, 100)
                 {
                     Direction = System.Data.ParameterDirection.Output
                 };
 
                 var parameters = new[]
                 {
-                        new SqlClient.SqlParameter("@Code", code),
-                        new SqlClient.SqlParameter("@Email", Email),
+                        new SqlParameter("@Code", code),
+                        new SqlParameter("@Email", Email),
                         agencyIdParam,
                         agencyNameParam,
                         cityParam,

@@ -54,7 +54,7 @@ public partial class ClientRepository : IClientRepository
                     // Independent meetings are matched against availability rows with ProfileType
                     // 1, associated meetings against ProfileType 2, so each profile keeps its own
                     // weekly days.
-                    var checkCaregiverAvail = _context.CaregiversAvailabilities.Any(x => x.CaregiverId == meeting.CaregiverId && x.Day == day && x.ProfileType == 1);
+                    var checkCaregiverAvail = _context.CaregiversAvailabilities.Any(x => x.CaregiverId == meeting.CaregiverId && x.Day == day && x.ProfileType == (byte)ProfileType.Independent);
                     if (!checkCaregiverAvail)
                     {
                         response.Code = StatusCodes.Status410Gone;
@@ -71,7 +71,7 @@ public partial class ClientRepository : IClientRepository
                 if (meeting.Caregiver.CaregiversDetails.FirstOrDefault()?.AssociatedScheduleType == (int)ScheduleType.Full_Time_Available)
                 {
                     var day = Convert.ToInt32(Convert.ToDateTime(request.StartTime).DayOfWeek) == 0 ? 7 : Convert.ToInt32(Convert.ToDateTime(request.StartTime).DayOfWeek);
-                    var checkCaregiverAvail = _context.CaregiversAvailabilities.Any(x => x.CaregiverId == meeting.CaregiverId && x.Day == day && x.ProfileType == 2);
+                    var checkCaregiverAvail = _context.CaregiversAvailabilities.Any(x => x.CaregiverId == meeting.CaregiverId && x.Day == day && x.ProfileType == (byte)ProfileType.Associated);
                     if (!checkCaregiverAvail)
                     {
                         response.Code = StatusCodes.Status410Gone;

@@ -17,7 +17,6 @@ using Quadanix.Interface.Repository.CommonRepository;
 using Quadanix.Interface.Repository.NotificationRepository;
 using Quadanix.Library.Enumeration;
 using Quadanix.Library.Resources;
-using CommonResources = Quadanix.Library.Resources.CommonResources;
 
 namespace Quadanix.Repository.ClientRepository
 {

@@ -500,9 +500,8 @@ namespace Quadanix.Repository.CommonRepository
             try
             {
                 DataTable sampleTable = new DataTable();
-                // Only RequestId 2, the client import template, is supported. Any other id returns
-                // 404.
-                if (request.RequestId == 2)
+                // Only the client import template is supported. Any other id returns 404.
+                if (request.RequestId == (int)UserType.Client)
                 {
                     sampleTable = Quadanix.Library.Helpers.SampleDataHelper.GetClientSampleTable();
 
