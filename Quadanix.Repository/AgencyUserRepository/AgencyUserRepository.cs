@@ -592,7 +592,7 @@ namespace Quadanix.Repository.AgencyUserRepository
 
                     if (await _mailHelper.SendEmailAsync(mailRequest))
                     {
-                        var oldVerificationCode = _context.AgencyUserVerificationCodes.Where(x => x.Userid == userDetails.UserId && x.Verificationcodetype == 2).ToList();
+                        var oldVerificationCode = _context.AgencyUserVerificationCodes.Where(x => x.Userid == userDetails.UserId && x.Verificationcodetype == (byte)VerificationCodeType.ResetPassword).ToList();
                         if (oldVerificationCode.Any())
                         {
                             _context.AgencyUserVerificationCodes.RemoveRange(oldVerificationCode);
@@ -610,7 +610,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                         {
                             Userid = userDetails.UserId,
                             Verificationcode = verificationCode,
-                            Verificationcodetype = 2,
+                            Verificationcodetype = (byte)VerificationCodeType.ResetPassword,
                             Expirationdate = expirationDate
                         };
 
@@ -675,7 +675,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                     var user = _context.AgencyUsers.FirstOrDefault(u => u.Id == userid);
                     if (user != null)
                     {
-                        var resetPasswordRequest = await _context.AgencyUserVerificationCodes.Where(x => x.Userid == user.Id && x.Verificationcodetype == 2 && x.Expirationdate > DateTime.UtcNow).OrderByDescending(x => x.Expirationdate).FirstOrDefaultAsync();
+                        var resetPasswordRequest = await _context.AgencyUserVerificationCodes.Where(x => x.Userid == user.Id && x.Verificationcodetype == (byte)VerificationCodeType.ResetPassword && x.Expirationdate > DateTime.UtcNow).OrderByDescending(x => x.Expirationdate).FirstOrDefaultAsync();
                         if (resetPasswordRequest == null)
                         {
                             return new ResponseViewModel

@@ -216,9 +216,8 @@ namespace Quadanix.Repository.CaregiverRepository
                     var scheduleType = request.IsIndependent ? client.IndependentScheduleType : client.AssociatedScheduleType;
                     if (request.IsIndependent)
                     {
-                        // Independent bookings match availability rows whose ProfileType equals
-                        // ApprovalStatus.Approve.
-                        if (scheduleType == 1 && !_context.ClientAvailabilities.Any(x => x.ClientId == request.ClientId && x.Day == day && x.ProfileType == (byte)ApprovalStatus.Approve))
+                        // Independent bookings match the client's independent availability rows.
+                        if (scheduleType == (byte)ScheduleType.Days && !_context.ClientAvailabilities.Any(x => x.ClientId == request.ClientId && x.Day == day && x.ProfileType == (byte)ProfileType.Independent))
                         {
                             response.Code = 410;
                             response.Message = string.Format(CommonResources.UserNotAvailableOnSelectedDay, CommonResources.ClientText, Convert.ToDateTime(request.StartTime).DayOfWeek.ToString());
@@ -228,7 +227,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     }
                     else
                     {
-                        if (scheduleType == 1)
+                        if (scheduleType == (byte)ScheduleType.Days)
                         {
                             // Agency bookings match availability rows whose ProfileType equals
                             // ApprovalStatus.Pending.

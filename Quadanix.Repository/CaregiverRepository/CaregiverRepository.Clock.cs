@@ -75,7 +75,7 @@ namespace Quadanix.Repository.CaregiverRepository
                         return responseViewModel;
                     }
                     meeting.ClockOut = currentTime;
-                    meeting.MeetingStatus = 2;
+                    meeting.MeetingStatus = (byte)MeetingStatus.Completed;
                     // The caregiver's name fills both the client's stored notification and the
                     // push message below.
                     var caregiverData = await _commonRepository.GetCaregiverAsync(caregiverId, null);

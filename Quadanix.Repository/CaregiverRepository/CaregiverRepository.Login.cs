@@ -71,7 +71,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     return response;
                 }
 
-                if (status == 2)
+                if (status == (int)Status.Delete)
                 {
                     response.Status = false;
                     response.Message = string.Format(CommonResources.NotFound, CommonResources.Account);
@@ -79,7 +79,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     return response;
                 }
 
-                if (status == 0 && isEmailVerified)
+                if (status == (int)Status.Inactive && isEmailVerified)
                 {
 
                     response.Status = false;
@@ -89,7 +89,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     return response;
 
                 }
-                if (status == 0 && !isEmailVerified)
+                if (status == (int)Status.Inactive && !isEmailVerified)
                 {
 
                     var registrationResponse = new CaregiverRegistrationResponse()

@@ -98,7 +98,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 return response;
             }
 
-            meeting.MeetingStatus = 1; // Accepted
+            meeting.MeetingStatus = (byte)MeetingStatus.Accepted;
             meeting.UpdatedOn = DateTime.UtcNow;
             meeting.UpdatedBy = caregiverId;
             // The status change is saved before any notification is built. If a notification step
@@ -179,7 +179,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
             // Status 5 and the decline note are written in the same SaveChanges, so the status and
             // the note are committed together or not at all.
-            meeting.MeetingStatus = 5; 
+            meeting.MeetingStatus = (byte)MeetingStatus.Declined;
             meeting.UpdatedOn = DateTime.UtcNow;
             meeting.UpdatedBy = caregiverId;
 

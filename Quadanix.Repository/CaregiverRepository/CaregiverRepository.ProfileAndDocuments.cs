@@ -150,7 +150,7 @@ namespace Quadanix.Repository.CaregiverRepository
             {
                 // Get basic caregiver info
                 CaregiverBasicViewModel caregiver = await _commonRepository.GetCaregiverAsync(userId);
-                if (caregiver == null || caregiver.Status == 0)
+                if (caregiver == null || caregiver.Status == (byte)Status.Inactive)
                 {
                     response.Status = false;
                     response.Code = 404;
@@ -349,7 +349,7 @@ namespace Quadanix.Repository.CaregiverRepository
             try
             {
                 //Added to validate the enter other doc type note
-                if (request.DocumentType == 101 && (string.IsNullOrEmpty(request.OtherDocTypeNote)))
+                if (request.DocumentType == (int)CaregiverDocumentType.Other && (string.IsNullOrEmpty(request.OtherDocTypeNote)))
                 {
                     response.Status = false;
                     response.Code = 400;

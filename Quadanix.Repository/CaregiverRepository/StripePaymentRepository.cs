@@ -497,20 +497,20 @@ namespace Quadanix.Repository.CaregiverRepository
                 });
 
 
-                var req2 = new CreateInvitationRequest
+                var invitationRequest = new CreateInvitationRequest
                 {
                     candidate_id = caregiverdetails.CheckerCandidateId,
                     package = checkerpackage?.CheckrPackageName ?? "kare_package",
                     work_locations = workLocations
                 };
 
-                var response1 = await _checkrHelper.CreateInvitationAsync(req2);
+                var invitationResponse = await _checkrHelper.CreateInvitationAsync(invitationRequest);
 
-                if(response1!=null)
+                if(invitationResponse!=null)
                 {
-                    caregiverdetails.CheckerInvitationId = response1.id;
+                    caregiverdetails.CheckerInvitationId = invitationResponse.id;
                     // expires_at is converted using the current culture's date parsing rules.
-                    caregiverdetails.CheckerInvitationExpiryDate = Convert.ToDateTime(response1.expires_at);
+                    caregiverdetails.CheckerInvitationExpiryDate = Convert.ToDateTime(invitationResponse.expires_at);
 
                     // The status procedure runs on its own connection before SaveChangesAsync. A
                     // status row can therefore exist even if the later save of the invitation ID
@@ -518,10 +518,10 @@ namespace Quadanix.Repository.CaregiverRepository
                     response = await this.AddCaregiverCheckrStatus(new checkrStatusModel
                     {
                         CaregiverId = caregiverId,
-                        ReferenceId = response1.id,
-                        CheckrStatus = 4,
-                        ParentCheckrStatus = 1,
-                        InvitationExpiryDate = Convert.ToDateTime(response1.expires_at)
+                        ReferenceId = invitationResponse.id,
+                        CheckrStatus = (int)CheckrStatus.InvitationSent,
+                        ParentCheckrStatus = (int)CheckrParentStatus.CheckrInvitation,
+                        InvitationExpiryDate = Convert.ToDateTime(invitationResponse.expires_at)
                     });
 
                 }
@@ -585,26 +585,26 @@ namespace Quadanix.Repository.CaregiverRepository
                     country = country
                 });
 
-                var req2 = new CreateInvitationRequest
+                var invitationRequest = new CreateInvitationRequest
                 {
                     candidate_id = caregiverdetails.CheckerCandidateId,
                     package = checkerpackage?.CheckrPackageName ?? "kare_package",
                     work_locations = workLocations
                 };
 
-                var response1 = await _checkrHelper.CreateInvitationAsync(req2);
+                var invitationResponse = await _checkrHelper.CreateInvitationAsync(invitationRequest);
 
-                if( response1 != null)
+                if( invitationResponse != null)
                 {
-                    caregiverdetails.CheckerInvitationId = response1.id;
-                    caregiverdetails.CheckerInvitationExpiryDate = Convert.ToDateTime(response1.expires_at);
+                    caregiverdetails.CheckerInvitationId = invitationResponse.id;
+                    caregiverdetails.CheckerInvitationExpiryDate = Convert.ToDateTime(invitationResponse.expires_at);
 
                     response = await this.AddCaregiverCheckrStatus(new checkrStatusModel
                     {
                         CaregiverId = caregiverdetails.CaregiverId,
-                        ReferenceId = response1.id,
-                        CheckrStatus = 11,
-                        ParentCheckrStatus = 1,
+                        ReferenceId = invitationResponse.id,
+                        CheckrStatus = (int)CheckrStatus.InvitationResent,
+                        ParentCheckrStatus = (int)CheckrParentStatus.CheckrInvitation,
                     });
 
                     // The details are saved only when the invitation succeeds, and only after the

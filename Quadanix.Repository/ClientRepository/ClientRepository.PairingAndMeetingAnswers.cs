@@ -70,12 +70,12 @@ namespace Quadanix.Repository.ClientRepository
 
                     // Type 1 is a plain note; type 2 is a note on a rescheduled meeting, which
                     // gets a different title and review text for the caregiver.
-                    if (requestModel.MeetingNoteType == 1)
+                    if (requestModel.MeetingNoteType == (int)MeetingNoteType.Notes)
                     {
                         notiTitle = string.Format(NotificationMessageResources.MeetingNoteAdded, clientName);
                         notiMessage = string.Format(NotificationMessageResources.NoteAdd, clientName);
                     }
-                    else if (requestModel.MeetingNoteType == 2)
+                    else if (requestModel.MeetingNoteType == (int)MeetingNoteType.RescheduleNote)
                     {
                         notiTitle = NotificationMessageResources.MeetingRescheduledNoteCaregiver;
                         notiMessage = string.Format(NotificationMessageResources.MeetingRescheduledNoteReview, clientName);
