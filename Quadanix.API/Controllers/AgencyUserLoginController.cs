@@ -56,7 +56,7 @@ namespace Quadanix.API.Controllers
             {
                 if (resendVerificationCodeModel != null && TryValidateModel(resendVerificationCodeModel))
                 {
-                    if (resendVerificationCodeModel.VerificationCodeType == 2)
+                    if (resendVerificationCodeModel.VerificationCodeType == (int)VerificationCodeType.ResetPassword)
                     {
                         response = await _agencyUserService.AgencySendPasswordResetCode(resendVerificationCodeModel);
                     }

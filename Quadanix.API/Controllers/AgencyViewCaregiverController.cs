@@ -102,7 +102,7 @@ namespace Quadanix.API.Controllers
                 // An ApprovalStatus of 2 is the rejection case, and it must carry a non-blank
                 // reason. Any other value goes to the service without this check, so the
                 // controller does not range-check the status.
-                if (requestModel.ApprovalStatus == 2 && string.IsNullOrWhiteSpace(requestModel.ApprovalReason))
+                if (requestModel.ApprovalStatus == (int)ApprovalStatus.Reject && string.IsNullOrWhiteSpace(requestModel.ApprovalReason))
                 {
                     ModelState.AddModelError(nameof(requestModel.ApprovalReason), "Approval reason is required when rejecting a caregiver.");
                     return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));

@@ -143,11 +143,11 @@ namespace Quadanix.API.Controllers
                     // VerificationCodeType selects the code to send: 2 sends a password-reset code
                     // and 1 sends an activation code. Any other value, such as 0 or 3, gets a 400
                     // with InvalidVerificationCodeType.
-                    if (resendVerificationCodeModel.VerificationCodeType == 2)
+                    if (resendVerificationCodeModel.VerificationCodeType == (int)VerificationCodeType.ResetPassword)
                     {
                         response = await _clientService.SendPasswordResetCode(resendVerificationCodeModel);
                     }
-                    else if (resendVerificationCodeModel.VerificationCodeType == 1)
+                    else if (resendVerificationCodeModel.VerificationCodeType == (int)VerificationCodeType.Activation)
                     {
                         response = await _clientService.SendActivationCode(resendVerificationCodeModel);
                     }
