@@ -203,15 +203,13 @@ namespace Quadanix.Repository.AgencyManageRoleRepository
                     SqlDbType = SqlDbType.Int
                 };
 
-                // The model is cast to CreateAgencyRoleModel to reach the shared role fields. If
-                // the cast fails, the exception is caught below and the call returns 500.
-                var dtParam = DbHelper.ToDataTable(((CreateAgencyRoleModel)model).Permissions);
+                var dtParam = DbHelper.ToDataTable(model.Permissions);
 
                 var parameters = new[]
                 {
                 new SqlParameter("@AgencyId", model.AgencyId),
-                new SqlParameter("@RoleName", ((CreateAgencyRoleModel)model).RoleName),
-                new SqlParameter("@Description", ((CreateAgencyRoleModel)model).Description ?? (object)DBNull.Value),
+                new SqlParameter("@RoleName", model.RoleName),
+                new SqlParameter("@Description", model.Description ?? (object)DBNull.Value),
                 new SqlParameter("@CreatedBy", model.CreatedBy),
                 new SqlParameter("@Permissions", dtParam)
                 {
@@ -278,14 +276,12 @@ namespace Quadanix.Repository.AgencyManageRoleRepository
                     Direction = ParameterDirection.Output
                 };
 
-                // Update uses the same table type and cast as add, so UpdateAgencyRoleModel must
-                // also be usable as a CreateAgencyRoleModel.
-                DataTable dtParam = DbHelper.ToDataTable(((CreateAgencyRoleModel)model).Permissions);
+                DataTable dtParam = DbHelper.ToDataTable(model.Permissions);
                 var parameters = new[]
                 {
                 new SqlParameter("@Id", model.Id),
-                new SqlParameter("@RoleName", ((CreateAgencyRoleModel)model).RoleName),
-                new SqlParameter("@Description", ((CreateAgencyRoleModel)model).Description ?? (object)DBNull.Value),
+                new SqlParameter("@RoleName", model.RoleName),
+                new SqlParameter("@Description", model.Description ?? (object)DBNull.Value),
                 new SqlParameter("@UpdatedBy", model.UpdatedBy),
                 new SqlParameter("@Permissions", dtParam)
                 {

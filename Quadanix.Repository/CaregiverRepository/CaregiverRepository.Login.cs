@@ -137,7 +137,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
 
                 userDetails.ProfileImagePath = profileImagePath;
-                userDetails.Gender = profileRow["Gender"] != DBNull.Value ? Convert.ToByte(profileRow["Gender"]) : (byte?)null;
+                userDetails.Gender = profileRow["Gender"] != DBNull.Value ? Convert.ToByte(profileRow["Gender"]) : null;
 
                 userDetails.Token = _tokenRepository.GenerateTokenForCaregiverUsers(userClaim);
 
@@ -172,7 +172,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
                 userDetails.IsRequestedForCheckr = _context.CaregiverCheckrBackgroundStatuses
                                   .Any(x => x.CaregiverId == userId &&
-                                            (int?)x.Status == (int)CheckrStatus.AwaitingForPayment);
+                                            x.Status == (int)CheckrStatus.AwaitingForPayment);
 
                 if (string.IsNullOrWhiteSpace(Address) || string.IsNullOrWhiteSpace(City) || StateId == null || StateId <= 0 || CountryId == null || CountryId <= 0 || string.IsNullOrWhiteSpace(PostalCode))
                 {

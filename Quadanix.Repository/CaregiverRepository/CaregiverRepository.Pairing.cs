@@ -187,7 +187,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     ClockOut = meeting.ClockOut,
                     MeetingNotes = meetingNotes,
                     IntroNotes = meeting.Note,
-                    MeetingStatus = (int)meeting.MeetingStatus,
+                    MeetingStatus = meeting.MeetingStatus,
                     IsCreatedByMe = meeting.CreatedBy == caregiverId ? "true" : "false",
                     IsCaregiverCheckedIn = meeting.ClockIn != null ? true : false,
                     DaysName = meeting.IsIndependent == true
@@ -198,7 +198,7 @@ namespace Quadanix.Repository.CaregiverRepository
                             .Any(x => x.ProfileType == (byte)ProfileType.Independent)
                             ? string.Join(",", meeting.Client.ClientAvailabilities
                                 .Where(x => x.ProfileType == (byte)ProfileType.Independent)
-                                .Select(ca => GlobalCode.GetEnumDescription<CaregiverAvailabilityDays>((int)ca.Day)))
+                                .Select(ca => GlobalCode.GetEnumDescription<CaregiverAvailabilityDays>(ca.Day)))
                         : meeting.IsIndependent == false
                         && meeting.Client.ClientDetails
                             .Select(x => x.AssociatedScheduleType)
@@ -207,7 +207,7 @@ namespace Quadanix.Repository.CaregiverRepository
                             .Any(x => x.ProfileType == (byte)ProfileType.Associated)
                             ? string.Join(",", meeting.Client.ClientAvailabilities
                                 .Where(x => x.ProfileType == (byte)ProfileType.Associated)
-                                .Select(ca => GlobalCode.GetEnumDescription<CaregiverAvailabilityDays>((int)ca.Day)))
+                                .Select(ca => GlobalCode.GetEnumDescription<CaregiverAvailabilityDays>(ca.Day)))
                             : null,
                     AvailableHours = meeting.IsIndependent == true
                         && meeting.Client.ClientDetails

@@ -49,7 +49,7 @@ namespace Quadanix.Repository.CaregiverRepository
 {
                         ParameterName = "@Dob",
                         SqlDbType = SqlDbType.Date,
-                        Value = model.DOB != null ? (object)ParseDate(model.DOB) : DBNull.Value
+                        Value = model.DOB != null ? ParseDate(model.DOB) : DBNull.Value
                     },
                     new SqlParameter("@Gender", model.Gender),
                     new SqlParameter("@Phone", model.Phone.Trim()),
@@ -225,7 +225,7 @@ namespace Quadanix.Repository.CaregiverRepository
             {
                 var parameters = new SqlParameter[]
                 {
-                   new SqlParameter("@SearchText", string.IsNullOrWhiteSpace(searchText) ? (object)DBNull.Value : searchText),
+                   new SqlParameter("@SearchText", string.IsNullOrWhiteSpace(searchText) ? DBNull.Value : searchText),
                 };
 
                 DataSet ds = await DbHelper.GetDataSet(
@@ -382,8 +382,8 @@ namespace Quadanix.Repository.CaregiverRepository
                 {
                     Id = entity.Id,
                     DocumentTitle = entity.Title!,
-                    DocumentType = (int)entity.DocType,
-                    DocumentTypeName = GlobalCode.GetEnumDescription<Enums.CaregiverDocumentType>((int)entity.DocType),
+                    DocumentType = entity.DocType,
+                    DocumentTypeName = GlobalCode.GetEnumDescription<Enums.CaregiverDocumentType>(entity.DocType),
                     DocumentUrl = cdnUrl + entity.DocPath,
                     DocumentFileName = entity.DocPath!,
 

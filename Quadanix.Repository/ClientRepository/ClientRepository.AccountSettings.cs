@@ -49,7 +49,7 @@ namespace Quadanix.Repository.ClientRepository
                         string agencyName = dt.Tables[0].Columns.Contains("AgencyName") ? Convert.ToString(dt.Tables[0].Rows[0]["AgencyName"]) : string.Empty;
                         // A DBNull in ApprovalStatus makes Convert.ToByte throw, so the column
                         // must always carry a value when present.
-                        byte? approvalstatus = dt.Tables[0].Columns.Contains("ApprovalStatus") ? Convert.ToByte(dt.Tables[0].Rows[0]["ApprovalStatus"]) : (byte?)null;
+                        byte? approvalstatus = dt.Tables[0].Columns.Contains("ApprovalStatus") ? Convert.ToByte(dt.Tables[0].Rows[0]["ApprovalStatus"]) : null;
                         clientAgencyDataModel.AgencyName = agencyName;
                         clientAgencyDataModel.ApprovalStatus = approvalstatus;
 

@@ -47,7 +47,7 @@ namespace Quadanix.Repository.ClientRepository
 
                 // Delete existing availability records for this client and profile type
                 var existingAvailabilities = await _context.ClientAvailabilities
-                    .Where(x => x.ClientId == userId && x.ProfileType == (int)request.ProfileType)
+                    .Where(x => x.ClientId == userId && x.ProfileType == request.ProfileType)
                     .ToListAsync();
 
                 // Removal is only tracked here. It is applied by the same SaveChangesAsync as the

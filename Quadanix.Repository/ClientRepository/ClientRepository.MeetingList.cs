@@ -183,7 +183,7 @@ namespace Quadanix.Repository.ClientRepository
                     ClockOut = meeting.ClockOut,
                     MeetingNotes = meetingNotes,
                     IntroNotes = meeting.Note,
-                    MeetingStatus = (int)meeting.MeetingStatus
+                    MeetingStatus = meeting.MeetingStatus
                 };
 
                 // Sent as the strings "true" and "false", not as a boolean.

@@ -183,8 +183,8 @@ public partial class ClientRepository : IClientRepository
                         await _notificationRepository.SendNotification(caregiverId, payload, (byte)NotificationType.Meetings, (byte)UserType.Caregiver);
                         // Only an approved and active link counts as the caregiver's or client's
                         // agency; with no such link the id comes back as its default.
-                        var agencyId = _context.CaregiversAssociatedAgencies.Where(x => x.CaregiversId == (Guid?)caregiverId && x.ApprovalStatus == (int?)1 && x.Status == (int?)1).Select(x => x.AgencyId).FirstOrDefault();
-                        var clientAgencyId = _context.ClientAssociatedAgencies.Where(x => x.ClientId == clientId && x.ApprovalStatus == (int?)1 && x.Status == (int?)1).Select(x => x.AgencyId).FirstOrDefault();
+                        var agencyId = _context.CaregiversAssociatedAgencies.Where(x => x.CaregiversId == (Guid?)caregiverId && x.ApprovalStatus == (byte)ApprovalStatus.Approve && x.Status == (byte)Status.Active).Select(x => x.AgencyId).FirstOrDefault();
+                        var clientAgencyId = _context.ClientAssociatedAgencies.Where(x => x.ClientId == clientId && x.ApprovalStatus == (byte)ApprovalStatus.Approve && x.Status == (byte)Status.Active).Select(x => x.AgencyId).FirstOrDefault();
                         // The agency admin is told only when caregiver and client belong to the
                         // same agency.
                         if (agencyId == clientAgencyId)
@@ -192,7 +192,7 @@ public partial class ClientRepository : IClientRepository
                             // The admin is found through an active role named admin in that
                             // agency, compared without regard to case, and then the first agency
                             // user marked as admin who holds that role.
-                            var agencyRole = _context.AgencyRoles.Where(x => x.RoleName.ToLower() == "admin" && x.Status == (int?)(byte)Status.Active && x.AgencyId == clientAgencyId).Select(x => x.Id).FirstOrDefault();
+                            var agencyRole = _context.AgencyRoles.Where(x => x.RoleName.ToLower() == "admin" && x.Status == (byte)Status.Active && x.AgencyId == clientAgencyId).Select(x => x.Id).FirstOrDefault();
                             var agentAdmin = _context.AgencyUsers.Where(x => x.AgencyId == clientAgencyId && x.IsAgencyAdmin == true && x.RoleId == agencyRole).Select(x => x.Id).FirstOrDefault();
                             _ = await _notificationRepository.AddNotification(new NotificationRequest()
                             {

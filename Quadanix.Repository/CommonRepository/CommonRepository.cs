@@ -583,8 +583,8 @@ namespace Quadanix.Repository.CommonRepository
             {
                 var parameters = new List<SqlParameter>
                 {
-                    new SqlParameter("@Id", caregiverId.HasValue ? (object)caregiverId.Value : DBNull.Value),
-                    new SqlParameter("@Email", !string.IsNullOrWhiteSpace(email) ? (object)email : DBNull.Value)
+                    new SqlParameter("@Id", caregiverId.HasValue ? caregiverId.Value : DBNull.Value),
+                    new SqlParameter("@Email", !string.IsNullOrWhiteSpace(email) ? email : DBNull.Value)
                 };
 
                 DataSet dataSet = await DbHelper.GetDataSet(
@@ -632,8 +632,8 @@ namespace Quadanix.Repository.CommonRepository
             {
                 var parameters = new List<SqlParameter>
                 {
-                    new SqlParameter("@Id", clientId.HasValue ? (object)clientId.Value : DBNull.Value),
-                    new SqlParameter("@Email", !string.IsNullOrWhiteSpace(email) ? (object)email : DBNull.Value)
+                    new SqlParameter("@Id", clientId.HasValue ? clientId.Value : DBNull.Value),
+                    new SqlParameter("@Email", !string.IsNullOrWhiteSpace(email) ? email : DBNull.Value)
                 };
 
                 DataSet dataSet = await DbHelper.GetDataSet(
