@@ -281,13 +281,10 @@ namespace Quadanix.API.Controllers
         [ProducesResponseType(typeof(ResponseViewModel), StatusCodes.Status200OK)]
         public async Task<IActionResult> UpdateClientProfile(UpdateAgencyClientModel model)
         {
-            ResponseViewModel finalResponse = new ResponseViewModel();
             try
             {
-                Guid userId = UserClaims.UserId;
-                var result = await _agencyClientService.UpdateClientProfile(model, userId);
-                finalResponse = result;
-                return StatusCode(finalResponse.Code, finalResponse);
+                var response = await _agencyClientService.UpdateClientProfile(model, UserClaims.UserId);
+                return StatusCode(response.Code, response);
             }
             catch (Exception ex)
             {

@@ -88,11 +88,9 @@ namespace Quadanix.API.Controllers
 
             try
             {
-                var id = UserClaims.UserId;
-
                 // There is no [FromBody], but under [ApiController] a complex parameter is bound
                 // from the body anyway.
-                response = await _clientService.UpdateUserProfile(model, id);
+                response = await _clientService.UpdateUserProfile(model, UserClaims.UserId);
                 return StatusCode(response.Code, response);
             }
             catch (Exception ex)

@@ -283,8 +283,7 @@ namespace Quadanix.API.Controllers
             ResponseViewModel response = new();
             try
             {
-                ResponseViewModel result = await _commonService.GetStateListForDropdown(requestModel.RequestId);
-                response = result;
+                response = await _commonService.GetStateListForDropdown(requestModel.RequestId);
                 return StatusCode(response.Code, response);
             }
             catch (Exception ex)
@@ -335,8 +334,7 @@ namespace Quadanix.API.Controllers
             {
 
 
-                ResponseViewModel result = await _commonService.CheckInvitationAccepted(model);
-                response = result;
+                response = await _commonService.CheckInvitationAccepted(model);
                 return StatusCode(response.Code, response);
             }
             catch (Exception ex)
