@@ -31,7 +31,7 @@ namespace Quadanix.Library.ViewModels.AgencyDashboard
 
         public TimeSpan EndTime { get; set; }
 
-        // 👇 Clock-In / Clock-Out
+        // Clock-In / Clock-Out
         public TimeSpan? CaregiverClockInTime { get; set; }
         /// <summary>
         /// Null clock times mean the caregiver has not clocked in or out yet.
