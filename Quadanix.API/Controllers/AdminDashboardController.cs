@@ -55,7 +55,7 @@ namespace Quadanix.API.Controllers
             {
                 // The log label says GetAdminDashboardData while the action is GetAdminDashboard,
                 // so search logs for that label.
-                _logger.LogError("AdminDashboardController : GetAdminDashboardData : " + ex.Message);
+                _logger.LogError("AdminDashboardController : GetAdminDashboard : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }

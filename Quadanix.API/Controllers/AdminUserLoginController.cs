@@ -137,7 +137,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("AdminUserLoginController : ForgotPassword : " + ex.Message);
+                _logger.LogError("AdminUserLoginController : ResetPassword : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }

@@ -101,7 +101,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("AgencyUserLoginController : ForgotPassword : " + ex.Message);
+                _logger.LogError("AgencyUserLoginController : ResetPassword : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }

@@ -1076,7 +1076,7 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                _logger.LogError("ClientController : DeleteClientProfile : " + ex.Message);
+                _logger.LogError("ClientController : DeleteClientAccount : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));
             }         
