@@ -330,7 +330,7 @@ namespace Quadanix.Repository.NotificationRepository
                     // helper and does not stop the remaining tokens.
                     foreach (var token in tokens)
                     {
-                        await sendNotificationsKF(ToUserId, request, notificationType, token);
+                        await SendPushToDevice(ToUserId, request, notificationType, token);
                     }
                 }
             }
@@ -344,7 +344,7 @@ namespace Quadanix.Repository.NotificationRepository
         /// Sends one push message to a single device token; the notificationType and ToUserId
         /// arguments are not used in building the message.
         /// </summary>
-        private async Task sendNotificationsKF(Guid ToUserId, FcmNotification request, int notificationType, string token)
+        private async Task SendPushToDevice(Guid ToUserId, FcmNotification request, int notificationType, string token)
         {
             try
             {
@@ -393,7 +393,7 @@ namespace Quadanix.Repository.NotificationRepository
             }
             catch (Exception ex)
             {
-                _logger.LogError(ex, "Error in PUSH sendNotificationsKF");
+                _logger.LogError(ex, "Error in PUSH SendPushToDevice");
             }
         }
         #endregion

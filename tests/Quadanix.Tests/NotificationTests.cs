@@ -68,6 +68,6 @@ public class NotificationTests
             Data = { ScreenNavigation = "/", MeetingId = "", IsCreatedByMe = "false" }
         }, (int)NotificationType.MeetingCanceled, (int)UserType.Caregiver);
 
-        Assert.Equal(2, log.Errors.Count(e => e.Contains("sendNotificationsKF")));
+        Assert.Equal(2, log.Errors.Count(e => e.Contains("SendPushToDevice")));
     }
 }
