@@ -52,12 +52,12 @@ namespace Quadanix.Repository.AgencyUserRepository
 
             try
             {
-                var vals = new SqlParameter[]
+                var parameters = new SqlParameter[]
                 {
                     new SqlParameter("@Email", request.Email)
                 };
 
-                var data = await DbHelper.GetDataSet("sp_GetAgencyUserDataForLogin", CommandType.StoredProcedure, vals, ConnectionString);
+                var data = await DbHelper.GetDataSet("sp_GetAgencyUserDataForLogin", CommandType.StoredProcedure, parameters, ConnectionString);
 
                 if (data != null && data.Tables.Count > 0)
                 {
@@ -188,7 +188,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                 {
                     sortOrder = $"{gridBinder.SortInfo.Member} {gridBinder.SortInfo.Direction}";
                 }
-                var vals = new SqlParameter[]
+                var parameters = new SqlParameter[]
                 {
                      new SqlParameter("@PageNumber", request.KendoDataSourceRequest.Page),
                      new SqlParameter("@PageSize", request.KendoDataSourceRequest.PageSize),
@@ -201,7 +201,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                 var perksData = new AgencyUserDataModel();
 
 
-                var data = await DbHelper.GetDataSet("sp_GetAllAgencyUserList", CommandType.StoredProcedure, vals, ConnectionString);
+                var data = await DbHelper.GetDataSet("sp_GetAllAgencyUserList", CommandType.StoredProcedure, parameters, ConnectionString);
                 if (data != null && data.Tables.Count > 0)
                 {
                     perksData.AgencyUserList = GlobalCode.ConvertToList<AgencyUserListModel>(data.Tables[0]).ToList();
@@ -432,11 +432,11 @@ namespace Quadanix.Repository.AgencyUserRepository
                     Direction = ParameterDirection.ReturnValue,
                     SqlDbType = SqlDbType.Int
                 };
-                var vals = paramsDelete.Concat(new[] { returnCodeParam }).ToArray();
+                var parameters = paramsDelete.Concat(new[] { returnCodeParam }).ToArray();
 
 
 
-                DbHelper.ExecuteNonQuery("sp_UpdateAgencyUserStatus", CommandType.StoredProcedure, vals, ConnectionString);
+                DbHelper.ExecuteNonQuery("sp_UpdateAgencyUserStatus", CommandType.StoredProcedure, parameters, ConnectionString);
 
                 int result = (int)returnCodeParam.Value;
 
@@ -486,11 +486,11 @@ namespace Quadanix.Repository.AgencyUserRepository
                     Direction = ParameterDirection.ReturnValue,
                     SqlDbType = SqlDbType.Int
                 };
-                var vals = paramsDelete.Concat(new[] { returnCodeParam }).ToArray();
+                var parameters = paramsDelete.Concat(new[] { returnCodeParam }).ToArray();
 
 
 
-                DbHelper.ExecuteNonQuery("sp_UpdateAgencyUserStatus", CommandType.StoredProcedure, vals, ConnectionString);
+                DbHelper.ExecuteNonQuery("sp_UpdateAgencyUserStatus", CommandType.StoredProcedure, parameters, ConnectionString);
 
                 int result = (int)returnCodeParam.Value;
 
@@ -532,7 +532,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                     Direction = ParameterDirection.Output
                 };
 
-                var vals = new SqlParameter[]
+                var parameters = new SqlParameter[]
                 {
                     new SqlParameter("@Email", resendVerificationCodeModel.Email),
                     new SqlParameter("@CurrentDate", DateTime.UtcNow),
@@ -540,7 +540,7 @@ namespace Quadanix.Repository.AgencyUserRepository
                     returnCodeParam
                 };
 
-                var data = await DbHelper.GetDataSet("sp_GetAgencyUserVerificationCodeByEmail", CommandType.StoredProcedure, vals, ConnectionString);
+                var data = await DbHelper.GetDataSet("sp_GetAgencyUserVerificationCodeByEmail", CommandType.StoredProcedure, parameters, ConnectionString);
 
                 int returnCode = (int)returnCodeParam.Value;
                 if (returnCode == (int)Enums.SpReturnCode.NotFound)
@@ -653,12 +653,12 @@ namespace Quadanix.Repository.AgencyUserRepository
                     Direction = ParameterDirection.Output
                 };
 
-                var vals = new SqlParameter[]
+                var parameters = new SqlParameter[]
                 {
                     new SqlParameter("@Email", resetPasswordModel.Email),
                     returnCodeParam
                 };
-                var data = await DbHelper.GetDataSet("sp_CheckAgencyUserExistsByEmail", CommandType.StoredProcedure, vals, ConnectionString);
+                var data = await DbHelper.GetDataSet("sp_CheckAgencyUserExistsByEmail", CommandType.StoredProcedure, parameters, ConnectionString);
 
                 int returnCode = (int)returnCodeParam.Value;
                 if (returnCode == (int)Enums.SpReturnCode.NotFound)
@@ -902,13 +902,13 @@ namespace Quadanix.Repository.AgencyUserRepository
             var response = new ResponseViewModel();
             try
             {
-                var vals = new SqlParameter[]
+                var parameters = new SqlParameter[]
                 {
             new SqlParameter("@Id", model.Id),
             new SqlParameter("@IsSuperAdmin", model.IsSuperAdmin)
                 };
 
-                var datatable = DbHelper.GetDataTable("[sp_GetAgencyUserDetailsForResendInvitation]", CommandType.StoredProcedure, vals, ConnectionString);
+                var datatable = DbHelper.GetDataTable("[sp_GetAgencyUserDetailsForResendInvitation]", CommandType.StoredProcedure, parameters, ConnectionString);
                 if (datatable == null || datatable.Rows.Count == 0)
                 {
                     response.Status = false;

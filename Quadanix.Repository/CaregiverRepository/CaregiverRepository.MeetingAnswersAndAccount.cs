@@ -185,7 +185,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
 			// The note is marked as caregiver-authored and not client-authored. It is stored with
 			// a fresh id even when declineNote is empty or null.
-			var Mnotes = new MeetingsNote
+			var meetingNote = new MeetingsNote
 			{
 				Id = Guid.NewGuid(),
 				MeetingId = meetingId,
@@ -195,7 +195,7 @@ namespace Quadanix.Repository.CaregiverRepository
 				CreatedOn = DateTime.UtcNow,
 				CreatedBy = caregiverId
 			};
-			_context.MeetingsNotes.Add(Mnotes);
+			_context.MeetingsNotes.Add(meetingNote);
 			await _context.SaveChangesAsync();
 
 			// As in accept, the database work is already saved before the notifications run, so a

@@ -177,7 +177,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 // Only the first ClientDetails row is read. IsIndependent picks either the
                 // Independent or the Associated schedule fields, and those fields then choose
                 // which value is filled.
-                var response1 = new MeetingDetailViewModel()
+                var meetingDetail = new MeetingDetailViewModel()
                 {
                     MeetingId = meeting.Id,
                     OtherPartyName = client.ClientFullName,
@@ -236,7 +236,7 @@ namespace Quadanix.Repository.CaregiverRepository
 
                 response.Status = true;
                 response.Code = 200;
-                response.Data = response1;
+                response.Data = meetingDetail;
                 response.Message = string.Format(CommonResources.retrievedsuccessfully,CommonResources.MeetingText);
             }
             catch (Exception)

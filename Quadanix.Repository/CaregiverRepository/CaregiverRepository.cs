@@ -305,25 +305,25 @@ namespace Quadanix.Repository.CaregiverRepository
                     LastName = userDetails.LastName,
                     Email = userDetails.Email
                 };
-                string varificationCode = string.Empty;
+                string verificationCode = string.Empty;
                 if (resendVerificationCodeModel.IsSameCodeSend == false)
                 {
-                    varificationCode = AesEncryption.GenerateCode(6, "ABCDEFGHIJKLMNOPQRSTUVWXYZ1234567890");
+                    verificationCode = AesEncryption.GenerateCode(6, "ABCDEFGHIJKLMNOPQRSTUVWXYZ1234567890");
 
                 }
                 else
                 {
-                    CaregiverVerificationCode? chk = _context.CaregiverVerificationCodes.Where(x => x.CaregiverId == userObj.Id && x.Expirationdate > DateTime.UtcNow && x.Verificationcodetype == (byte)VerificationCodeType.Activation).FirstOrDefault();
-                    if (chk == null)
+                    CaregiverVerificationCode? existingCode = _context.CaregiverVerificationCodes.Where(x => x.CaregiverId == userObj.Id && x.Expirationdate > DateTime.UtcNow && x.Verificationcodetype == (byte)VerificationCodeType.Activation).FirstOrDefault();
+                    if (existingCode == null)
                     {
                         response.Status = false;
                         response.Code = (int)System.Net.HttpStatusCode.NotFound;
                         response.Message = Quadanix.Library.Resources.CommonResources.VerificationCodeExpired;
                         return response;
                     }
-                    varificationCode = chk.Verificationcode;
+                    verificationCode = existingCode.Verificationcode;
                 }
-                if (await SendVerificationEmail(userObj, varificationCode))
+                if (await SendVerificationEmail(userObj, verificationCode))
                 {
                     response.Message = CommonResources.ResendActivationOTP;
                 }
@@ -362,28 +362,28 @@ namespace Quadanix.Repository.CaregiverRepository
                     response.Message = string.Format(Quadanix.Library.Resources.CommonResources.NotFound, Quadanix.Library.Resources.CommonResources.UserText);
                     return response;
                 }
-                string varificationCode = string.Empty;
+                string verificationCode = string.Empty;
                 if (resendVerificationCodeModel.IsSameCodeSend == false)
                 {
-                    varificationCode = AesEncryption.GenerateCode(6, "ABCDEFGHIJKLMNOPQRSTUVWXYZ1234567890");
+                    verificationCode = AesEncryption.GenerateCode(6, "ABCDEFGHIJKLMNOPQRSTUVWXYZ1234567890");
 
                 }
                 else
                 {
-                    CaregiverVerificationCode? chk = _context.CaregiverVerificationCodes.Where(x => x.CaregiverId == userDetails.Id && x.Expirationdate > DateTime.UtcNow && x.Verificationcodetype == (byte)VerificationCodeType.ResetPassword).FirstOrDefault();
-                    if (chk == null)
+                    CaregiverVerificationCode? existingCode = _context.CaregiverVerificationCodes.Where(x => x.CaregiverId == userDetails.Id && x.Expirationdate > DateTime.UtcNow && x.Verificationcodetype == (byte)VerificationCodeType.ResetPassword).FirstOrDefault();
+                    if (existingCode == null)
                     {
                         response.Status = false;
                         response.Code = (int)System.Net.HttpStatusCode.NotFound;
                         response.Message = Quadanix.Library.Resources.CommonResources.VerificationCodeExpired;
                         return response;
                     }
-                    varificationCode = chk.Verificationcode;
+                    verificationCode = existingCode.Verificationcode;
                 }
                 //1.SEND MAIL TO USER
                 var body = _mailHelper.ReadTemplateString(Path.Combine(_hostingEnvironment.WebRootPath, "Content", "EmailTemplates", "CaregiverSendPasswordResetEmail"));
                 body = body.Replace("#UserName#", userDetails.CaregiverFullName ?? "");
-                body = body.Replace("#VerificationCode#", varificationCode);
+                body = body.Replace("#VerificationCode#", verificationCode);
 
                 MailRequest mailObj = new MailRequest()
                 {
@@ -408,7 +408,7 @@ namespace Quadanix.Repository.CaregiverRepository
                     CaregiverVerificationCode caregiverVerification = new CaregiverVerificationCode()
                     {
                         CaregiverId = userDetails.Id,
-                        Verificationcode = varificationCode,
+                        Verificationcode = verificationCode,
                         Verificationcodetype = (byte)VerificationCodeType.ResetPassword,
                         Expirationdate = expired,
                     };

@@ -460,7 +460,7 @@ namespace Quadanix.Repository.CaregiverRepository
                 // instead of creating a duplicate candidate.
                 if (String.IsNullOrEmpty(caregiverdetails.CheckerCandidateId))
                 {
-                    var request1 = new CreateCandidateRequest
+                    var candidateRequest = new CreateCandidateRequest
                     {
                         first_name = caregiver.FirstName,
                         last_name = caregiver.LastName,
@@ -469,7 +469,7 @@ namespace Quadanix.Repository.CaregiverRepository
                         no_middle_name = string.IsNullOrEmpty(caregiver.MiddleName) ? true : false
                     };
 
-                    var candidateResponse = await _checkrHelper.CreateCandidateAsync(request1);
+                    var candidateResponse = await _checkrHelper.CreateCandidateAsync(candidateRequest);
                     if (candidateResponse == null)
                     {
                         response.Status = false;

@@ -180,15 +180,15 @@ namespace Quadanix.Repository.ClientRepository
                 // status and code.
                 if (result > 0 && userId != Guid.Empty)
                 {
-                    string Clientname = dt.Rows[0].Field<string>("ClientName") ?? string.Empty;
+                    string clientName = dt.Rows[0].Field<string>("ClientName") ?? string.Empty;
                     // Field<Guid> throws if SuperAdminId is DBNull; the procedure must return the
                     // super admin on every success.
                     Guid SuperAdminId = dt.Rows[0].Field<Guid>("SuperAdminId");
                     await _notificationRepository.AddNotification(new NotificationRequest
                     {
                         NotificationType = (byte)NotificationType.Clients,
-                        Title = string.Format(NotificationMessageResources.NewAgencyLeadSubmitted, Clientname),
-                        Message = string.Format(NotificationMessageResources.NewAgencyOnboardingRequest, Clientname),
+                        Title = string.Format(NotificationMessageResources.NewAgencyLeadSubmitted, clientName),
+                        Message = string.Format(NotificationMessageResources.NewAgencyOnboardingRequest, clientName),
                         CreatedBy = userId,
                         UserId = SuperAdminId,
                         ScreenNavigation = "/agencies-leads"

@@ -361,12 +361,12 @@ namespace Quadanix.Repository.CommonRepository
                     var admin = await _context.AdminUsers.Where(x => x.Id == userId).FirstOrDefaultAsync();
                     if (admin != null)
                     {
-                        var chk = admin.InvitationStatus;
+                        var invitationStatus = admin.InvitationStatus;
 
                         // An InvitationStatus of 1 counts as accepted, and this is checked before
                         // expiry. An accepted link therefore always reports "already accepted",
                         // even when its expiry date has passed.
-                        if (chk == 1)
+                        if (invitationStatus == (byte)InvitationStatus.Accepted)
                         {
                             response.Code = 400;
                             response.Status = false;
@@ -400,9 +400,9 @@ namespace Quadanix.Repository.CommonRepository
                     var admin = await _context.AgencyUsers.Where(x => x.Id == userId).FirstOrDefaultAsync();
                     if (admin != null)
                     {
-                        var chk = admin.InvitationStatus;
+                        var invitationStatus = admin.InvitationStatus;
 
-                        if (chk == 1)
+                        if (invitationStatus == (byte)InvitationStatus.Accepted)
                         {
                             response.Status = false;
                             response.Code = 400;
@@ -434,8 +434,8 @@ namespace Quadanix.Repository.CommonRepository
                     var client = await _context.Clients.Where(x => x.Id == userId).FirstOrDefaultAsync();
                     if (client != null)
                     {
-                        var chk = client.InvitationStatus;
-                        if (chk == 1)
+                        var invitationStatus = client.InvitationStatus;
+                        if (invitationStatus == (byte)InvitationStatus.Accepted)
                         {
                             response.Status = false;
                             response.Code = 400;
