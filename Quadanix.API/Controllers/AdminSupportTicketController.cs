@@ -99,7 +99,7 @@ public class AdminSupportTicketController : BaseController
             // Status 2 and 3 are taken to mean Resolved and Rejected, as the error message below
             // says. These two values require a comment that is not blank or whitespace. Other
             // status values pass through without one.
-            if ((request.Status == 2 || request.Status == 3))
+            if (request.Status == (int)SupportTicketStatus.Resolved || request.Status == (int)SupportTicketStatus.NotValid)
             {
                 if (string.IsNullOrWhiteSpace(request.AdminComments))
                 {

@@ -143,7 +143,7 @@ namespace Quadanix.API.Controllers
                 // A Status of 0 is the Inactive case, and it must carry a non-blank StatusReason.
                 // Other values reach the service unchecked, and any 409 listed for this endpoint
                 // comes back through response.Code.
-                if (requestModel.Status == 0 && string.IsNullOrWhiteSpace(requestModel.StatusReason))
+                if (requestModel.Status == (int)Status.Inactive && string.IsNullOrWhiteSpace(requestModel.StatusReason))
                 {
                     ModelState.AddModelError(nameof(requestModel.StatusReason), "Status reason is required when setting caregiver to Inactive.");
                     return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));

@@ -57,11 +57,11 @@ namespace Quadanix.API.Controllers
             {
                 // DeviceType picks the store: 1 routes to the Android handler and 2 routes to the
                 // Apple handler. Any other value gets a 400 here, without calling the service.
-                if (request.DeviceType == 1)
+                if (request.DeviceType == (int)DeviceType.Android)
                 {
                     response = await _clientSubscriptionService.AndroidSubscriptionPlan(request, UserClaims.UserId);
                 }
-                else if (request.DeviceType == 2)
+                else if (request.DeviceType == (int)DeviceType.iOS)
                 {
                     response = await _clientSubscriptionService.GetAppleSubscriptionAsync(request, UserClaims.UserId);
                 }
