@@ -6,5 +6,5 @@ public class SubscriptionRequest
     /// <summary>
     /// 1 means mobile and 2 means web.
     /// </summary>
-    public int DeviceType {get;set;} //1 mobile 2 web
+    public int DeviceType {get;set;} // Enums.DeviceType: 1 Android, 2 iOS
 }
