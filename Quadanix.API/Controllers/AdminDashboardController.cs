@@ -53,8 +53,6 @@ namespace Quadanix.API.Controllers
             }
             catch (Exception ex)
             {
-                // The log label says GetAdminDashboardData while the action is GetAdminDashboard,
-                // so search logs for that label.
                 _logger.LogError("AdminDashboardController : GetAdminDashboard : " + ex.Message);
                 ModelState.AddModelError("Exception", ex.Message);
                 return BadRequest(ErrorHandler.GetModelStateErrors(ModelState));

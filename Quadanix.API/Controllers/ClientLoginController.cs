@@ -10,7 +10,7 @@ using Microsoft.AspNetCore.Mvc;
 namespace Quadanix.API.Controllers
 {
     /// <summary>
-    /// ClientLoginControler
+    /// ClientLoginController
     /// </summary>
     /// <seealso cref="Quadanix.API.Controllers.BaseController" />
     [ApiVersion("1.0")]
